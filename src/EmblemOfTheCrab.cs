@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EmblemOfTheCrab : ArtifactBehaviour
+{
+    public override void EnableArtifactBehaviour()
+    {
+
+    }
+
+    public override void DisableArtifactBehaviour()
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FishRope : MonoBehaviour {
+
+    public LineRenderer Line;
+
+}

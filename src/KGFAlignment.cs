@@ -1,0 +1,15 @@
+/*
+ * Vertical and horizontal placement choices, each with a shared Middle value.
+ */
+using KGFUtils;
+using UnityEngine;
+
+public enum KGFAlignmentVertical
+{
+  Top, Middle, Bottom
+}
+
+public enum KGFAlignmentHorizontal
+{
+  Left, Middle, Right
+}

@@ -1,0 +1,12 @@
+/*
+ * A named control that renders itself and reports whether it is visible.
+ */
+using KGFUtils;
+using UnityEngine;
+
+public interface KGFIControl
+{
+  void Render();
+  string GetName();
+  bool IsVisible();
+}

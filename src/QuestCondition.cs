@@ -1,0 +1,35 @@
+using System.Collections;
+using System.Collections.Generic;
+using DALTETEC.Core;
+using UnityEngine;
+
+public class QuestCondition : MonoBehaviour
+{
+    public Quest IfCompletedQuest;
+
+    public Signal IfCompleted;
+    public Signal Else;
+
+    private IEnumerator Start()
+    {
+        while (QuestManager.Instance == null)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+
+        if (!QuestManager.Instance.HasCompleted(IfCompletedQuest))
+        {
+            if (Else != null)
+            {
+                Else();
+            }
+
+            yield break;
+        }
+
+        if (IfCompleted != null)
+        {
+            IfCompleted();
+        }
+    }
+}

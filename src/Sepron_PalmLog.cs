@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Sepron_PalmLog : Collectable
+{
+	#region Unity Functions
+
+	void Start()
+	{
+		base.Start();
+		
+		
+		particlesRotation			= new Vector3(-90.0f, 0.0f, 0.0f);
+		
+		distanceEffectPosition		= new Vector3(0.0f, -0.46f, 0.0f);
+		distanceEffectRotation		= new Vector3(0.0f, 0.0f, 0.0f);
+        distanceEffectStartSize     = 4.0f;
+	}
+	
+	#endregion
+}

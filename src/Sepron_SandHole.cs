@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class Sepron_SandHole : Collectable
+{
+	#region Unity Functions
+
+	void Start()
+	{
+		base.Start();
+
+		
+		particlesRotation			= new Vector3(-90.0f, 0.0f, 0.0f);
+
+		distanceEffectPosition		= new Vector3(0.0f, -0.11f, 0.0f);
+		distanceEffectRotation		= new Vector3(0.0f, 0.0f, 0.0f);
+	}
+	
+	void OnEnable()
+	{
+		base.OnEnable();
+
+		m_fUpdateTimer = -1.0f;
+	}
+
+	#endregion
+}

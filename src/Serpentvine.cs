@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class Serpentvine : Collectable
+{
+    #region Unity Functions
+
+    void Start()
+    {
+        base.Start();
+
+        particlesRotation = new Vector3(-90.0f, 0.0f, 0.0f);
+        particlesPosition = new Vector3(0.0f, -0.496f, 0.0f);
+
+        distanceEffectPosition = new Vector3(-0.01200788f, -0.3219281f, -0.0290409f);
+        distanceEffectRotation = new Vector3(0.0f, 0.0f, 0.0f);
+    }
+
+    void OnCollect()
+    {
+        int iExp = GameData.CalculateExp(UnityEngine.Random.Range(5, 16));
+        GameData.AddExp(iExp);
+    }
+
+    #endregion
+}

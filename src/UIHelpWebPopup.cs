@@ -1,0 +1,94 @@
+using UnityEngine;
+
+public class UIHelpWebPopup : MonoBehaviour
+{
+	public UITextField tfTitle;
+
+	public UITextField tfMovementsTitle;
+
+	public UITextField tfRun;
+
+	public UITextField tfCamera;
+
+	public UITextField tfCombatTitle;
+
+	public UITextField tfEvade;
+
+	public UITextField tfBlock;
+
+	public UITextField tfAttack;
+
+	public UITextField tfHoldToCharge;
+
+	private Animation anim;
+
+	private void OnShow(UIPopup popup)
+	{
+		this.tfTitle.text = LocalizationsManager.GetLocaleString("web_help_title");
+		this.tfMovementsTitle.text = LocalizationsManager.GetLocaleString("web_help_movements");
+		this.tfRun.text = LocalizationsManager.GetLocaleString("web_help_run");
+		this.tfCamera.text = LocalizationsManager.GetLocaleString("web_help_camera");
+		this.tfCombatTitle.text = LocalizationsManager.GetLocaleString("web_help_combat");
+		this.tfEvade.text = LocalizationsManager.GetLocaleString("web_help_evade");
+		this.tfBlock.text = LocalizationsManager.GetLocaleString("web_help_block");
+		this.tfAttack.text = LocalizationsManager.GetLocaleString("web_help_attack");
+		this.tfHoldToCharge.text = LocalizationsManager.GetLocaleString("web_help_charged_attack");
+		this.anim["QuestMenuOpen@"].time = 0f;
+		this.anim.Sample();
+		this.anim.Play("QuestMenuOpen@");
+		GameAudioManager.Instance.PlaySound("Interface/click", true);
+		if (WorldGame.Instance != null && WorldGame.Instance.HUD.gameObject.activeSelf)
+		{
+			WorldGame.Instance.HUD.SetHUDButtonsVisibility(false);
+		}
+	}
+
+	private void OnCloseClick(UIButton pButton)
+	{
+		Manager<UIManager>.Get().PopPopup();
+		GameAudioManager.Instance.PlaySound("Interface/close_quest_popup", true);
+	}
+
+	private void Awake()
+	{
+		this.anim = this.transform.FindChild("AnimatedObj").GetComponent<Animation>();
+	}
+
+	private void OnDisable()
+	{
+		if (WorldGame.Instance != null && WorldGame.Instance.HUD.gameObject.activeSelf)
+		{
+			WorldGame.Instance.HUD.SetHUDButtonsVisibility(true);
+			WorldGame.Instance.HUD.RefreshInput();
+		}
+		UIRoot.Instance.PausePopupClosed();
+	}
+
+	private void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Space))
+		{
+			GameObject gameObject;
+			gameObject = base.transform.FindChild("AnimatedObj/btClose").gameObject;
+			if (gameObject != null)
+			{
+				UIButton component;
+				component = gameObject.GetComponent<UIButton>();
+				if (component.State == UIButton.StateType.Up && gameObject.activeInHierarchy)
+				{
+					this.OnCloseClick(component);
+				}
+			}
+		}
+	}
+
+	private void OnBackButtonAction()
+	{
+		UIButton component;
+		component = base.transform.FindChild("AnimatedObj/Menu/btClose").GetComponent<UIButton>();
+		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Up)
+		{
+			this.OnCloseClick(component);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UILoadingPage : MonoBehaviour
+{
+    public UITextField LoadingText;
+}

@@ -1,0 +1,13 @@
+/*
+ * Marks an object that exposes the StateMachine it runs.
+ */
+namespace com.norronor
+{
+	public interface IStateable
+	{
+		StateMachine StateMachine
+		{
+			get;
+		}
+	}
+}
