@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Valteren.Util;
 using UnityEngine;
 
 public class AchievementsManager : MonoBehaviour 

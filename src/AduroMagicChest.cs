@@ -163,7 +163,7 @@ public class AduroMagicChest : MonoBehaviour
 	{
 		WorldGame.Instance.CurrentMagicChest = this;
 		
-		GameAudioManager.Instance.PlayTemporaryMusic("Musics/music_magic_chest");
+		GameAudioManager.Instance.PlayTemporaryMusic("Musics/music_magic_chest", 1.0f);
 		
 		WorldGame.Instance.Cam.InputEnabled = false;
 		

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DALTETEC.Core;
+using SBS.Core;
 
 public class ArrowSwitch : MonoBehaviour
 {
@@ -13,7 +13,7 @@ public class ArrowSwitch : MonoBehaviour
         {
             if (SwitchEvent != null)
             {
-                SwitchEvent();
+                SwitchEvent.Invoke();
             }
 
             if(HitEffect != null)

@@ -10,9 +10,6 @@
  */
 using System;
 using System.Collections.Generic;
-using ValterenScripts;
-using ZenrevoSRV;
-using Prime31;
 
 public class Artifact 
 {

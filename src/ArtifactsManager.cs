@@ -6,6 +6,7 @@ using UnityEngine;
 public class ArtifactsManager : MonoBehaviour {
 	
 	public static ArtifactsManager Instance;
+	public float RestorationTime;
 	
 	private Dictionary<Artifact.ArtifactTypes, Artifact> m_kArtifacts = new Dictionary<Artifact.ArtifactTypes, Artifact> ();
 	private List<Artifact> m_kAmulets = new List<Artifact> ();

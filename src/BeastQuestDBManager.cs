@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Text;
 using System.Collections.Generic;
-using SQLite4Unity3d;
 using Ionic.Zip;
 
 public class BeastQuestDBManager : DBManager

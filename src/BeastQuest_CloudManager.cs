@@ -79,7 +79,7 @@ public class BeastQuest_CloudManager : Manager<BeastQuest_CloudManager>
 		// the gameplay type is reset directly with the lose situation so
 		// avoid any check
 		while (GameplaysManager.Instance.currentGameplayType != GameplaysManager.GameplayTypes.OpenWorld
-			&& GameplaysManager.Instance.currentGameplayType != GameplaysManager.GameplayTypes.Story) {
+			&& GameplaysManager.Instance.currentGameplayType != GameplaysManager.GameplayTypes.None) {
 			// Any gameplay other than OpenWorld or Story, such as a fight, holds the popup back.
 			yield return new WaitForEndOfFrame ();
 		}

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using DALTETEC.Math;
+using SBS.Math;
 
 public class Boat : MonoBehaviour {
 
@@ -207,7 +207,7 @@ public class Boat : MonoBehaviour {
 		
 
 		
-		roll = DALTETECEasing.EaseInOutQuad((ct - rollStartTime), startRoll, rollTo - startRoll, easingDuration);
+		roll = SBSEasing.EaseInOutQuad((ct - rollStartTime), startRoll, rollTo - startRoll, easingDuration);
 
 		
 

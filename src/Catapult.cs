@@ -1,4 +1,3 @@
-using DALTETEC.Core;
 using UnityEngine;
 using System.Collections;
 

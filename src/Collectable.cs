@@ -265,7 +265,7 @@ public class Collectable : MonoBehaviour
 			int iMin, iMax;
 
 			// HERBS
-			if ((currentItem.ID == Item.ItemID.Herb) ||
+			if ((currentItem.ID == Item.ItemID.ArcticHerb) ||
 				(currentItem.ID == Item.ItemID.BlueMushroom) ||
 				(currentItem.ID == Item.ItemID.Coconut) ||
                 currentItem.ID == Item.ItemID.TropicalPlant)

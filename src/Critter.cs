@@ -7,7 +7,7 @@
  * effects and quest notifications, hides the model, and schedules a respawn 180 s later.
  */
 using UnityEngine;
-using DALTETEC.Core;
+using SBS.Core;
 
 public class Critter : MonoBehaviour 
 {		

@@ -1,5 +1,4 @@
-using DALTETEC.Core;
-using DALTETEC.Utils;
+using SBS.Core;
 using UnityEngine;
 
 public class CrumbleObject : MonoBehaviour

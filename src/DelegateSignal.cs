@@ -1,5 +1,5 @@
 using UnityEngine;
-using DALTETEC.Core;
+using SBS.Core;
 
 public class DelegateSignal : MonoBehaviour 
 {	

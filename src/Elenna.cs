@@ -522,7 +522,7 @@ public class Elenna : MonoBehaviour
 
         // The equipped arrow type picks which prefab to spawn from EposEffects. Each arrow is
         // placed at ArrowFirePosition and destroyed after 6 s.
-        if (EquippedArrowType == Arrow.ArrowTypes.Regular)
+        if (EquippedArrowType == Arrow.ArrowTypes.Normal)
             kArrow = Instantiate(EposEffects.Instance.Arrow) as GameObject;
 
         if (EquippedArrowType == Arrow.ArrowTypes.Explosive)

@@ -1,4 +1,3 @@
-using DALTETEC.Core;
 using UnityEngine;
 
 public class EndWebDemoTrigger : MonoBehaviour

@@ -24,7 +24,7 @@ public class FragileRocks : MonoBehaviour
             return;
         }
 
-        if (kArrowClass.ArrowType == Arrow.TYPE_ARROW.NORMAL)
+        if (kArrowClass.ArrowType == Arrow.ArrowTypes.Normal)
         {
             return;
         }

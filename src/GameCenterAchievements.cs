@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-using Res = Valteren.Util.LocalizationsManager;
+using Res = LocalizationsManager;
 
 public class GameCenterAchievements : MonoBehaviour 
 {

@@ -1018,7 +1018,7 @@ public class GameplaysManager : MonoBehaviour {
    		}
    		
         // When an artifact drops and the battle also pays gems, the coin reward is cleared.
-        if (SuccessArtifact != Artifact.ArtifactTypes.none)
+        if (SuccessArtifact != Artifact.ArtifactTypes.None)
         {
         	if (SuccessBattleGems > 0) // only give artifacts as top reward.
         	{

@@ -9,7 +9,6 @@
  */
 using UnityEngine;
 using System.Collections;
-using KGFUtils;
 
 public class GoldBag : MonoBehaviour
 {
@@ -106,8 +105,8 @@ public class GoldBag : MonoBehaviour
             Artifact.ArtifactTypes type = ArtifactsManager.Instance.DropArtifactTapping(); // That way we'll not only give an artifact to people with stacked artifacts
 
             Vector3 goldbagGemParticle = new Vector3(0f, 0.33f, 0f);
-			// A MagicDice result is paid out as one gem instead of opening the artifact menu.
-			if (type != Artifact.ArtifactTypes.MagicDice)
+			// When no artifact drops (None), the find is paid out as one gem instead of the artifact menu.
+			if (type != Artifact.ArtifactTypes.None)
             {
                 EffectsManager.Instance.AddItemCoinCommon(gameObject.transform.position + goldbagGemParticle, 1, 0.5f);
                 EffectsManager.Instance.ShakeEffect(CameraManager.ShakeTypes.MoreDown, 0.012f, 0.11f, 0, 0);

@@ -1,7 +1,6 @@
 /*
  * Vertical and horizontal placement choices, each with a shared Middle value.
  */
-using KGFUtils;
 using UnityEngine;
 
 public enum KGFAlignmentVertical

@@ -1,7 +1,6 @@
 /*
  * A named control that renders itself and reports whether it is visible.
  */
-using KGFUtils;
 using UnityEngine;
 
 public interface KGFIControl

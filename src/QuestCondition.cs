@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using DALTETEC.Core;
+using SBS.Core;
 using UnityEngine;
 
 public class QuestCondition : MonoBehaviour
@@ -21,7 +21,7 @@ public class QuestCondition : MonoBehaviour
         {
             if (Else != null)
             {
-                Else();
+                Else.Invoke();
             }
 
             yield break;
@@ -29,7 +29,7 @@ public class QuestCondition : MonoBehaviour
 
         if (IfCompleted != null)
         {
-            IfCompleted();
+            IfCompleted.Invoke();
         }
     }
 }

@@ -912,7 +912,7 @@ public class QuestManager : MonoBehaviour
 
     DataManager.SetGenericData(strMode + "DailyRewardCollected", false);
 
-    WorldGame.Instance.HUD.questButton.State = UIButton.StateType.SELECTED;
+    WorldGame.Instance.HUD.questButton.State = UIButton.StateType.Selected;
 
     yield return new WaitForSeconds(2.0f);
 
@@ -926,7 +926,7 @@ public class QuestManager : MonoBehaviour
 
     NewDailyQuests();
 
-    WorldGame.Instance.HUD.questButton.State = UIButton.StateType.ACTIVE;
+    WorldGame.Instance.HUD.questButton.State = UIButton.StateType.Normal;
   }
 
   void StartDailyQuests()

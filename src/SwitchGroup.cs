@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DALTETEC.Core;
+using SBS.Core;
 
 public class SwitchGroup : MonoBehaviour
 {
@@ -78,6 +78,6 @@ public class SwitchGroup : MonoBehaviour
             EffectsManager.Instance.AddLightPofEffect(kSwitch.transform.position);
             yield return new WaitForSeconds(0.1f);
         }
-        OnCombinationComplete();
+        OnCombinationComplete.Invoke();
     }
 }

@@ -1,4 +1,4 @@
-using DALTETEC.Core;
+using SBS.Core;
 using UnityEngine;
 
 public class TravelSpot : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DALTETEC.Core;
 
 public class UIBowHUD : MonoBehaviour
 {

@@ -143,7 +143,7 @@ public class UIBuyWorldPopup : MonoBehaviour
 		UIButton closeBt = transform.FindChild("AnimatedObj/btClose").GetComponent<UIButton>();
 		if(closeBt != null)
 		{
-			if (closeBt.gameObject.activeInHierarchy && closeBt.State == UIButton.StateType.RELEASED)
+			if (closeBt.gameObject.activeInHierarchy && closeBt.State == UIButton.StateType.Normal)
 			{
 				Signal_OnCloseButtonRelease(closeBt);
 			}

@@ -67,7 +67,7 @@ public class UICombatTutorialWebPopup : MonoBehaviour
 			if (closeBtGO != null)
 			{
 				UIButton closeBt = closeBtGO.GetComponent<UIButton>();
-				if (closeBt.State == UIButton.StateType.RELEASED && closeBtGO.activeInHierarchy)
+				if (closeBt.State == UIButton.StateType.Normal && closeBtGO.activeInHierarchy)
 				{
 					OnCloseClick(closeBt);
 				}

@@ -95,7 +95,7 @@ public class UIConfirmPopup : MonoBehaviour
 		UIButton cancelButton = transform.FindChild("AnimatedObj/CancelButton").GetComponent<UIButton>();
 		if(cancelButton != null && cancelButton.gameObject.activeInHierarchy)
 		{
-			if(cancelButton.State == UIButton.StateType.RELEASED)
+			if(cancelButton.State == UIButton.StateType.Normal)
 			{
 				OnCancelClick(cancelButton);
 			}
@@ -107,7 +107,7 @@ public class UIConfirmPopup : MonoBehaviour
 		if(Input.GetKeyDown(KeyCode.Space))
 		{
 			UIButton cancelButton = transform.FindChild("AnimatedObj/CancelButton").gameObject.GetComponent<UIButton>();
-			if(cancelButton.State != UIButton.StateType.DISABLED && cancelButton.gameObject.activeInHierarchy)
+			if(cancelButton.State != UIButton.StateType.Disabled && cancelButton.gameObject.activeInHierarchy)
 			{
 				OnCancelClick(cancelButton);	
 			}

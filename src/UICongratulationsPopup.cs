@@ -34,7 +34,7 @@ public class UICongratulationsPopup : MonoBehaviour
 		UIButton gotItButton = transform.FindChild("AnimatedObj/Menu/ConfirmButton").GetComponent<UIButton>();
 		if(gotItButton != null && gotItButton.gameObject.activeInHierarchy)
 		{
-			if(gotItButton.State == UIButton.StateType.RELEASED)
+			if(gotItButton.State == UIButton.StateType.Normal)
 			{
 				OnClose(gotItButton);
 			}

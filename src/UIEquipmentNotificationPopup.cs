@@ -23,7 +23,7 @@ public class UIEquipmentNotificationPopup : MonoBehaviour
 		UIButton okButton = transform.FindChild("AnimatedObj/Menu/btOk").GetComponent<UIButton>();
 		if(okButton != null && okButton.gameObject.activeInHierarchy)
 		{
-			if(okButton.State == UIButton.StateType.RELEASED)
+			if(okButton.State == UIButton.StateType.Normal)
 			{
 				Signals_BtCloseRelease(okButton);
 			}

@@ -642,7 +642,7 @@ public class UIEquipmentPopup:MonoBehaviour
 		UpdatePopup();
 		GameAudioManager.Instance.PlaySound ("Interface/cash", false);
 		
-		AchievementsManager.Instance.AddStep("RepairShield");
+		AchievementsManager.Instance.AddStep("RepairShield", 1);
 		QuestManager.Instance.Notify("GenericTaskDone", QuestStep.GenericTaskTypes.RepairShield);
 	}
 	

@@ -115,8 +115,8 @@ public class UIEvadeTutorial : Tutorial
 		ArrowLeftHelp.SetActive(false);
 		ArrowLeftHelp.SetActive(true);
 
-		ArrowLeftButton.State = UIButton.StateType.Idle;
-		ArrowRightButton.State = UIButton.StateType.Idle;
+		ArrowLeftButton.State = UIButton.StateType.Normal;
+		ArrowRightButton.State = UIButton.StateType.Normal;
 	}
 
 	private void WarnEvadeRight()
@@ -125,7 +125,7 @@ public class UIEvadeTutorial : Tutorial
 		ArrowRightHelp.SetActive(true);
 		
 		ArrowLeftButton.State = UIButton.StateType.Disabled;
-		ArrowRightButton.State = UIButton.StateType.Idle;
+		ArrowRightButton.State = UIButton.StateType.Normal;
 	}
 
 	private void WarnEvadeLeft()
@@ -133,7 +133,7 @@ public class UIEvadeTutorial : Tutorial
 		ArrowLeftHelp.SetActive(false);
 		ArrowLeftHelp.SetActive(true);
 
-		ArrowLeftButton.State = UIButton.StateType.Idle;
+		ArrowLeftButton.State = UIButton.StateType.Normal;
 		ArrowRightButton.State = UIButton.StateType.Disabled;
 	}
 	

@@ -46,7 +46,7 @@ public class UIFeedbackPopup : MonoBehaviour
 		UIButton button = transform.FindChild("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
 		if( button != null )
 		{
-			if( button.gameObject.activeInHierarchy && button.State == UIButton.StateType.NORMAL )
+			if( button.gameObject.activeInHierarchy && button.State == UIButton.StateType.Normal )
 			{
 				OnConfirmClick( button ) ;
 			}
@@ -58,7 +58,7 @@ public class UIFeedbackPopup : MonoBehaviour
 		if(Input.GetKeyDown(KeyCode.Space))
 		{
 			UIButton button = transform.FindChild("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
-			if(button.State != UIButton.StateType.INVISIBLE && button.gameObject.activeInHierarchy)
+			if(button.State != UIButton.StateType.Hidden && button.gameObject.activeInHierarchy)
 			{
 				OnConfirmClick( button ) ;
 			}

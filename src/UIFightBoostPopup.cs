@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Elvera.Managers;
 
 public class UIFightBoostPopup : MonoBehaviour {
 
@@ -81,8 +80,8 @@ public class UIFightBoostPopup : MonoBehaviour {
 					}
 					else
 					{
-						UI.Manager<UIManager>.Get().PushPopup("StorePopup");
-						UI.Manager<UIManager>.Get().FrontPopup.GetComponent<UIStorePopup>().SetStoreType(UIStorePopup.StoreTypes.Gems);
+						Manager<UIManager>.Get().PushPopup("StorePopup");
+						Manager<UIManager>.Get().FrontPopup.GetComponent<UIStorePopup>().SetStoreType(UIStorePopup.StoreTypes.Gems);
 					}
 				}
 				else
@@ -105,8 +104,8 @@ public class UIFightBoostPopup : MonoBehaviour {
 					}
 					else
 					{
-						UI.Manager<UIManager>.Get().PushPopup("StorePopup");
-						UI.Manager<UIManager>.Get().FrontPopup.GetComponent<UIStorePopup>().SetStoreType(UIStorePopup.StoreTypes.Coins);
+						Manager<UIManager>.Get().PushPopup("StorePopup");
+						Manager<UIManager>.Get().FrontPopup.GetComponent<UIStorePopup>().SetStoreType(UIStorePopup.StoreTypes.Coins);
 					}
 				}
 				break;
@@ -294,7 +293,7 @@ public class UIFightBoostPopup : MonoBehaviour {
 		thirdBoostCostInGem =(int)BeastQuestDataLoader.Instance.GetConfigValue("Third_Blessing_Cost");
 
 		//disable ui if exists
-		ingamePage = UI.Manager<UIRoot>.Get().transform.FindChild("IngamePage").GetComponent<UIIngamePage>();
+		ingamePage = Manager<UIRoot>.Get().transform.FindChild("IngamePage").GetComponent<UIIngamePage>();
 
 		boostCostInGems = secondBoostCostInGem;
 
@@ -416,7 +415,7 @@ public class UIFightBoostPopup : MonoBehaviour {
 		}
 		gameplayManager.gameObject.SendMessage("OnBoosterSkip");
 
-		UI.Manager<UIManager>.Get().PopPopup();
+		Manager<UIManager>.Get().PopPopup();
 		UIManager.Instance.GoToPage("IngamePage");
 		IsClosing = false;
 	}

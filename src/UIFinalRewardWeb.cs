@@ -74,7 +74,7 @@ public class UIFinalRewardWeb : MonoBehaviour {
 
 		if(animation[animation.clip.name].normalizedTime >= 1
 		   && Input.GetKeyDown(KeyCode.Space) 
-		   && btPlayAgain.State != UIButton.StateType.INVISIBLE && btPlayAgain.gameObject.activeInHierarchy)
+		   && btPlayAgain.State != UIButton.StateType.Hidden && btPlayAgain.gameObject.activeInHierarchy)
 		{
 			Signal_OnPlayAgainRelease(btPlayAgain);
 		}

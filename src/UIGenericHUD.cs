@@ -1,4 +1,3 @@
-using KGFUtils.Settings;
 using System;
 using System.Collections;
 using System.Collections.Generic;

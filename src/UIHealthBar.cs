@@ -131,7 +131,7 @@ public class UIHealthBar : MonoBehaviour
 		{
 			if (Mathf.Clamp(totalTime - this.barLightStartScaleTime, 0f, this.barLightScaleTime) < this.barLightScaleTime)
 			{
-				this.barLightScale = DALTETEC.Math.DALTETECEasing.EaseInOutCirc(totalTime - this.barLightStartScaleTime, 1f, 1f, this.barLightScaleTime);
+				this.barLightScale = SBS.Math.SBSEasing.EaseInOutCirc(totalTime - this.barLightStartScaleTime, 1f, 1f, this.barLightScaleTime);
 			}
 			else
 			{
@@ -141,7 +141,7 @@ public class UIHealthBar : MonoBehaviour
 			if (Mathf.Clamp(totalTime - this.barLightStartAlphaTime, 0f, this.barLightAlphaTime) < this.barLightAlphaTime)
 			{
 				float num;
-				num = DALTETEC.Math.DALTETECEasing.EaseInCubic(totalTime - this.barLightStartScaleTime, 1f, -1f, this.barLightAlphaTime);
+				num = SBS.Math.SBSEasing.EaseInCubic(totalTime - this.barLightStartScaleTime, 1f, -1f, this.barLightAlphaTime);
 				this.SetBarLightAlpha(num);
 			}
 		}

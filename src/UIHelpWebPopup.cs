@@ -74,7 +74,7 @@ public class UIHelpWebPopup : MonoBehaviour
 			{
 				UIButton component;
 				component = gameObject.GetComponent<UIButton>();
-				if (component.State == UIButton.StateType.Up && gameObject.activeInHierarchy)
+				if (component.State == UIButton.StateType.Normal && gameObject.activeInHierarchy)
 				{
 					this.OnCloseClick(component);
 				}
@@ -86,7 +86,7 @@ public class UIHelpWebPopup : MonoBehaviour
 	{
 		UIButton component;
 		component = base.transform.FindChild("AnimatedObj/Menu/btClose").GetComponent<UIButton>();
-		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Up)
+		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Normal)
 		{
 			this.OnCloseClick(component);
 		}

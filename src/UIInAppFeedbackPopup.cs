@@ -38,7 +38,7 @@ public class UIInAppFeedbackPopup : MonoBehaviour
 	{
 		UIButton component;
 		component = base.transform.FindChild("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
-		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Up)
+		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Normal)
 		{
 			this.OnConfirmClick(component);
 		}

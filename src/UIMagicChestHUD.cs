@@ -312,7 +312,7 @@ public class UIMagicChestHUD : MonoBehaviour
 		UIButton closeButton = base.transform.FindChild("BottomRightAnchor/btClose").GetComponent<UIButton>();
 		if (closeButton != null)
 		{
-			if (closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.none)
+			if (closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.Normal)
 			{
 				this.Signal_OnBtCloseRelease(closeButton);
 			}

@@ -58,7 +58,7 @@ public class UIMovementTutorialWeb : MonoBehaviour
 			if (closeObject != null)
 			{
 				UIButton closeButton = closeObject.GetComponent<UIButton>();
-				if (closeButton.State == UIButton.StateType.none && closeObject.activeInHierarchy)
+				if (closeButton.State == UIButton.StateType.Normal && closeObject.activeInHierarchy)
 				{
 					this.OnCloseClick(closeButton);
 				}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using KGFUtils.Settings;
 
 /// <summary>
 /// Define the UI Root of the game. We use ONE scene and superimpose the contents instead of loading multiple scenes.

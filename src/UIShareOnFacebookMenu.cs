@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameCenterAchievements;
+using static GameCenterAchievements;
 
 public class UIShareOnFacebookMenu : MonoBehaviour {
 

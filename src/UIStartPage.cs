@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GameCenterAchievements;
-using AssetsCatalogConfigNamespace;
-using GooglePlayGames;
+using static GameCenterAchievements;
 
 public class UIStartPage : MonoBehaviour
 {

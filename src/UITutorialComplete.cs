@@ -31,7 +31,7 @@ public class UITutorialComplete : Tutorial
     private void OnBackButtonAction()
     {
         UIButton endButton = transform.FindChild("CenterAnchor/ContinueButton").GetComponent<UIButton>();
-        if (endButton != null && endButton.gameObject.activeInHierarchy && endButton.State == UIButton.StateType.normal)
+        if (endButton != null && endButton.gameObject.activeInHierarchy && endButton.State == UIButton.StateType.Normal)
         {
             OnContinue(endButton);
         }

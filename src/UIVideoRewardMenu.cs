@@ -25,7 +25,7 @@ public class UIVideoRewardMenu : MonoBehaviour
     {
         var rewardCoins = BeastQuest_CoinsServiceManager.Instance.NumGemsReward;
         
-        GameData.AddGems( rewardCoins, shouldLog: true );
+        GameData.AddGems( rewardCoins, true );
         UIManager.Instance.PopPopup();
         GameAudioManager.Instance.PlaySound("get_diamond", true);
         

@@ -495,7 +495,7 @@ public class UIWorldHUD : MonoBehaviour
         {
             if (RunButton.State == UIButton.StateType.JustPressed || RunButton.State == UIButton.StateType.Pressed)
             {
-                RunButton.State = UIButton.StateType.Released;
+                RunButton.State = UIButton.StateType.Normal;
             }
         }
     }
@@ -505,11 +505,11 @@ public class UIWorldHUD : MonoBehaviour
         UIButton pauseBT = (transform.FindChild("TopRightAnchor/Buttons/PauseButton") as Transform).GetComponent<UIButton>();
         UIButton mapBT = (transform.FindChild("CenterAnchor/BigMapPanel/closeButton") as Transform).GetComponent<UIButton>();
        
-        if(pauseBT != null && pauseBT.gameObject.activeInHierarchy && pauseBT.State == UIButton.StateType.Released)
+        if(pauseBT != null && pauseBT.gameObject.activeInHierarchy && pauseBT.State == UIButton.StateType.Normal)
         {
             Signal_OnPauseButtonRelease(pauseBT);
         }
-        else if(mapBT != null && mapBT.gameObject.activeInHierarchy && mapBT.State == UIButton.StateType.Released)
+        else if(mapBT != null && mapBT.gameObject.activeInHierarchy && mapBT.State == UIButton.StateType.Normal)
         {
             ToggleBigMap(mapBT);
         }

@@ -546,7 +546,7 @@ public class UIWorldMapPage : MonoBehaviour
 	{
 		UIButton closeButton = transform.FindChild("CenterAnchor/Buttons/btClose").GetComponent<UIButton>();
 
-		if (closeButton != null && closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.Idle)
+		if (closeButton != null && closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.Normal)
 		{
 			Signal_OnCloseButtonRelease(closeButton);
 		}

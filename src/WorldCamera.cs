@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DALTETEC.Core;
 using UnityEngine;
 
 public class WorldCamera : CameraType {

@@ -15,7 +15,7 @@ public class WorldEntity : MonoBehaviour
 	public QuestRequirementForEntity questRequirement;
 	public Quest[] questIDs;
 
-	public DALTETEC.Core.Signal OnEntityActivation;
+	public SBS.Core.Signal OnEntityActivation;
 	
 	public bool dontDeactivate;
 	public QuestRequirement[] OtherRequirements;
