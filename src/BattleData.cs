@@ -427,21 +427,24 @@ public class BattleData : MonoBehaviour
 		}
 		SendMessage("OnPlayerCorrectQteTwo", SendMessageOptions.DontRequireReceiver);
 		SendMessage("OnKillQteBeast", SendMessageOptions.DontRequireReceiver);
-		Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("success"), false);
 		EndQte();
+		Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("success"), false);
 	}
 
 	protected void FailQte()
 	{
-		Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("too_late"), true);
 		EndQte();
+		Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("too_late"), true);
 	}
 
+	/// <summary>
+	/// Back to the fight; the QTE state is cleared first so that it ends once.
+	/// </summary>
 	protected void EndQte()
 	{
 		qteStep = -1;
-		Manager<UIRoot>.Get().HideSwipeArrow();
 		GameplaysManager.Instance.OnChangeGameplay(GameplaysManager.GameplayTypes.Fight);
+		Manager<UIRoot>.Get().HideSwipeArrow();
 	}
 
 	void OnNotifyPlayerRevive()

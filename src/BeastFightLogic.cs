@@ -52,7 +52,7 @@ public class BeastFightLogic : Logic
 	{
 		currentBattleData = battleData;
 		stopped = false;
-		nextMoveTime = -1;
+		nextMoveTime = Now() + firstMoveDelay;
 		strikeTime = -1;
 		minionAttackTime = -1;
 	}

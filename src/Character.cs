@@ -12,26 +12,8 @@ using UnityEngine;
 
 public class Character : MonoBehaviour
 {
-	public enum ID
-	{
-		Nanook,
-		Sepron,
-		BlackWolf,
-		HungryWolf,
-		GoblinChief,
-		IceMarauder,
-		IceMarauderRanger,
-		Crab,
-		CrabBoss,
-		FishPirate,
-		FishCorsair,
-		FishPirateCaptain,
-		DailyCorsair,
-		DailyFishPirate,
-		DailyMarauderRanger,
-		Mosquito,
-		BlueMosquito
-	}
+	public enum ID { Nanook, Sepron, BlackWolf, HungryWolf, GoblinChief, IceMarauder, IceMarauderRanger, Crab, CrabBoss,
+		FishPirate, FishCorsair, FishPirateCaptain, DailyCorsair, DailyFishPirate, DailyMarauderRanger, Mosquito, BlueMosquito }
 
 	public enum EvadeDirections { None, Left, Right }
 
@@ -433,6 +415,7 @@ public class Character : MonoBehaviour
 		unhittable = false;
 		if (!IsPlayer())
 		{
+			hpMax = startHp;
 			OnRevive(true);
 			return;
 		}

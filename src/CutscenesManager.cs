@@ -53,11 +53,6 @@ public class CutscenesManager : MonoBehaviour
 		}
 	}
 
-	public Cutscene CurrentCutscene
-	{
-		get { return currentCutscene; }
-	}
-
 	public bool InCutscene()
 	{
 		return currentCutscene != null;

@@ -83,6 +83,28 @@ public class UIManager : Manager<UIManager>
 		}
 	}
 
+	// The level holds every screen active so that each one wakes; from the first frame on only the
+	// active page and the stacked popups show.
+	private void Start()
+	{
+		UIPage[] pages = GetComponentsInChildren<UIPage>(true);
+		for (int i = 0; i < pages.Length; i++)
+		{
+			if (pages[i] != activePage)
+			{
+				pages[i].gameObject.SetActive(false);
+			}
+		}
+		UIPopup[] all = GetComponentsInChildren<UIPopup>(true);
+		for (int i = 0; i < all.Length; i++)
+		{
+			if (!popups.Contains(all[i]))
+			{
+				all[i].gameObject.SetActive(false);
+			}
+		}
+	}
+
 	// ---- pages ----
 
 	public void GoToPage(string pageName)

@@ -72,6 +72,7 @@ namespace UnityEngine
 			{
 				EngineLoop.QuitRequested = true;
 				EngineLoop.SendToAll("OnApplicationQuit", null);
+				PlayerPrefs.Save();
 			}
 		}
 

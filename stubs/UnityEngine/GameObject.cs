@@ -119,6 +119,7 @@ namespace UnityEngine
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			Object.FillSerializedDefaults(c);
 			AttachComponent(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb != null)
@@ -140,9 +141,17 @@ namespace UnityEngine
 			return null;
 		}
 
+		// The host's rule for a component the scene lacks (null: none).
+		public static Func<GameObject, Type, Component> MissingComponent;
+
 		public T GetComponent<T>()
 		{
-			return (T)(object)GetComponent(typeof(T));
+			Component c = GetComponent(typeof(T));
+			if ((object)c == null && MissingComponent != null)
+			{
+				c = MissingComponent(this, typeof(T));
+			}
+			return (T)(object)c;
 		}
 
 		public T[] GetComponents<T>()
@@ -304,7 +313,7 @@ namespace UnityEngine
 				{
 					return go;
 				}
-				Transform t = go.m_Transform.Find(name.Substring(slash + 1));
+				Transform t = go.m_Transform.FindPath(name.Substring(slash + 1));
 				if ((object)t != null && t.gameObject.activeInHierarchy)
 				{
 					return t.gameObject;

@@ -2,6 +2,7 @@
    world values worked out through the parent chain, the direction and point conversions, and the
    child list (Find/FindChild see inactive children too). Re-parenting updates the behaviours'
    active state like SetActive does. */
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -26,7 +27,7 @@ namespace UnityEngine
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; }
+			set { m_LocalRotation = Quaternion.Normalized(value); }
 		}
 
 		public Vector3 localScale
@@ -52,7 +53,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-			set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+			set { m_LocalRotation = Quaternion.Normalized((object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value); }
 		}
 
 		public Vector3 eulerAngles
@@ -203,8 +204,21 @@ namespace UnityEngine
 			return false;
 		}
 
+		// The host's rule for a child the scene lacks (null: none).
+		public static Func<Transform, string, Transform> MissingChild;
+
 		// A child by name or "a/b" path, active or not.
 		public Transform Find(string name)
+		{
+			Transform found = FindPath(name);
+			if ((object)found == null && MissingChild != null)
+			{
+				found = MissingChild(this, name);
+			}
+			return found;
+		}
+
+		internal Transform FindPath(string name)
 		{
 			Transform t = this;
 			string[] parts = name.Split('/');

@@ -1,0 +1,150 @@
+/*
+ * The levels the game loads, built as their scenes would hold the scripts: the first level (the
+ * preloader with the data loader and the world loader, kept across levels), the "loading" level,
+ * and the world levels (the managers, the player, the camera and the UI root with every page, popup
+ * and HUD as a child named as the code opens it). No world content is placed. Objects are made in
+ * the order their Awake reads each other; SceneRules fills the rest.
+ */
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Levels
+{
+	public const string First = "Preloader";
+
+	// the pages, popups and HUDs under UIRoot: the name the code opens, and its script
+	static readonly string[,] screens =
+	{
+		{ "StartPage", "UIStartPage" }, { "WorldHUD", "UIWorldHUD" }, { "IngamePage", "UIIngamePage" },
+		{ "WorldMapPage", "UIWorldMapPage" }, { "SecretCodesMenu", "UISecretCodesMenu" }, { "FishingHUD", "UIFishingHUD" },
+		{ "BowHUD", "UIBowHUD" }, { "MagicChestHUD", "UIMagicChestHUD" }, { "ArtifactChestHUD", "UIArtifactChestHUD" },
+		{ "FinalRewardWebPage", "UIFinalRewardWeb" },
+		{ "AchievementsMenu", "UIAchievementsMenu" }, { "BuyWorldPopup", "UIBuyWorldPopup" }, { "CloudPopup", "UICloudPopup" },
+		{ "Collect_TutorialWebPopup", "UICollectTutorialWeb" }, { "Combat_TutorialWebPopup", "UICombatTutorialWebPopup" },
+		{ "Movement_TutorialWebPopup", "UIMovementTutorialWeb" }, { "ConfirmPopup", "UIConfirmPopup" },
+		{ "ConfirmQuitWebPopup", "UIConfirmQuitWebPopup" }, { "CongratulationsPopup", "UICongratulationsPopup" },
+		{ "EquipmentPopup", "UIEquipmentPopup" }, { "FeedbackPopup", "UIFeedbackPopup" }, { "FightBoostPopup", "UIFightBoostPopup" },
+		{ "HelpWebPopup", "UIHelpWebPopup" }, { "InAppFeedbackPopup", "UIInAppFeedbackPopup" }, { "LevelUpPopup", "UILevelUpPopup" },
+		{ "NewEquipmentPopup", "UIEquipmentNotificationPopup" }, { "NoticePopup", "UINoticePopup" }, { "OptionsPopup", "UIOptionsPopup" },
+		{ "PausePopup", "UIPausePopup" }, { "PausePopupAndroid", "UIPausePopup" }, { "QuestMenu", "UIQuestMenu" },
+		{ "RewardPage", "UIRewardPage" }, { "SaveMePopup", "UISaveMePopup" }, { "StorePopup", "UIStorePopup" },
+		{ "WarningPopup", "UIWarningPopup" }, { "VideoRewardMenu", "UIVideoRewardMenu" }, { "AnotherVideoMenu", "UIAnotherVideoPopup" }
+	};
+
+	// the popups UIRoot opens with their open and close animation
+	static readonly string[] animated =
+	{
+		"AchievementsMenu", "Collect_TutorialWebPopup", "Combat_TutorialWebPopup", "ConfirmPopup", "CongratulationsPopup",
+		"EquipmentPopup", "FeedbackPopup", "LevelUpPopup", "Movement_TutorialWebPopup", "NewEquipmentPopup", "NoticePopup",
+		"QuestMenu", "RewardPage"
+	};
+
+	public static string DataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+
+	public static void Register()
+	{
+		SceneRules.Install();
+		EngineLoop.RegisterLevel(First, BuildPreloader);
+		EngineLoop.RegisterLevel("loading", BuildLoading);
+		foreach (string world in new string[] { "Nanook_WEB", "Nanook", "Sepron", "Epos" })
+		{
+			EngineLoop.RegisterLevel(world, BuildWorld);
+		}
+	}
+
+	static TextAsset Data(string file)
+	{
+		string path = Path.Combine(DataFolder, file);
+		return new TextAsset(File.Exists(path) ? File.ReadAllText(path) : "");
+	}
+
+	static void BuildPreloader()
+	{
+		// the data loader keeps itself across levels; the world loader rides along with it
+		GameObject data = new GameObject("DataLoader");
+		BeastQuestDataLoader loader = data.AddComponent<BeastQuestDataLoader>();
+		loader.configuration = Data("config.xml");
+		loader.configurationWeb = loader.configuration;
+		loader.localizationsGeneric = Data("translations.xml");
+		loader.localizationsNanook = Data("translations_nanook.xml");
+		loader.localizationsSepron = Data("translations_sepron.xml");
+		loader.localizationsEpos = Data("translations_epos.xml");
+		data.AddComponent<WorldLoader>();
+		SceneRules.Fill(data);
+		SceneRules.Fill(Scripted("Preloader", "UIPreloader"));
+	}
+
+	static void BuildLoading()
+	{
+		SceneRules.Fill(Scripted("LoadingScreen", "LoadingScreen"));
+	}
+
+	static void BuildWorld()
+	{
+		GameObject managers = Scripted("GameManagers", "GameManager", "GameplaysManager", "CutscenesManager", "CheatsManager");
+		managers.tag = "GameManagers";
+		GameObject globals = Scripted("Managers", "TimeManager", "AchievementsManager", "EffectsManager",
+			"DialogsManager", "TutorialsManager", "GameAudioManager");
+		// the quests and the daily quests are children beside the quest manager
+		GameObject quests = new GameObject("Quests");
+		Scripted("QuestManager", "QuestManager").transform.parent = quests.transform;
+		GameObject habitats = Scripted("Habitats", "HabitatsManager");
+		habitats.tag = "Habitats";
+		GameObject lights = Scripted("LightsManager", "LightsManager");
+		lights.tag = "LightsManager";
+		GameObject title = Scripted("TitleCutscene", "Animation", "TitleCutscene");
+		title.tag = "TitleCutscene";
+		Scripted("TitleCamera", "Camera").transform.parent = title.transform;
+		new GameObject("NPCs");
+
+		GameObject player = Scripted("Player", "CharacterController", "Character", "WorldPlayer", "PlayerFightLogic", "LogicsManager",
+			"ArtifactsGfxManager", "PlayerSounds", "SwordChargeFX");
+		player.tag = "Player";
+		player.layer = LayerMask.NameToLayer("PLAYER");
+		Scripted("tom", "Animator").transform.parent = player.transform;
+
+		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");
+		cam.tag = "MainCamera";
+
+		GameObject ui = Scripted("UIManager", "UIManager");
+		Scripted("UICamera", "Camera").transform.parent = ui.transform;
+		GameObject root = Scripted("UIRoot", "TimeSource", "UIRoot");
+		root.tag = "UI";
+		Scripted("GenericHUD", "UIGenericHUD").transform.parent = root.transform;
+		for (int i = 0; i < screens.GetLength(0); i++)
+		{
+			string name = screens[i, 0];
+			bool page = name.EndsWith("Page") || name.EndsWith("HUD") || name == "SecretCodesMenu";
+			GameObject screen = Scripted(name, "Animation", screens[i, 1], page ? "UIPage" : "UIPopup");
+			if (Array.IndexOf(animated, name) >= 0)
+			{
+				screen.AddComponent<UIAnimatedPopup>();
+			}
+			if (name.StartsWith("PausePopup"))
+			{
+				screen.GetComponent<UIPopup>().pausesGame = true;
+			}
+			screen.transform.parent = root.transform;
+		}
+		Scripted("Minimap", "KGFMapSystem").transform.parent = root.transform.Find("WorldHUD");
+
+		GameObject world = Scripted("WorldGame", "WorldGame");
+		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, player, cam, ui, root, world })
+		{
+			SceneRules.Fill(go);
+		}
+	}
+
+	// A root object holding the named components (engine or game scripts).
+	static GameObject Scripted(string name, params string[] components)
+	{
+		GameObject go = new GameObject(name);
+		foreach (string component in components)
+		{
+			Type type = typeof(GameObject).Assembly.GetType("UnityEngine." + component) ?? typeof(GameObject).Assembly.GetType(component) ?? typeof(WorldGame).Assembly.GetType(component);
+			SceneRules.Add(go, type);
+		}
+		return go;
+	}
+}
