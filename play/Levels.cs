@@ -98,14 +98,8 @@ public static class Levels
 		Scripted("TitleCamera", "Camera").transform.parent = title.transform;
 		new GameObject("NPCs");
 
-		GameObject player = Scripted("Player", "CharacterController", "Character", "WorldPlayer", "PlayerFightLogic", "LogicsManager",
-			"ArtifactsGfxManager", "PlayerSounds", "SwordChargeFX");
-		player.tag = "Player";
-		player.layer = LayerMask.NameToLayer("PLAYER");
-		Scripted("tom", "Animator").transform.parent = player.transform;
-
-		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");
-		cam.tag = "MainCamera";
+		// the world wakes before the screens, so that the saved progress is loaded when they show
+		GameObject world = Scripted("WorldGame", "WorldGame");
 
 		GameObject ui = Scripted("UIManager", "UIManager");
 		Scripted("UICamera", "Camera").transform.parent = ui.transform;
@@ -129,8 +123,17 @@ public static class Levels
 		}
 		Scripted("Minimap", "KGFMapSystem").transform.parent = root.transform.Find("WorldHUD");
 
-		GameObject world = Scripted("WorldGame", "WorldGame");
-		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, player, cam, ui, root, world })
+		// the player and the camera wake once the screens they open are awake
+		GameObject player = Scripted("Player", "CharacterController", "Character", "WorldPlayer", "PlayerFightLogic", "LogicsManager",
+			"ArtifactsGfxManager", "PlayerSounds", "SwordChargeFX");
+		player.tag = "Player";
+		player.layer = LayerMask.NameToLayer("PLAYER");
+		Scripted("tom", "Animator").transform.parent = player.transform;
+
+		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");
+		cam.tag = "MainCamera";
+
+		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, ui, root, player, cam })
 		{
 			SceneRules.Fill(go);
 		}

@@ -1,12 +1,13 @@
 /*
  * The scene rule of the start. The engine's scenes are not in the repo, so what a scene would hold
  * in the serialized fields the scripts read is made here by one generic rule: a reference field
- * shown in the inspector that the scripts never set themselves gets a child object named after the
- * field, holding a component of the field's type (a blank object for a GameObject field, a blank
+ * shown in the inspector gets a child object named after the field (unless the scripts both set it
+ * and test it for null: state of their own), holding a component of the field's type (a blank object for a GameObject field, a blank
  * prefab for a field named as one, a blank asset for a clip, material or text). A child the scripts
  * look up by name, and a component they ask of an object made by this rule, are made the same way
- * when first asked for. World content (quests, dialogs, cutscenes, battles, chests, music
- * sequences) is not made: a field of such a type stays empty.
+ * when first asked for, and so is a clip the scripts ask of an animation (a blank one, over at
+ * once). World content (quests, dialogs, cutscenes, battles, NPCs, chests,
+ * music sequences) is not made: a field of such a type stays empty.
  */
 using System;
 using System.Collections.Generic;
@@ -18,11 +19,12 @@ using UnityEngine;
 public static class SceneRules
 {
 	static readonly HashSet<GameObject> made = new HashSet<GameObject>();
+	static readonly HashSet<string> prefabs = new HashSet<string>();
 	static readonly Dictionary<string, string> sources = new Dictionary<string, string>();
 	static readonly Type[] worldContent =
 	{
 		typeof(Quest), typeof(QuestStep), typeof(Dialog), typeof(Cutscene), typeof(TitleCutscene), typeof(BattleTrigger),
-		typeof(MonsterSpawner), typeof(ArtifactsChest), typeof(AduroMagicChest), typeof(AudioSequence)
+		typeof(MonsterSpawner), typeof(Elenna), typeof(ArtifactsChest), typeof(AduroMagicChest), typeof(AudioSequence)
 	};
 	static readonly MethodInfo addComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
 
@@ -42,6 +44,14 @@ public static class SceneRules
 		}
 		Transform.MissingChild = MakeChild;
 		GameObject.MissingComponent = MakeComponent;
+		Animation.MissingClip = MakeClip;
+	}
+
+	static AnimationClip MakeClip(Animation animation, string name)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		return clip;
 	}
 
 	// Fills the fields of every script under root, as its scene would have.
@@ -79,10 +89,15 @@ public static class SceneRules
 
 	static bool SetByScript(Type declaring, Type actual, string field)
 	{
-		string pattern = @"(?m)(^\s*|[;{}(.]\s*)" + field + @"\s*=(?!=)";
+		string set = @"(?m)(^\s*|[;{}(.]\s*)" + field + @"\s*=(?!=)";
+		string tested = @"\b" + field + @"\s*[!=]=\s*null|null\s*[!=]=\s*" + field + @"\b";
+		return Matches(declaring, set) && Matches(declaring, tested) || Matches(actual, set) && Matches(actual, tested);
+	}
+
+	static bool Matches(Type type, string pattern)
+	{
 		string text;
-		return (sources.TryGetValue(declaring.Name, out text) && Regex.IsMatch(text, pattern))
-			|| (sources.TryGetValue(actual.Name, out text) && Regex.IsMatch(text, pattern));
+		return sources.TryGetValue(type.Name, out text) && Regex.IsMatch(text, pattern);
 	}
 
 	static UnityEngine.Object Make(Transform parent, string name, Type type, int depth)
@@ -93,6 +108,7 @@ public static class SceneRules
 			{
 				GameObject prefab = new GameObject(name);
 				EngineLoop.MarkAsPrefab(prefab);
+				prefabs.Add(name + "(Clone)");
 				return prefab;
 			}
 			return NewChild(parent, name);
@@ -141,6 +157,9 @@ public static class SceneRules
 
 	public static Component Add(GameObject go, Type type, int depth = 99)
 	{
+		// held inactive while it is filled, so that it wakes with its fields set
+		bool active = go.activeSelf;
+		go.SetActive(false);
 		Component c = (Component)addComponent.MakeGenericMethod(type).Invoke(go, null);
 		Animation anim = c as Animation;
 		if (anim != null)
@@ -152,6 +171,7 @@ public static class SceneRules
 			anim.clip = clip;
 		}
 		Fill(c, depth + 1);
+		go.SetActive(active);
 		return c;
 	}
 
@@ -184,7 +204,8 @@ public static class SceneRules
 
 	static Component MakeComponent(GameObject go, Type type)
 	{
-		Type concrete = made.Contains(go) ? Concrete(type) : null;
+		// a copy of a made prefab is made too
+		Type concrete = made.Contains(go) || prefabs.Contains(go.name) ? Concrete(type) : null;
 		return concrete == null ? null : Add(go, concrete, 1);
 	}
 }

@@ -14,20 +14,8 @@ public class GameUtils
 {
 	public static T FindComponentInChildren<T>(GameObject kObject) where T : Component
 	{
-		T kFound = kObject.GetComponent<T>();
-		if (kFound != null)
-		{
-			return kFound;
-		}
-		foreach (Transform kChild in kObject.transform)
-		{
-			kFound = FindComponentInChildren<T>(kChild.gameObject);
-			if (kFound != null)
-			{
-				return kFound;
-			}
-		}
-		return null;
+		T[] kFound = kObject.GetComponentsInChildren<T>(true);
+		return kFound.Length > 0 ? kFound[0] : null;
 	}
 
 	public static void GetAllComponents<T>(Transform kRoot, ref List<T> kList) where T : Component

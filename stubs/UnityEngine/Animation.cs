@@ -100,6 +100,9 @@ namespace UnityEngine
 			}
 		}
 
+		// The host's rule for a clip the scene's animation lacks (null: none).
+		public static Func<Animation, string, AnimationClip> MissingClip;
+
 		// The state of a clip by name; the default clip gets one when first asked for.
 		AnimationState State(string name)
 		{
@@ -113,6 +116,12 @@ namespace UnityEngine
 			if (clip != null && clip.name == name)
 			{
 				AddClip(clip, name);
+				return m_States[m_States.Count - 1];
+			}
+			AnimationClip made = MissingClip != null ? MissingClip(this, name) : null;
+			if (made != null)
+			{
+				AddClip(made, name);
 				return m_States[m_States.Count - 1];
 			}
 			return null;

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	static string Boot()
+	{
+		Scene.Reset();
+		string data = Application.persistentDataPath;
+		Program.Boot(data);
+		return data;
+	}
+
+	[Fact]
+	public void BootShowsTheStartPageWithItsButtons()
+	{
+		Boot();
+		string screen = Device.Look();
+		Assert.StartsWith("page: StartPage", screen);
+		Assert.Contains("btPlay", screen);
+		Assert.Contains("\"Play\"", screen);
+		Assert.True(BeastQuestDataLoader.DataLoaded);
+	}
+
+	[Fact]
+	public void PlayButtonReachesTheWorldHud()
+	{
+		Boot();
+		Device.Run("tap StartPage btPlay");
+		Assert.Equal("WorldHUD", Device.ActivePageName());
+	}
+
+	[Fact]
+	public void UnknownPageOrButtonIsAnsweredAndTheGameGoesOn()
+	{
+		Boot();
+		Assert.Equal("no page or popup named Nowhere", Device.Run("tap Nowhere btPlay"));
+		Assert.Equal("no button Nothing on StartPage", Device.Run("tap StartPage Nothing"));
+		Assert.Equal("StartPage", Device.ActivePageName());
+	}
+
+	[Fact]
+	public void QuittingSavesTheProgress()
+	{
+		string data = Boot();
+		Device.Run("tap StartPage btPlay");
+		Device.Run("quit");
+		Assert.True(EngineLoop.QuitRequested);
+		Assert.True(File.Exists(Path.Combine(data, "PlayerPrefs.dat")));
+		Assert.Equal("Nanook", PlayerPrefs.GetString("LastStagePlayed", ""));
+	}
+}
