@@ -72,10 +72,17 @@ public static class Device
 		{
 			return "no page or popup named " + screenName;
 		}
+		// a button is named alone, or by the end of its path ("SectionButton2/btBuy") where names repeat;
+		// a shown one is taken before a hidden one
 		UIButton button = null;
 		foreach (UIButton b in screen.GetComponentsInChildren<UIButton>(true))
 		{
-			if (b.name == buttonName)
+			string path = b.name;
+			for (Transform t = b.transform.parent; t != null && t != screen.transform; t = t.parent)
+			{
+				path = t.name + "/" + path;
+			}
+			if (("/" + path).EndsWith("/" + buttonName) && (button == null || !button.gameObject.activeInHierarchy))
 			{
 				button = b;
 			}

@@ -85,7 +85,7 @@ public static class Levels
 		GameObject managers = Scripted("GameManagers", "GameManager", "GameplaysManager", "CutscenesManager", "CheatsManager");
 		managers.tag = "GameManagers";
 		GameObject globals = Scripted("Managers", "TimeManager", "AchievementsManager", "EffectsManager",
-			"DialogsManager", "TutorialsManager", "GameAudioManager");
+			"DialogsManager", "TutorialsManager", "GameAudioManager", "DelayedCallsManager");
 		// the quests and the daily quests are children beside the quest manager
 		GameObject quests = new GameObject("Quests");
 		Scripted("QuestManager", "QuestManager").transform.parent = quests.transform;
@@ -100,6 +100,8 @@ public static class Levels
 
 		// the world wakes before the screens, so that the saved progress is loaded when they show
 		GameObject world = Scripted("WorldGame", "WorldGame");
+		// the prologue quest the play button looks up (its steps are world content, not placed)
+		Scripted("00_FollowNanookFootprints", "Quest").transform.parent = quests.transform;
 
 		GameObject ui = Scripted("UIManager", "UIManager");
 		Scripted("UICamera", "Camera").transform.parent = ui.transform;
@@ -137,6 +139,7 @@ public static class Levels
 		{
 			SceneRules.Fill(go);
 		}
+		Prefabs.Build(root.transform);
 	}
 
 	// A root object holding the named components (engine or game scripts).

@@ -1,0 +1,85 @@
+/*
+ * What the prefabs of the economy screens held that the scene rule cannot make: the buttons a
+ * screen lists in an array or finds under a name of its own, wired as the prefab wired them (the
+ * store's tabs and sections, the world map's doors, the secret code keys) and the achievements'
+ * scrolling list. Everything else under them is made by the scene rule when first asked for.
+ */
+using System;
+using UnityEngine;
+
+public static class Prefabs
+{
+	public static void Build(Transform root)
+	{
+		Store(root.Find("StorePopup").GetComponent<UIStorePopup>());
+		WorldMap(root.Find("WorldMapPage").GetComponent<UIWorldMapPage>());
+		SecretCodes(root.Find("SecretCodesMenu"));
+		root.Find("AchievementsMenu/Scroller").GetComponent<UIScroller>();
+	}
+
+	static UIButton Button(Transform parent, string path, GameObject target, string handler)
+	{
+		UIButton button = parent.Find(path).GetComponent<UIButton>();
+		if (target != null)
+		{
+			button.onReleaseEvent.AddTarget(target, handler);
+		}
+		return button;
+	}
+
+	// tabs Tab1-4 (gems, coins, helpers, packs), and the sections with their buy buttons
+	static void Store(UIStorePopup store)
+	{
+		store.ToggleButtons = new UIButton[4];
+		for (int i = 0; i < 4; i++)
+		{
+			store.ToggleButtons[i] = Button(store.SectionsToggle.transform, "Tab" + (i + 1), store.gameObject, "Signal_ChangeSection");
+		}
+		Section(store, store.GemsSection, UIStorePopup.StoreTypes.Gems, 5);
+		Section(store, store.CoinsSection, UIStorePopup.StoreTypes.Coins, 4);
+		Section(store, store.BoostsSection, UIStorePopup.StoreTypes.Helper, 4);
+		Section(store, store.PacksSection, UIStorePopup.StoreTypes.Packs, 2);
+	}
+
+	static void Section(UIStorePopup store, GameObject go, UIStorePopup.StoreTypes type, int buttons)
+	{
+		UIStoreSection section = go.AddComponent<UIStoreSection>();
+		section.storePopup = store;
+		section.currentSectionType = type;
+		section.SectionButtons = new UIStoreButton[buttons];
+		for (int i = 0; i < buttons; i++)
+		{
+			section.SectionButtons[i] = go.transform.Find("SectionButton" + (i + 1)).GetComponent<UIStoreButton>();
+		}
+	}
+
+	// the doors: Nanook opens on the first visit, Sepron is bought
+	static void WorldMap(UIWorldMapPage map)
+	{
+		string[] names = { "Nanook", "Sepron" };
+		WorldGame.WorldType[] worlds = { WorldGame.WorldType.NANOOK, WorldGame.WorldType.SEPRON };
+		for (int i = 0; i < names.Length; i++)
+		{
+			Transform t = map.transform.Find("CenterAnchor/Doors/" + names[i]);
+			UIBeastDoor door = t.gameObject.AddComponent<UIBeastDoor>();
+			door.worldType = worlds[i];
+			door.doorState = UIBeastDoor.DoorStates.Available;
+			door.map = map;
+			door.doorButton = Button(t, "DoorButton", null, null);
+			door.unlockButton = Button(t, "UnlockButton", null, null);
+			t.Find("ComingSoon/tfComingSoon").GetComponent<UITextField>();
+			t.Find("UnlockButton/tfLabel").GetComponent<UITextField>();
+		}
+	}
+
+	// keys 0-9 and del (the key is the name before '_'), clear and confirm
+	static void SecretCodes(Transform menu)
+	{
+		for (int i = 0; i <= 10; i++)
+		{
+			Button(menu, "Menu/Keys/" + (i < 10 ? i.ToString() : "del") + "_key", menu.gameObject, "OnNumberButtonClick");
+		}
+		Button(menu, "Menu/ClearButton", menu.gameObject, "OnClearClick");
+		Button(menu, "Menu/ConfirmButton", menu.gameObject, "OnConfirmClick");
+	}
+}
