@@ -103,7 +103,7 @@ public class BeastQuestDBManager : DBManager
     {
         artifactData.ArtifactLevel = PlayerPrefs.GetInt(artifactData.ArtifactID + "_ArtifactLevel", 0);
         artifactData.ArtifactExp = PlayerPrefs.GetInt(artifactData.ArtifactID + "_ArtifactExp", 0);
-        artifactData.ArtifactExpNext = PlayerPrefs.GetInt(artifactData.ArtifactID + "_ArtifactExpNext", 0);
+        artifactData.ArtifactExpNext = PlayerPrefs.GetInt(artifactData.ArtifactID + "_ArtifactExpNext", artifactData.ArtifactExpNext);
         artifactData.ArtifactTotalExp = PlayerPrefs.GetInt(artifactData.ArtifactID + "_ArtifactTotalExp", 0);
         artifactData.ArtifactWasEnabled = PlayerPrefs.GetInt(artifactData.ArtifactID + "_ArtifactWasEnabled", 0) == 1;
         artifactData.ArtifactWasRevealed = PlayerPrefs.GetInt(artifactData.ArtifactID + "_ArtifactWasRevealed", 0) == 1;

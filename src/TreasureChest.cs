@@ -304,8 +304,8 @@ public class TreasureChest : MonoBehaviour
 					StartCoroutine(Open());
 					
 					AchievementsManager.Instance.AddStep("FindTreasures", 1);
-					int foundChests = int.Parse(DataManager.GetGenericData(Application.loadedLevelName + "TreasuresCollected", 0));
-					DataManager.SetGenericData(Application.loadedLevelName + "TreasuresCollected", ++foundChests);
+					int foundChests = int.Parse(DataManager.GetGenericData(Application.loadedLevelName.Split('_')[0] + "TreasuresCollected", 0));
+					DataManager.SetGenericData(Application.loadedLevelName.Split('_')[0] + "TreasuresCollected", ++foundChests);
 				}
 			}
 		}
