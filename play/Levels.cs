@@ -101,7 +101,7 @@ public static class Levels
 		// the world wakes before the screens, so that the saved progress is loaded when they show
 		GameObject world = Scripted("WorldGame", "WorldGame");
 		// the prologue quest the play button looks up (its steps are world content, not placed)
-		Scripted("00_FollowNanookFootprints", "Quest").transform.parent = quests.transform;
+		GameObject prologue = Scripted("00_FollowNanookFootprints", "Quest");
 
 		GameObject ui = Scripted("UIManager", "UIManager");
 		Scripted("UICamera", "Camera").transform.parent = ui.transform;
@@ -138,7 +138,7 @@ public static class Levels
 		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");
 		cam.tag = "MainCamera";
 
-		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, ui, root, player, cam })
+		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, prologue, ui, root, player, cam })
 		{
 			SceneRules.Fill(go);
 		}
