@@ -2,7 +2,7 @@
  * What the prefabs of the economy screens held that the scene rule cannot make: the buttons a
  * screen lists in an array or finds under a name of its own, wired as the prefab wired them (the
  * store's tabs and sections, the world map's doors, the secret code keys) and the achievements'
- * scrolling list. Everything else under them is made by the scene rule when first asked for.
+ * scrolling list and rows. Everything else under them is made by the scene rule when first asked for.
  */
 using System;
 using UnityEngine;
@@ -14,7 +14,22 @@ public static class Prefabs
 		Store(root.Find("StorePopup").GetComponent<UIStorePopup>());
 		WorldMap(root.Find("WorldMapPage").GetComponent<UIWorldMapPage>());
 		SecretCodes(root.Find("SecretCodesMenu"));
-		root.Find("AchievementsMenu/Scroller").GetComponent<UIScroller>();
+		Achievements(root.Find("AchievementsMenu").GetComponent<UIAchievementsMenu>());
+	}
+
+	// the scrolling list, and in a row the collect button whose amount text has a shadow text
+	static void Achievements(UIAchievementsMenu menu)
+	{
+		menu.transform.Find("Scroller").GetComponent<UIScroller>();
+		Transform collect = new GameObject("CollectButton").transform;
+		collect.parent = menu.UIAchiItemPrefab.transform;
+		collect.gameObject.AddComponent<UIButton>();
+		Transform amount = new GameObject("tfAmount").transform;
+		amount.parent = collect;
+		amount.gameObject.AddComponent<UITextField>();
+		Transform shadow = new GameObject("tfShadow").transform;
+		shadow.parent = amount;
+		shadow.gameObject.AddComponent<UITextField>();
 	}
 
 	static UIButton Button(Transform parent, string path, GameObject target, string handler)
