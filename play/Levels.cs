@@ -130,7 +130,9 @@ public static class Levels
 			"ArtifactsGfxManager", "PlayerSounds", "SwordChargeFX");
 		player.tag = "Player";
 		player.layer = LayerMask.NameToLayer("PLAYER");
-		// the player's logics wait, off, until a gameplay turns one on (the start page is in none)
+		// the player's logics wait, off, for the gameplay each serves (the start page is in none)
+		player.GetComponent<WorldPlayer>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
+		player.GetComponent<PlayerFightLogic>().gameplayType = GameplaysManager.GameplayTypes.Fight;
 		player.GetComponent<WorldPlayer>().enabled = false;
 		player.GetComponent<PlayerFightLogic>().enabled = false;
 		Scripted("tom", "Animator").transform.parent = player.transform;

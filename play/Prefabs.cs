@@ -1,7 +1,8 @@
 /*
  * What the prefabs of the economy screens held that the scene rule cannot make: the buttons a
  * screen lists in an array or finds under a name of its own, wired as the prefab wired them (the
- * store's tabs and sections, the world map's doors, the secret code keys) and the achievements'
+ * store's tabs and sections, the world map's doors, the secret code keys, the artifact rows' and
+ * the artifact upgrade menu's buttons) and the achievements'
  * scrolling list and rows. Everything else under them is made by the scene rule when first asked for.
  */
 using System;
@@ -15,6 +16,27 @@ public static class Prefabs
 		WorldMap(root.Find("WorldMapPage").GetComponent<UIWorldMapPage>());
 		SecretCodes(root.Find("SecretCodesMenu"));
 		Achievements(root.Find("AchievementsMenu").GetComponent<UIAchievementsMenu>());
+		Equipment(root.Find("EquipmentPopup").GetComponent<UIEquipmentPopup>());
+	}
+
+	// a button of a prefab row, wired to the row's own script
+	static void RowButton(GameObject prefab, string path, string handler)
+	{
+		prefab.transform.Find(path).gameObject.AddComponent<UIButton>().onReleaseEvent.AddTarget(prefab, handler);
+	}
+
+	// an artifact row's reveal, reveal with a code, upgrade (+) and equip buttons; the upgrade menu's
+	static void Equipment(UIEquipmentPopup popup)
+	{
+		RowButton(popup.ArtifactItemPrefab, "HiddenStuff/RevealButton", "OnRevealClick");
+		RowButton(popup.ArtifactItemPrefab, "HiddenStuff/RevealButtonWithCode", "OnRevealWithCodeClick");
+		RowButton(popup.ArtifactItemPrefab, "ShowStuff/Plus", "OnPlusClick");
+		RowButton(popup.ArtifactItemPrefab, "ShowStuff/EquipCheckbox/Active", "OnUnequipClick");
+		RowButton(popup.ArtifactItemPrefab, "ShowStuff/EquipCheckbox/NotActive", "OnEquipClick");
+		UIArtifactUpgradeMenu upgrade = popup.ArtifactUpgradeMenu.GetComponent<UIArtifactUpgradeMenu>();
+		Button(upgrade.transform, "BuyButton", upgrade.gameObject, "OnBuyClick");
+		Button(upgrade.transform, "CancelButton", upgrade.gameObject, "OnCancelClick");
+		upgrade.gameObject.SetActive(false);
 	}
 
 	// the scrolling list, and in a row the collect button whose amount text has a shadow text
