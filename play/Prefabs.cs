@@ -1,8 +1,8 @@
 /*
  * What the prefabs of the economy screens held that the scene rule cannot make: the buttons a
  * screen lists in an array or finds under a name of its own, wired as the prefab wired them (the
- * store's tabs and sections, the world map's doors, the secret code keys, the artifact rows' and
- * the artifact upgrade menu's buttons) and the achievements'
+ * store's tabs and sections, the world map's doors, the secret code keys, the artifact rows', the
+ * artifact upgrade menu's and the artifact collected menu's buttons) and the achievements'
  * scrolling list and rows. Everything else under them is made by the scene rule when first asked for.
  */
 using System;
@@ -17,6 +17,16 @@ public static class Prefabs
 		SecretCodes(root.Find("SecretCodesMenu"));
 		Achievements(root.Find("AchievementsMenu").GetComponent<UIAchievementsMenu>());
 		Equipment(root.Find("EquipmentPopup").GetComponent<UIEquipmentPopup>());
+		ArtifactCollected(root.Find("GenericHUD").GetComponent<UIGenericHUD>().UIArtifactCollectedMenuPrefab);
+	}
+
+	// the artifact collected menu, with its continue button
+	static void ArtifactCollected(GameObject prefab)
+	{
+		UIArtifactCollectedMenu menu = prefab.AddComponent<UIArtifactCollectedMenu>();
+		RowButton(prefab, "ContinueButton", "OnContinueClick");
+		menu.ContinueButton = prefab.transform.Find("ContinueButton").GetComponent<UIButton>();
+		SceneRules.Fill(prefab);
 	}
 
 	// a button of a prefab row, wired to the row's own script

@@ -90,6 +90,22 @@ public class EconomyTests
 		Assert.Equal(100, GameData.Gold);
 	}
 
+	// a piece found in the world (as a gold bag hands it over) shows the collected menu until Continue
+	[Fact]
+	public void ArtifactCollectedMenuShowsTheFoundPiece()
+	{
+		Enter(0, 0);
+		WorldGame.Instance.GenericHUD.CollectedArtifact(Artifact.ArtifactTypes.RuneOfIce);
+		Device.Run("wait 1");
+		UIArtifactCollectedMenu menu = Object.FindObjectOfType<UIArtifactCollectedMenu>();
+		Assert.Equal(1, ArtifactsManager.Instance.GetArtifact(Artifact.ArtifactTypes.RuneOfIce).Data.ArtifactExp);
+		Assert.Equal("1/4", menu.ArtifactLevelText.text);
+		menu.ContinueButton.Press();
+		menu.ContinueButton.Release();
+		Device.Run("wait 1");
+		Assert.Null(Object.FindObjectOfType<UIArtifactCollectedMenu>());
+	}
+
 	[Theory]
 	[InlineData("4444", 1, "EquipmentPopup")]
 	[InlineData("1111", 0, "NoticePopup")]
