@@ -40,6 +40,9 @@ public static class Levels
 		"QuestMenu", "RewardPage"
 	};
 
+	// places the world content (quests, NPCs, triggers...) a scene would hold; unset, none is placed
+	public static Action PlaceContent;
+
 	public static string DataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
 
 	public static void Register()
@@ -86,9 +89,6 @@ public static class Levels
 		managers.tag = "GameManagers";
 		GameObject globals = Scripted("Managers", "TimeManager", "AchievementsManager", "EffectsManager",
 			"DialogsManager", "TutorialsManager", "GameAudioManager");
-		// the quests and the daily quests are children beside the quest manager
-		GameObject quests = new GameObject("Quests");
-		Scripted("QuestManager", "QuestManager").transform.parent = quests.transform;
 		GameObject habitats = Scripted("Habitats", "HabitatsManager");
 		habitats.tag = "Habitats";
 		GameObject lights = Scripted("LightsManager", "LightsManager");
@@ -100,6 +100,9 @@ public static class Levels
 
 		// the world wakes before the screens, so that the saved progress is loaded when they show
 		GameObject world = Scripted("WorldGame", "WorldGame");
+		// the quests (and the daily quests beside the quest manager) read the world's database as they wake
+		GameObject quests = new GameObject("Quests");
+		Scripted("QuestManager", "QuestManager").transform.parent = quests.transform;
 
 		GameObject ui = Scripted("UIManager", "UIManager");
 		Scripted("UICamera", "Camera").transform.parent = ui.transform;
@@ -132,10 +135,17 @@ public static class Levels
 
 		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");
 		cam.tag = "MainCamera";
+		// the open world's player logic and camera take over when the gameplay turns to OpenWorld
+		player.GetComponent<WorldPlayer>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
+		cam.GetComponent<WorldCamera>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
 
 		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, ui, root, player, cam })
 		{
 			SceneRules.Fill(go);
+		}
+		if (PlaceContent != null)
+		{
+			PlaceContent();
 		}
 	}
 
