@@ -112,7 +112,8 @@ public static class Levels
 		for (int i = 0; i < screens.GetLength(0); i++)
 		{
 			string name = screens[i, 0];
-			bool page = name.EndsWith("Page") || name.EndsWith("HUD") || name == "SecretCodesMenu";
+			// the reward page is a popup, opened over the page it rewards
+			bool page = (name.EndsWith("Page") && name != "RewardPage") || name.EndsWith("HUD") || name == "SecretCodesMenu";
 			GameObject screen = Scripted(name, "Animation", screens[i, 1], page ? "UIPage" : "UIPopup");
 			if (Array.IndexOf(animated, name) >= 0)
 			{

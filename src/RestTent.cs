@@ -112,7 +112,7 @@ public class RestTent : MonoBehaviour
         if (!WorldGame.Instance.Cam.InputEnabled)
             return;
 
-        if (UIRoot.Instance.IsActive("PopupConfirm"))
+        if (UIRoot.Instance.IsActive("ConfirmPopup"))
             return;
 
         if (WorldGame.Instance.AchievementMenu.gameObject.activeSelf)
