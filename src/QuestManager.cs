@@ -68,6 +68,23 @@ public class QuestManager : MonoBehaviour
     QuestEntities  = FindObjectsOfType<WorldEntity>().ToDynList();
   }
 
+  // Once every normal quest is done the daily quests start, and their timer runs (nothing started them)
+  void Update()
+  {
+    if (DailyQuestsObject == null && NormalQuests.Count > 0 && HasCompletedAllNormalQuests())
+    {
+      InitializeDailyQuests();
+      if (ExistsAnyDailyQuest())
+      {
+        StartDailyQuests();
+      }
+    }
+    if (ExistsAnyDailyQuest())
+    {
+      UpdateDailyTimer();
+    }
+  }
+
   // Checks if the specified quest is the active one
   public bool IsActive(Quest pQuest)
   {
@@ -489,15 +506,16 @@ public class QuestManager : MonoBehaviour
       return;
     }
 
-    for (int k = 0; k < pSelectedQuest.Steps.Count; ++k)
-    {
-      QuestStep pStep = pSelectedQuest.Steps[k];
-      pStep.HasRewards = false;
-      pStep.Complete();
-    }
-
+    // the gems are checked before the steps are completed (the steps were completed first, free)
     if (GameData.Gems >= pSelectedQuest.SkipCost)
     {
+      for (int k = 0; k < pSelectedQuest.Steps.Count; ++k)
+      {
+        QuestStep pStep = pSelectedQuest.Steps[k];
+        pStep.HasRewards = false;
+        pStep.Complete();
+      }
+
       GameData.RemoveGems(pSelectedQuest.SkipCost, true);
       
       if (BeastQuest_OmniataManager.Instance != null)
@@ -697,7 +715,9 @@ public class QuestManager : MonoBehaviour
     m_kDailyQuestsPool_2.Clear();
     m_kDailyQuestsPool_3.Clear();
 
-    GameObject DailyQuestsGO = GameObject.Find("DailyQuests");
+    // Awake switched the daily quests off, so Find could not see them: they are woken here
+    GameObject DailyQuestsGO = transform.parent.FindChild("DailyQuests").gameObject;
+    DailyQuestsGO.SetActive(true);
 
     if (DailyQuestsGO == null)
     {

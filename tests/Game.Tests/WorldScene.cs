@@ -11,38 +11,58 @@ public static class WorldScene
 {
 	public static Quest Prologue;
 
+	static Action content;
+
 	public static void Start(Action place = null)
 	{
-		Levels.PlaceContent = delegate
-		{
-			Place("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f), false);
-			GameObject cam = GameObject.Find("Main Camera");
-			WorldCamera wc = cam.GetComponent<WorldCamera>();
-			wc.Distance = 6f;
-			wc.Height = 2f;
-			wc.Damping = 10f;
-			wc.MinY = -30f;
-			wc.MaxY = 60f;
-			wc.MinX = -10f;
-			wc.MaxX = 10f;
-			GameObject.Find("Player").transform.position = new Vector3(0f, 1f, 0f);
-			PlaceElenna();
-			// the prologue: a cutscene that unlocks the first quest, which only needs to be shown
-			Prologue = AddQuest("00_FollowNanookFootprints", QuestStep.StepType.FILLER);
-			Cutscene prologue = new GameObject("PrologueCutscene").AddComponent<Cutscene>();
-			prologue.duration = 0.5f;
-			prologue.nextGameplay = GameplaysManager.GameplayTypes.OpenWorld;
-			prologue.activateQuestAtEnd = Prologue;
-			UnityEngine.Object.FindObjectOfType<UIStartPage>().PrologueCutscene = prologue;
-			if (place != null)
-			{
-				place();
-			}
-		};
+		content = place;
 		Scene.Reset();
 		Console.SetOut(new System.IO.StreamWriter("/tmp/world-log.txt") { AutoFlush = true }); // DEBUG
+		Levels.PlaceContent = Content;
 		Program.Boot(Application.persistentDataPath);
 		Levels.PlaceContent = null;
+		Enter();
+	}
+
+	// Loads the world level again, as the game does after quitting to the start page, and enters it.
+	public static void Reload()
+	{
+		Levels.PlaceContent = Content;
+		Application.LoadLevel(Application.loadedLevelName);
+		Scene.Run(2f);
+		Levels.PlaceContent = null;
+		Enter();
+	}
+
+	static void Content()
+	{
+		Place("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f), false);
+		GameObject cam = GameObject.Find("Main Camera");
+		WorldCamera wc = cam.GetComponent<WorldCamera>();
+		wc.Distance = 6f;
+		wc.Height = 2f;
+		wc.Damping = 10f;
+		wc.MinY = -30f;
+		wc.MaxY = 60f;
+		wc.MinX = -10f;
+		wc.MaxX = 10f;
+		GameObject.Find("Player").transform.position = new Vector3(0f, 1f, 0f);
+		PlaceElenna();
+		// the prologue: a cutscene that unlocks the first quest, which only needs to be shown
+		Prologue = AddQuest("00_FollowNanookFootprints", QuestStep.StepType.FILLER);
+		Cutscene prologue = new GameObject("PrologueCutscene").AddComponent<Cutscene>();
+		prologue.duration = 0.5f;
+		prologue.nextGameplay = GameplaysManager.GameplayTypes.OpenWorld;
+		prologue.activateQuestAtEnd = Prologue;
+		UnityEngine.Object.FindObjectOfType<UIStartPage>().PrologueCutscene = prologue;
+		if (content != null)
+		{
+			content();
+		}
+	}
+
+	static void Enter()
+	{
 		Device.Run("tap StartPage btPlay");
 		// the quest menu opens with the first quests and the movement help 2 s in: the player closes them
 		Scene.Run(2.5f);

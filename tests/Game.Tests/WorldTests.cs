@@ -64,3 +64,144 @@ public class QuestTests
 		Assert.Equal(20, GameData.PlayerExp);
 	}
 }
+
+public class QuestStepTests
+{
+	[Theory]
+	[InlineData(QuestStep.StepType.DIALOGUE)]
+	[InlineData(QuestStep.StepType.INTERACT)]
+	[InlineData(QuestStep.StepType.COLLECT_ITEM)]
+	[InlineData(QuestStep.StepType.KILL)]
+	[InlineData(QuestStep.StepType.REACH)]
+	[InlineData(QuestStep.StepType.FISH)]
+	[InlineData(QuestStep.StepType.EXPLORE)]
+	[InlineData(QuestStep.StepType.GENERIC_TASK)]
+	[InlineData(QuestStep.StepType.WAIT_MSG_EVENT)]
+	public void EachStepCompletesOnTheMessageItWaitsFor(QuestStep.StepType type)
+	{
+		Quest quest = null;
+		GameObject thing = null;
+		WorldScene.Start(delegate
+		{
+			quest = WorldScene.AddQuest("01_Task", type);
+			QuestStep s = quest.Steps[0];
+			thing = new GameObject("Chest");
+			thing.AddComponent<ReachTrigger>();
+			s.QuestDialog = thing.AddComponent<Dialog>();
+			s.ObjectToInteract = "Chest";
+			s.InteractTimes = 1;
+			s.ItemToCollect = Item.ItemID.ArcticHerb;
+			s.ItemToCollectCount = 1;
+			s.CharID = Character.ID.Mosquito;
+			s.KillCount = 1;
+			s.ObjectToReach = thing;
+			s.FishTypeToCatch = FishData.FishTypes.AnyFish;
+			s.FishToCatchCount = 1;
+			s.ZonesToExplore.Add(thing);
+			s.GenericStepType = QuestStep.GenericTaskTypes.ScareRabbit;
+			s.WaitMsgEventString = "GateDown";
+		});
+		string[] message = { "CompleteDialog", "InteractWithObject", "CollectItem", "KilledEnemy", "Reach", "CatchFish", "Explore", "GenericTaskDone", "Filler", "QuestMsgEvent" };
+		object[] data = { thing.GetComponent<Dialog>(), "Chest", Item.ItemID.ArcticHerb, Character.ID.Mosquito, thing, FishData.FishTypes.RiverTuna, thing, QuestStep.GenericTaskTypes.ScareRabbit, null, "GateDown" };
+		int i = (int)type;
+		// a message of another kind first: the step stays open
+		int other = i == 0 ? 9 : i - 1;
+		QuestManager.Instance.Notify(message[other], data[other]);
+		Scene.Run(0.5f);
+		Assert.False(quest.IsCompleted);
+		QuestManager.Instance.Notify(message[i], data[i]);
+		Scene.Run(0.5f);
+		Assert.True(quest.IsCompleted);
+	}
+
+	[Fact]
+	public void AQuestStartsOnlyOnceTheQuestsItNeedsAreDone()
+	{
+		Quest first = null;
+		Quest second = null;
+		WorldScene.Start(delegate
+		{
+			first = WorldScene.AddQuest("01_First", QuestStep.StepType.WAIT_MSG_EVENT);
+			first.Steps[0].WaitMsgEventString = "Done";
+			second = WorldScene.AddQuest("02_Second", QuestStep.StepType.WAIT_MSG_EVENT);
+			second.QuestRequirements.Add(first);
+		});
+		Assert.True(QuestManager.Instance.IsActive(first));
+		Assert.False(QuestManager.Instance.IsActive(second));
+		QuestManager.Instance.Notify("QuestMsgEvent", "Done");
+		Scene.Run(1f);
+		Assert.True(QuestManager.Instance.IsActive(second));
+		Assert.False(QuestManager.Instance.IsActive(first));
+	}
+
+	[Theory]
+	[InlineData(5, true)]
+	[InlineData(4, false)]
+	public void SkippingAQuestCostsGemsAndIsRefusedWithoutThem(int gems, bool skipped)
+	{
+		Quest quest = null;
+		WorldScene.Start(delegate
+		{
+			quest = WorldScene.AddQuest("01_Long", QuestStep.StepType.WAIT_MSG_EVENT);
+			quest.IsSkippable = true;
+			quest.SkipCost = 5;
+		});
+		GameData.AddGems(gems);
+		QuestManager.Instance.SendMessage("SkipFirst", (UIButton)null);
+		Scene.Run(1f);
+		Assert.Equal(skipped, quest.IsCompleted);
+		Assert.Equal(skipped ? 0 : gems, GameData.Gems);
+		Assert.Equal(!skipped, UIManager.Instance.IsPopupInStack("StorePopup"));
+	}
+
+	[Fact]
+	public void DailyQuestsStartWhenTheStoryIsDoneAndTheirTimerRuns()
+	{
+		WorldScene.Start(delegate
+		{
+			Transform daily = new GameObject("DailyQuests").transform;
+			daily.parent = GameObject.Find("Quests").transform;
+			for (int p = 1; p <= 3; p++)
+			{
+				Transform pool = new GameObject("Pool_" + p).transform;
+				pool.parent = daily;
+				Quest q = WorldScene.AddQuest("Daily_Task" + p, QuestStep.StepType.GENERIC_TASK);
+				q.transform.parent = pool;
+				q.Steps[0].GenericStepType = QuestStep.GenericTaskTypes.ScareRabbit;
+				q.Steps[0].ItemToCollectCount = 1;
+			}
+		});
+		QuestManager qm = QuestManager.Instance;
+		Assert.True(qm.HasActiveDailyQuests());
+		Assert.Equal(3, qm.ActiveQuests.Count);
+		qm.Notify("GenericTaskDone", QuestStep.GenericTaskTypes.ScareRabbit);
+		Scene.Run(1f);
+		Assert.Equal(3, qm.CurrentDailyQuests.FindAll(delegate(Quest q) { return q.IsCompleted; }).Count);
+		Assert.True(qm.HasCompletedAllDailyQuests());
+		Device.Run("tap WorldHUD questButton");
+		Assert.StartsWith("23:59:", WorldGame.Instance.QuestMenu.DailyQuestTimeText.text);
+	}
+
+	[Fact]
+	public void QuestProgressIsKeptAcrossAReload()
+	{
+		Quest done = null;
+		Quest half = null;
+		System.Action place = delegate
+		{
+			done = WorldScene.AddQuest("01_Done", QuestStep.StepType.WAIT_MSG_EVENT);
+			done.Steps[0].WaitMsgEventString = "Done";
+			half = WorldScene.AddQuest("02_Herbs", QuestStep.StepType.COLLECT_ITEM);
+			half.Steps[0].ItemToCollect = Item.ItemID.ArcticHerb;
+			half.Steps[0].ItemToCollectCount = 3;
+		};
+		WorldScene.Start(place);
+		QuestManager.Instance.Notify("QuestMsgEvent", "Done");
+		QuestManager.Instance.Notify("CollectItem", Item.ItemID.ArcticHerb);
+		Scene.Run(1f);
+		WorldScene.Reload();
+		Assert.True(done.IsCompleted);
+		Assert.False(QuestManager.Instance.IsActive(done));
+		Assert.Equal(1, half.Steps[0].ItemsCollected);
+	}
+}
