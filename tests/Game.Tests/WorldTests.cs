@@ -22,6 +22,52 @@ public class PlayerTests
 	}
 }
 
+public class CompanionTests
+{
+	[Fact]
+	public void LevelUpFromXpRaisesTheSwordAndHeals()
+	{
+		WorldScene.Start();
+		Character tom = WorldGame.Instance.PlayerChar;
+		tom.SetHp(10, tom.HpMax);
+		GameData.AddExp(GameData.PlayerExpNext + 5);
+		Scene.Run(0.3f);
+		Assert.Equal(2, GameData.PlayerLevel);
+		Assert.Equal(5, GameData.PlayerExp);
+		Assert.Equal(WorldPlayer.States.RAISE_SWORD, WorldGame.Instance.Player.State);
+		Assert.Equal(tom.HpMax, tom.Hp);
+		Assert.Contains("LevelUpPopup", Device.Look());
+		Scene.Run(3f);
+		Assert.Equal(WorldPlayer.States.IDLE, WorldGame.Instance.Player.State);
+	}
+
+	[Fact]
+	public void ElennaFollowsTomAndTakesTheControlsForHerQuest()
+	{
+		Quest hers = null;
+		WorldScene.Start(delegate
+		{
+			hers = WorldScene.AddQuest("02_ElennaAlone", QuestStep.StepType.WAIT_MSG_EVENT);
+			hers.ElennaOnlyQuest = true;
+			hers.QuestRequirements.Add(WorldScene.AddQuest("01_First", QuestStep.StepType.WAIT_MSG_EVENT));
+			hers.QuestRequirements[0].Steps[0].WaitMsgEventString = "Done";
+		});
+		Elenna elenna = WorldGame.Instance.ElennaNPC;
+		WorldGame.Instance.Player.transform.position = new Vector3(0f, 1f, 20f);
+		Scene.Run(2f);
+		Assert.InRange(Vector3.Distance(elenna.transform.position, WorldGame.Instance.Player.transform.position), 0f, 10f);
+		Assert.False(elenna.IsControlledByPlayer());
+
+		QuestManager.Instance.Notify("QuestMsgEvent", "Done");
+		Scene.Run(1f);
+		Assert.True(elenna.IsControlledByPlayer());
+		Assert.False(WorldGame.Instance.Player.gameObject.activeSelf);
+		Vector3 start = elenna.transform.position;
+		Device.Run("hold WorldHUD RunButton 1");
+		Assert.InRange(Vector3.Distance(start, elenna.transform.position), 3f, 9f);
+	}
+}
+
 public class QuestTests
 {
 	static QuestStep StepOf(Quest q)
