@@ -251,3 +251,143 @@ public class QuestStepTests
 		Assert.Equal(1, half.Steps[0].ItemsCollected);
 	}
 }
+
+public class TriggerTests
+{
+	[Fact]
+	public void TeleportTriggerMovesThePlayerAndSavesTheGate()
+	{
+		WorldScene.Start(delegate
+		{
+			Transform tp = new GameObject("Teleporter").AddComponent<Teleporter>().transform;
+			GameObject cave = new GameObject("TP_Cave");
+			cave.transform.parent = tp;
+			cave.transform.position = new Vector3(50f, 1f, 50f);
+			TeleportTrigger t = WorldScene.Place<TeleportTrigger>("CaveDoor", new Vector3(0f, 1f, 10f), 2f);
+			t.TP_Name = "TP_Cave";
+			t.SaveTP = true;
+			t.Deactivate = true;
+		});
+		WorldScene.Walk(new Vector3(0f, 1f, 10f));
+		Scene.Run(0.5f);
+		Assert.InRange(Vector3.Distance(WorldGame.Instance.Player.transform.position, new Vector3(50f, 1f, 50f)), 0f, 1.5f);
+		Assert.Equal("TP_Cave", GameData.LastGateName);
+		Assert.False(GameObject.Find("CaveDoor") != null);
+	}
+
+	[Fact]
+	public void CutsceneTriggerPlaysItsCutsceneAndGivesTheWorldBack()
+	{
+		Cutscene scene = null;
+		WorldScene.Start(delegate
+		{
+			scene = new GameObject("BridgeCutscene").AddComponent<Cutscene>();
+			scene.duration = 1f;
+			scene.nextGameplay = GameplaysManager.GameplayTypes.OpenWorld;
+			CutsceneTrigger t = WorldScene.Place<CutsceneTrigger>("Bridge", new Vector3(0f, 1f, 10f), 2f);
+			t.CutsceneToPlay = scene;
+			t.DisableCollider = true;
+		});
+		WorldScene.Walk(new Vector3(0f, 1f, 10f));
+		Assert.True(CutscenesManager.Instance.InCutscene());
+		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, GameplaysManager.Instance.currentGameplayType);
+		Assert.False(WorldGame.Instance.Player.enabled);
+		Scene.Run(1.5f);
+		Assert.False(CutscenesManager.Instance.InCutscene());
+		Assert.True(WorldGame.Instance.Player.enabled);
+		Assert.False(GameObject.Find("Bridge").GetComponent<Collider>().enabled);
+	}
+
+	[Fact]
+	public void ReachTriggerCompletesTheReachStepAndFiresItsSignal()
+	{
+		Quest quest = null;
+		GameObject flag = null;
+		WorldScene.Start(delegate
+		{
+			flag = new GameObject("Flag");
+			ReachTrigger reach = WorldScene.Place<ReachTrigger>("Summit", new Vector3(0f, 1f, 10f), 2f);
+			reach.OnReach = new SBS.Core.Signal();
+			reach.OnReach.AddTarget(flag, "SetActive");
+			quest = WorldScene.AddQuest("01_Climb", QuestStep.StepType.REACH);
+			quest.Steps[0].ObjectToReach = reach.gameObject;
+		});
+		// Elenna walking in (not steered) counts for nothing
+		WorldGame.Instance.ElennaNPC.transform.position = new Vector3(0f, 1f, 10f);
+		Scene.Run(0.5f);
+		Assert.False(quest.IsCompleted);
+		WorldGame.Instance.ElennaNPC.transform.position = new Vector3(3f, 1f, -3f);
+		WorldScene.Walk(new Vector3(0f, 1f, 10f));
+		Scene.Run(0.5f);
+		Assert.True(quest.IsCompleted);
+		Assert.False(GameObject.Find("Summit") != null);
+	}
+
+	[Fact]
+	public void HabitatWakesItsEntitiesOnEnterAndPutsThemToSleepOnExit()
+	{
+		GameObject entity = null;
+		Habitat habitat = null;
+		WorldScene.Start(delegate
+		{
+			habitat = new GameObject("Forest").AddComponent<Habitat>();
+			habitat.transform.parent = GameObject.Find("Habitats").transform;
+			habitat.viewDistance = 80f;
+			GameObject trigger = WorldScene.Place("ForestTrigger", new Vector3(0f, 1f, 20f), new Vector3(10f, 4f, 10f), true, typeof(HabitatTrigger));
+			trigger.transform.parent = habitat.transform;
+			entity = new GameObject("Wolf");
+			entity.AddComponent<WorldEntity>().questRequirement = WorldEntity.QuestRequirementForEntity.None;
+			entity.transform.parent = habitat.transform;
+		});
+		Assert.False(entity.activeSelf);
+		WorldScene.Walk(new Vector3(0f, 1f, 20f));
+		Assert.True(entity.activeSelf);
+		Assert.Equal(habitat, GameObject.Find("Habitats").GetComponent<HabitatsManager>().CurrentHabitat);
+		Assert.Equal(120f, Camera.main.farClipPlane);
+		WorldScene.Walk(new Vector3(0f, 1f, 40f));
+		Assert.False(entity.activeSelf);
+	}
+
+	[Fact]
+	public void SecretPassageOpensWhileThePlayerIsInside()
+	{
+		MeshCollider wall = null;
+		WorldScene.Start(delegate
+		{
+			GameObject go = WorldScene.Place("FakeWall", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 1f), true);
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+			wall = go.AddComponent<MeshCollider>();
+			go.AddComponent<SecretPassage>();
+		});
+		WorldScene.Walk(new Vector3(0f, 1f, 10f));
+		Assert.False(wall.enabled);
+		WorldScene.Walk(new Vector3(0f, 1f, 20f));
+		Assert.True(wall.enabled);
+	}
+
+	[Fact]
+	public void TutorialsAreOffInThisBuildUntilTheDebugSwitchTurnsThemOn()
+	{
+		WorldScene.Start(delegate
+		{
+			WorldScene.Place<TutorialTrigger>("RunTutorialTrigger", new Vector3(0f, 1f, 10f), 2f).TutorialToShow = "MoveCamera_Tutorial";
+			GameObject prefab = new GameObject("MoveCamera_Tutorial");
+			prefab.AddComponent<Tutorial>().WorldID = "Any";
+			EngineLoop.MarkAsPrefab(prefab);
+			typeof(TutorialsManager).GetField("m_Tutorials", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(GameObject.Find("Managers").GetComponent<TutorialsManager>(), new Tutorial[] { prefab.GetComponent<Tutorial>() });
+		});
+		Assert.False(GameObject.Find("RunTutorialTrigger") != null);
+		WorldScene.Walk(new Vector3(0f, 1f, 10f));
+		Assert.False(TutorialsManager.Instance.InTutorial);
+
+		Device.Run("tap WorldHUD Debug_Tutorial");
+		Assert.True(TutorialsManager.Instance.InTutorial);
+		Tutorial shown = UIRoot.Instance.GetComponentInChildren<Tutorial>();
+		shown.Next();
+		Scene.Run(0.2f);
+		Assert.False(TutorialsManager.Instance.InTutorial);
+		Assert.True(TutorialsManager.Instance.HasWatched("MoveCamera_Tutorial"));
+		TutorialsManager.TutorialsEnabled = true;
+	}
+}
