@@ -17,6 +17,7 @@ public static class WorldScene
 	{
 		content = place;
 		Scene.Reset();
+		Collectable.ms_GlobalUpdateTimer = 0f;
 		Console.SetOut(new System.IO.StreamWriter("/tmp/world-log.txt") { AutoFlush = true }); // DEBUG
 		Levels.PlaceContent = Content;
 		Program.Boot(Application.persistentDataPath);
@@ -128,6 +129,7 @@ public static class WorldScene
 		{
 			SceneRules.Add(go, t);
 		}
+		SceneRules.Fill(go);
 		return go;
 	}
 

@@ -391,3 +391,183 @@ public class TriggerTests
 		TutorialsManager.TutorialsEnabled = true;
 	}
 }
+
+public class CollectableTests
+{
+	// A tappable collectable in front of the player, as a scene holds one.
+	static T PlaceCollectable<T>(string name, Item.ItemID id, int taps) where T : Collectable
+	{
+		GameObject go = WorldScene.Place(name, new Vector3(0f, 0.5f, 4f), Vector3.one, false, typeof(Item));
+		go.GetComponent<Item>().ID = id;
+		T c = (T)SceneRules.Add(go, typeof(T));
+		SceneRules.Fill(go);
+		c.NumTaps = taps;
+		c.Mask = 1;
+		return c;
+	}
+
+	[Fact]
+	public void TappingAMoldPaysEachTapAndRespawns()
+	{
+		Collectable mold = null;
+		WorldScene.Start(delegate
+		{
+			mold = PlaceCollectable<Collectable>("Mold", Item.ItemID.Mold, 2);
+			mold.RespawnTime = 1;
+		});
+		WorldScene.Tap(mold.gameObject);
+		int paid = GameData.Gold + GameData.Gems + GameData.Potions;
+		Assert.True(paid > 0);
+		Assert.InRange(GameData.PlayerExp, 1, 2);
+		WorldScene.Tap(mold.gameObject);
+		Assert.False(mold.gameObject.activeSelf);
+		Assert.True(GameData.Gold + GameData.Gems + GameData.Potions > paid);
+		Scene.Run(GameplaysManager.Instance.RespawnTime_Max_Tapping_Items + 3f);
+		Assert.True(mold.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AQuestItemIsCountedAndStaysCollectedAfterAReload()
+	{
+		Collectable log = null;
+		Quest quest = null;
+		WorldScene.Start(delegate
+		{
+			log = PlaceCollectable<Collectable>("PineLog", Item.ItemID.PineLog, 1);
+			quest = WorldScene.AddQuest("01_Logs", QuestStep.StepType.COLLECT_ITEM);
+			quest.Steps[0].ItemToCollect = Item.ItemID.PineLog;
+			quest.Steps[0].ItemToCollectCount = 2;
+		});
+		// out of reach the tap does nothing
+		WorldGame.Instance.Player.transform.position = new Vector3(0f, 1f, -10f);
+		Scene.Run(0.5f);
+		WorldScene.Tap(log.gameObject);
+		Assert.True(log.gameObject.activeSelf);
+		WorldGame.Instance.Player.transform.position = new Vector3(0f, 1f, 0f);
+		Scene.Run(0.5f);
+		WorldScene.Tap(log.gameObject);
+		Assert.False(log.gameObject.activeSelf);
+		Assert.Equal(1, quest.Steps[0].ItemsCollected);
+		WorldScene.Reload();
+		Assert.False(log.gameObject.activeSelf);
+		Assert.Equal(1, quest.Steps[0].ItemsCollected);
+	}
+
+	[Fact]
+	public void AnArcticHerbHealsThePlayer()
+	{
+		ArcticHerb herb = null;
+		WorldScene.Start(delegate { herb = PlaceCollectable<ArcticHerb>("Herb", Item.ItemID.ArcticHerb, 1); });
+		Character tom = WorldGame.Instance.PlayerChar;
+		tom.SetHp(10, tom.HpMax);
+		WorldScene.Tap(herb.gameObject);
+		Assert.True(tom.Hp > 10);
+		Assert.False(herb.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AGoldBagPaysUntilItIsEmpty()
+	{
+		GameObject bag = null;
+		WorldScene.Start(delegate
+		{
+			bag = WorldScene.Place("GoldBag", new Vector3(0f, 0.5f, 4f), Vector3.one, false, typeof(Item), typeof(OnTapSignal), typeof(GoldBag));
+			bag.GetComponent<Item>().ID = Item.ItemID.GoldBag;
+			bag.GetComponent<OnTapSignal>().Mask = 1;
+			bag.GetComponent<OnTapSignal>().PlayerDistance = 6f;
+			bag.GetComponent<GoldBag>().Value = 2;
+		});
+		WorldScene.Tap(bag);
+		Assert.True(GameData.Gold + GameData.Gems + GameData.Potions > 0);
+		Assert.True(bag.activeSelf);
+		WorldScene.Tap(bag);
+		Assert.False(bag.activeSelf);
+	}
+
+	[Fact]
+	public void ATreasureChestOpensItsRewardPageAndStaysOpened()
+	{
+		TreasureChest chest = null;
+		WorldScene.Start(delegate
+		{
+			RewardData data = new GameObject("Treasure").AddComponent<RewardData>();
+			data.Rewards = new RewardData.Reward[] { new RewardData.Reward(), new RewardData.Reward() };
+			data.Rewards[0].ID = Item.ItemID.Gold;
+			data.Rewards[0].Amount = 30;
+			data.Rewards[1].ID = Item.ItemID.Gem;
+			data.Rewards[1].Amount = 2;
+			GameObject go = WorldScene.Place("Chest01", new Vector3(0f, 0.5f, 4f), Vector3.one, false, typeof(TreasureChest));
+			go.transform.parent = data.transform;
+			chest = go.GetComponent<TreasureChest>();
+			chest.Mask = 1;
+		});
+		WorldScene.Tap(chest.gameObject, 3f);
+		Device.Run("tap RewardPage btCollect");
+		Assert.Equal(30, GameData.Gold);
+		Assert.Equal(2, GameData.Gems);
+		Assert.Equal("True", DataManager.GetGenericData("Chest01m_bOpened", false));
+		Assert.Equal("1", DataManager.GetGenericData(Application.loadedLevelName + "TreasuresCollected", 0));
+	}
+
+	[Fact]
+	public void AScaredRabbitRunsOffAndCountsForItsQuest()
+	{
+		Quest quest = null;
+		WorldScene.Start(delegate
+		{
+			GameObject rabbit = WorldScene.Place("Rabbit", new Vector3(0f, 0.5f, 8f), Vector3.one * 0.5f, false);
+			rabbit.AddComponent<Rigidbody>();
+			GameObject model = new GameObject("rabbit_mdl");
+			model.transform.parent = rabbit.transform;
+			model.AddComponent<Animator>();
+			SceneRules.Add(rabbit, typeof(Critter));
+			SceneRules.Fill(rabbit);
+			rabbit.GetComponent<Critter>().SPEED = 2f;
+			quest = WorldScene.AddQuest("01_Scare", QuestStep.StepType.GENERIC_TASK);
+			quest.Steps[0].GenericStepType = QuestStep.GenericTaskTypes.ScareRabbit;
+			quest.Steps[0].ItemToCollectCount = 1;
+		});
+		Scene.Run(1f);
+		Assert.False(quest.IsCompleted);
+		WorldGame.Instance.Player.transform.position = GameObject.Find("Rabbit").transform.position + new Vector3(0f, 0.5f, -1f);
+		Scene.Run(3f);
+		Assert.True(quest.IsCompleted);
+	}
+
+	[Theory]
+	[InlineData("Jar", typeof(Jar), 1, 0)]
+	[InlineData("Mosquito", typeof(Mosquito), -1, 0)]
+	[InlineData("BlueMosquito", typeof(BlueMosquito), 0, 1)]
+	[InlineData("Bat", typeof(BatTarget), -1, 0)]
+	public void AnExplosionBreaksJarsAndDownsBatsAndMosquitos(string name, System.Type target, int gold, int gems)
+	{
+		GameObject go = null;
+		Quest quest = null;
+		WorldScene.Start(delegate
+		{
+			go = WorldScene.Place(name, new Vector3(0f, 3f, 10f), Vector3.one, true);
+			go.AddComponent<Rigidbody>().isKinematic = true;
+			go.GetComponent<Rigidbody>().useGravity = false;
+			SceneRules.Add(go, typeof(ArrowTarget));
+			SceneRules.Add(go, target);
+			SceneRules.Fill(go);
+			if (target == typeof(BatTarget))
+			{
+				go.GetComponent<BatTarget>().BatID = Character.ID.Mosquito;
+				go.GetComponent<BatTarget>().GroundLayer = 1;
+			}
+			quest = WorldScene.AddQuest("01_Hunt", QuestStep.StepType.KILL);
+			quest.Steps[0].CharID = name.StartsWith("Blue") ? Character.ID.BlueMosquito : Character.ID.Mosquito;
+			quest.Steps[0].KillCount = 1;
+		});
+		WorldScene.Place("Explosion", new Vector3(0f, 3f, 10f), Vector3.one * 2f, true);
+		Scene.Run(2f);
+		if (gold >= 0)
+		{
+			Assert.Equal(gold, GameData.Gold);
+		}
+		Assert.Equal(gems, GameData.Gems);
+		Assert.Equal(target != typeof(Jar), quest.IsCompleted);
+		Assert.True(go == null);
+	}
+}
