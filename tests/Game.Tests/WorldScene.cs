@@ -18,7 +18,6 @@ public static class WorldScene
 		content = place;
 		Scene.Reset();
 		Collectable.ms_GlobalUpdateTimer = 0f;
-		Console.SetOut(new System.IO.StreamWriter("/tmp/world-log.txt") { AutoFlush = true }); // DEBUG
 		Levels.PlaceContent = Content;
 		Program.Boot(Application.persistentDataPath);
 		Levels.PlaceContent = null;
@@ -77,8 +76,6 @@ public static class WorldScene
 				}
 			}
 		}
-		Console.WriteLine(Device.Look()); // DEBUG
-		Console.WriteLine("input " + WorldGame.Instance.Cam.InputEnabled + " player " + WorldGame.Instance.Player.enabled);
 	}
 
 	static void PlaceElenna()

@@ -571,3 +571,157 @@ public class CollectableTests
 		Assert.True(go == null);
 	}
 }
+
+public class WorldObjectTests
+{
+	static Teleporter PlaceTeleporter(string spot, Vector3 pos)
+	{
+		Teleporter tp = Object.FindObjectOfType<Teleporter>() ?? new GameObject("Teleporter").AddComponent<Teleporter>();
+		GameObject go = new GameObject(spot);
+		go.transform.parent = tp.transform;
+		go.transform.position = pos;
+		return tp;
+	}
+
+	[Fact]
+	public void DialogLinesAdvanceOnSkipAndCallTheirFunctionAtTheClose()
+	{
+		Dialog first = null;
+		WorldScene.Start(delegate
+		{
+			first = new GameObject("Warning").AddComponent<Dialog>();
+			first.Duration = 10f;
+			first.DialogText = "dlg_warning";
+			first.NextDialog = new GameObject("Warning2").AddComponent<Dialog>();
+			first.NextDialog.Duration = 10f;
+			first.NextDialog.DialogText = "dlg_warning2";
+			first.TriggerSpecificEvent = true;
+			first.OnCloseDialog = true;
+			first.Caller = GameObject.Find("UIRoot");
+			first.FunctionName = "OpenPopup";
+			first.Params = "AchievementsMenu";
+			WorldScene.Place<DialogTrigger>("Talk", new Vector3(0f, 1f, 10f), 2f).DialogToShow = first;
+		});
+		WorldScene.Walk(new Vector3(0f, 1f, 10f));
+		Assert.True(DialogsManager.Instance.IsInDialog);
+		Assert.False(WorldGame.CanInteractWithWorld());
+		UITextField text = WorldGame.Instance.GenericHUD.transform.Find("AnimatedBottomCenterAnchor/DialogCharacter/animation/txtObj/tfDialogTextChar").GetComponent<UITextField>();
+		WorldGame.Instance.GenericHUD.SendMessage("OnSkipDialogClick", (UIButton)null);
+		Scene.Run(0.2f);
+		Assert.Equal("dlg_warning2", text.text);
+		Assert.False(UIManager.Instance.IsPopupInStack("AchievementsMenu"));
+		WorldGame.Instance.GenericHUD.SendMessage("OnSkipDialogClick", (UIButton)null);
+		Scene.Run(0.5f);
+		Assert.False(DialogsManager.Instance.IsInDialog);
+		Assert.True(UIManager.Instance.IsPopupInStack("AchievementsMenu"));
+	}
+
+	[Theory]
+	[InlineData("ConfirmButton", true)]
+	[InlineData("CancelButton", false)]
+	public void TravelSpotAsksThenTakesThePlayerThere(string answer, bool travels)
+	{
+		TravelSpot spot = null;
+		WorldScene.Start(delegate
+		{
+			PlaceTeleporter("TP_Harbour", new Vector3(80f, 1f, 0f));
+			spot = WorldScene.Place<TravelSpot>("Raft", new Vector3(0f, 0.5f, 5f), 1f, false);
+			spot.TP_Destination = "TP_Harbour";
+			spot.Mask = 1;
+			spot.TravelCostType = Item.ItemID.Gold;
+		});
+		WorldScene.Tap(spot.gameObject);
+		Assert.Contains("ConfirmPopup", Device.Look());
+		Device.Run("tap ConfirmPopup " + answer);
+		Scene.Run(2f);
+		Assert.Equal(travels, WorldGame.Instance.Player.transform.position.x > 70f);
+		Assert.DoesNotContain("ConfirmPopup", Device.Look());
+	}
+
+	[Fact]
+	public void RestTentHealsForGoldOrSaysThePlayerIsFit()
+	{
+		RestTent tent = null;
+		WorldScene.Start(delegate
+		{
+			tent = WorldScene.Place<RestTent>("Tent", new Vector3(0f, 0.5f, 5f), 1f, false);
+			tent.Mask = 1;
+			new GameObject("FullHealth").AddComponent<Dialog>().Duration = 1f;
+		});
+		WorldScene.Tap(tent.gameObject);
+		Assert.True(DialogsManager.Instance.IsInDialog);
+		Scene.Run(1.5f);
+		Character tom = WorldGame.Instance.PlayerChar;
+		tom.SetHp(10, tom.HpMax);
+		GameData.AddGold(100);
+		WorldScene.Tap(tent.gameObject);
+		Device.Run("tap ConfirmPopup ConfirmButton");
+		Scene.Run(5f);
+		Assert.Equal(tom.HpMax, tom.Hp);
+		Assert.Equal(100 - (int)BeastQuestDataLoader.Instance.GetConfigValue("Rest_Cost_Level1"), GameData.Gold);
+	}
+
+	[Fact]
+	public void SecretWallGivesWayAfterItsTapsForGood()
+	{
+		GameObject wall = null;
+		System.Action place = delegate
+		{
+			wall = WorldScene.Place("SecretWall", new Vector3(0f, 1f, 5f), Vector3.one * 2f, false, typeof(OnTapEvent), typeof(SecretWall));
+			wall.GetComponent<OnTapEvent>().Mask = 1;
+			wall.GetComponent<OnTapEvent>().PlayerDistance = 8f;
+			wall.GetComponent<OnTapEvent>().Caller = wall;
+			wall.GetComponent<OnTapEvent>().Function = "OnTapSecretWall";
+			wall.GetComponent<SecretWall>().RequiredTaps = 2;
+			new GameObject("reward").transform.parent = wall.transform;
+		};
+		WorldScene.Start(place);
+		WorldScene.Tap(wall);
+		Assert.True(wall != null);
+		WorldScene.Tap(wall);
+		Assert.True(wall == null);
+		Assert.True(GameObject.Find("reward").activeInHierarchy);
+		WorldScene.Reload();
+		Assert.True(wall == null);
+	}
+
+	[Fact]
+	public void EndOfDemoShowsTheFinalRewardPageAndPlayAgainWipesProgress()
+	{
+		WorldScene.Start(delegate
+		{
+			PlaceTeleporter("TP_BaseCamp", new Vector3(0f, 1f, -20f));
+			WorldScene.Place<EndWebDemoTrigger>("DemoEnd", new Vector3(0f, 1f, 10f), 2f);
+		});
+		GameData.AddGold(50);
+		DataManager.SavePlayerData();
+		WorldScene.Walk(new Vector3(0f, 1f, 10f));
+		Scene.Run(5f);
+		Assert.Equal("FinalRewardWebPage", Device.ActivePageName());
+		Assert.False(WorldGame.Instance.Player.enabled);
+		Assert.InRange(WorldGame.Instance.Player.transform.position.z, -21f, -19f);
+		Assert.Equal("True", DataManager.GetGenericData("Movement_TutorialWebPopupWatched", false));
+		Device.Run("tap FinalRewardWebPage btPlayAgain");
+		Assert.Equal("False", DataManager.GetGenericData("Movement_TutorialWebPopupWatched", false));
+	}
+
+	[Fact]
+	public void EffectsComeFromAPoolAndGoBackWhenSwitchedOff()
+	{
+		WorldScene.Start();
+		GameObject prefab = new GameObject("Sparkle");
+		EngineLoop.MarkAsPrefab(prefab);
+		GameObject kept = Effects.AddCachedEffect(Vector3.zero, prefab, 100f);
+		GameObject timed = Effects.AddCachedEffect(Vector3.one, prefab, 0.5f);
+		Assert.NotSame(kept, timed);
+		Assert.True(timed.activeSelf);
+		Scene.Run(1f);
+		Assert.False(timed.activeSelf);
+		Assert.True(kept.activeSelf);
+		Assert.Same(timed, Effects.AddCachedEffect(Vector3.zero, prefab, 1f));
+		kept.SetActive(false);
+		Assert.Same(kept, Effects.AddCachedEffect(Vector3.zero, prefab, 1f));
+		EffectsManager.Instance.AddCollectEffect(Vector3.one);
+		Assert.True(Effects.Instance.EffectsPlaceholder.childCount > 2);
+	}
+}
