@@ -40,6 +40,9 @@ public static class Levels
 		"QuestMenu", "RewardPage"
 	};
 
+	// places the world content (quests, NPCs, triggers...) a scene would hold; unset, none is placed
+	public static Action PlaceContent;
+
 	public static string DataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
 
 	public static void Register()
@@ -86,9 +89,6 @@ public static class Levels
 		managers.tag = "GameManagers";
 		GameObject globals = Scripted("Managers", "TimeManager", "AchievementsManager", "EffectsManager",
 			"DialogsManager", "TutorialsManager", "GameAudioManager", "DelayedCallsManager");
-		// the quests and the daily quests are children beside the quest manager
-		GameObject quests = new GameObject("Quests");
-		Scripted("QuestManager", "QuestManager").transform.parent = quests.transform;
 		GameObject habitats = Scripted("Habitats", "HabitatsManager");
 		habitats.tag = "Habitats";
 		GameObject lights = Scripted("LightsManager", "LightsManager");
@@ -100,6 +100,9 @@ public static class Levels
 
 		// the world wakes before the screens, so that the saved progress is loaded when they show
 		GameObject world = Scripted("WorldGame", "WorldGame");
+		// the quests (and the daily quests beside the quest manager) read the world's database as they wake
+		GameObject quests = new GameObject("Quests");
+		Scripted("QuestManager", "QuestManager").transform.parent = quests.transform;
 		// the prologue quest the play button looks up (its steps are world content, not placed)
 		GameObject prologue = Scripted("00_FollowNanookFootprints", "Quest");
 
@@ -111,7 +114,8 @@ public static class Levels
 		for (int i = 0; i < screens.GetLength(0); i++)
 		{
 			string name = screens[i, 0];
-			bool page = name.EndsWith("Page") || name.EndsWith("HUD") || name == "SecretCodesMenu";
+			// the reward page is a popup, opened over the page it rewards
+			bool page = (name.EndsWith("Page") && name != "RewardPage") || name.EndsWith("HUD") || name == "SecretCodesMenu";
 			GameObject screen = Scripted(name, "Animation", screens[i, 1], page ? "UIPage" : "UIPopup");
 			if (Array.IndexOf(animated, name) >= 0)
 			{
@@ -139,12 +143,18 @@ public static class Levels
 
 		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");
 		cam.tag = "MainCamera";
+		// the open world's camera takes over when the gameplay turns to OpenWorld
+		cam.GetComponent<WorldCamera>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
 
 		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, prologue, ui, root, player, cam })
 		{
 			SceneRules.Fill(go);
 		}
 		Prefabs.Build(root.transform);
+		if (PlaceContent != null)
+		{
+			PlaceContent();
+		}
 	}
 
 	// A root object holding the named components (engine or game scripts).
