@@ -91,7 +91,8 @@ public static class Device
 			// the handler was named: the button it belongs to is made as its prefab had it
 			button = screen.transform.Find(buttonName).GetComponent<UIButton>();
 		}
-		if (handler != null)
+		// a button the code already wired (as ConfirmPopup's in its Start) keeps its own targets
+		if (handler != null && button.onPressedEvent.targets.Count == 0 && button.onReleaseEvent.targets.Count == 0)
 		{
 			Signal signal = handler.EndsWith("Press") || handler.EndsWith("Pressed") ? button.onPressedEvent : button.onReleaseEvent;
 			signal.AddTarget(owner.gameObject, handler);

@@ -88,7 +88,11 @@ public static class Levels
 			"DialogsManager", "TutorialsManager", "GameAudioManager");
 		// the quests and the daily quests are children beside the quest manager
 		GameObject quests = new GameObject("Quests");
-		Scripted("QuestManager", "QuestManager").transform.parent = quests.transform;
+		GameObject questManager = Scripted("QuestManager");
+		questManager.transform.parent = quests.transform;
+		// the prologue quest that Play on the start page looks up by name
+		Scripted("00_FollowNanookFootprints", "Quest").transform.parent = questManager.transform;
+		SceneRules.Add(questManager, typeof(QuestManager));
 		GameObject habitats = Scripted("Habitats", "HabitatsManager");
 		habitats.tag = "Habitats";
 		GameObject lights = Scripted("LightsManager", "LightsManager");
@@ -105,7 +109,12 @@ public static class Levels
 		Scripted("UICamera", "Camera").transform.parent = ui.transform;
 		GameObject root = Scripted("UIRoot", "TimeSource", "UIRoot");
 		root.tag = "UI";
-		Scripted("GenericHUD", "UIGenericHUD").transform.parent = root.transform;
+		GameObject generic = Scripted("GenericHUD", "UIGenericHUD");
+		generic.transform.parent = root.transform;
+		// the share popup the overlay shows (a GameObject field, which the rule would leave blank)
+		GameObject share = Scripted("ShareOnFBObj", "UIShareOnFacebookMenu");
+		share.transform.parent = generic.transform;
+		generic.GetComponent<UIGenericHUD>().ShareOnFBObj = share;
 		for (int i = 0; i < screens.GetLength(0); i++)
 		{
 			string name = screens[i, 0];
@@ -136,6 +145,18 @@ public static class Levels
 		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, ui, root, player, cam })
 		{
 			SceneRules.Fill(go);
+		}
+		// the scene opens on the start page (UIStartPage.Start runs on every load of a world)
+		new GameObject("SceneStart").AddComponent<SceneStart>();
+	}
+
+	// Shows the page a world scene opens on, once the screens are awake.
+	class SceneStart : MonoBehaviour
+	{
+		void Start()
+		{
+			UIManager.Instance.GoToPage("StartPage");
+			Destroy(gameObject);
 		}
 	}
 

@@ -179,6 +179,13 @@ public class UIGenericHUD : MonoBehaviour
 
 	public void ShowFacebookSharePopup(GameCenterAchievements.AchievementType kAchievType)
 	{
+		// one share popup at a time: the others wait for HideFacebookSharePopup
+		if (this.shareOnFBFlag)
+		{
+			this.shareOnFBList.Add(kAchievType);
+			return;
+		}
+		base.StartCoroutine(this.ShareOnFacebookTask(kAchievType));
 	}
 
 	private IEnumerator ShareOnFacebookTask(GameCenterAchievements.AchievementType kAchievType)
@@ -222,6 +229,7 @@ public class UIGenericHUD : MonoBehaviour
 
 	public void ShowHelpNotice(HelpNotice.HelpNoticeTypes eType)
 	{
+		base.StartCoroutine(this.HelpNoticeTask(eType));
 	}
 
 	private IEnumerator HelpNoticeTask(HelpNotice.HelpNoticeTypes eType)
