@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Each screen's job, from the start program's boot, by taps as a player gives them.
+public class UITests
+{
+	static string Boot()
+	{
+		Scene.Reset();
+		// a player who has seen the movement help (the world shows it 2 s after the level opens)
+		PlayerPrefs.SetString("Movement_TutorialWebPopupWatched", "True");
+		Program.Boot(Application.persistentDataPath);
+		return Application.persistentDataPath;
+	}
+
+	static string Front()
+	{
+		UIPopup popup = UIManager.Instance.FrontPopup;
+		return popup == null ? "" : popup.name;
+	}
+
+	// what the stand-ins log while the command runs
+	static string Logged(string command)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			Device.Run(command);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
+	static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 600 && !done(); i++)
+		{
+			Program.Run(0f);
+		}
+	}
+
+	[Fact]
+	public void StartPageExtrasReachTheirStandIns()
+	{
+		Boot();
+		UIStartPage start = UIManager.Instance.ActivePage.GetComponent<UIStartPage>();
+		Device.Run("tap StartPage OnMoarClick");
+		Assert.True(start.MoarPanel.activeSelf && start.MoarButtonOpened.activeSelf && !start.MoarButtonClosed.activeSelf);
+		Assert.Contains("more games page requested", Logged("tap StartPage OnMoarNorronor"));
+		Assert.Contains("not signed in", Logged("tap StartPage OnMoarAchi"));
+		Assert.Contains("no news", Logged("tap StartPage OnMoarNews"));
+		Assert.Contains("APPLE_STORE", Logged("tap StartPage Signal_OnAppleRelease"));
+		Device.Run("tap StartPage OnMoarHelp");
+		Assert.Equal("HelpWebPopup", Front());
+		Device.Run("tap HelpWebPopup OnCloseClick");
+		Assert.Equal("", Front());
+		Device.Run("tap StartPage OnMoarClick");
+		Assert.True(start.MoarButtonClosed.activeSelf);
+		Assert.Equal("StartPage", Device.ActivePageName());
+	}
+
+	[Fact]
+	public void PauseResumesAndQuitsToTheStartPageThroughTheLoadingScreen()
+	{
+		Boot();
+		Device.Run("tap StartPage btPlay");
+		TimeSource clock = TimeManager.Instance.MasterSource;
+		// the P key opens and closes it
+		Device.Run("key P 0.1");
+		Assert.Equal("PausePopup", Front());
+		Assert.True(clock.IsPaused);
+		Device.Run("key P 0.1");
+		Assert.Equal("", Front());
+		Assert.False(clock.IsPaused);
+		Device.Run("tap WorldHUD btPause");
+		Assert.Equal("PausePopup", Front());
+		Device.Run("tap PausePopup btContinue");
+		Assert.Equal("", Front());
+		Assert.False(clock.IsPaused);
+
+		Device.Run("tap WorldHUD btPause");
+		Device.Run("tap PausePopup btStartPage");
+		Assert.Equal("ConfirmQuitWebPopup", Front());
+		// the confirmation's block button covers the pause popup
+		Assert.Contains("does not take a tap now", Device.Run("tap PausePopup btContinue"));
+		Device.Run("tap ConfirmQuitWebPopup Signal_OnCancel");
+		Assert.Equal("PausePopup", Front());
+
+		Device.Run("tap PausePopup btStartPage");
+		float settle = Device.Settle;
+		Device.Settle = 0f;
+		Device.Run("tap ConfirmQuitWebPopup Signal_OnConfirm");
+		Device.Settle = settle;
+		Assert.Equal("", Front());
+		LoadingScreen loading = null;
+		RunUntil(delegate { loading = UnityEngine.Object.FindObjectOfType<LoadingScreen>(); return loading != null; });
+		Assert.NotNull(loading);
+		Program.Run(0f);
+		Assert.StartsWith("Loading", loading.LoadingText.text);
+		RunUntil(delegate { return Device.ActivePageName() == "StartPage"; });
+		Assert.Equal("StartPage", Device.ActivePageName());
+		Assert.False(clock.IsPaused);
+	}
+
+	[Fact]
+	public void OptionsKeepSoundAndMusicAcrossRestartsAndReachHelpAndRestore()
+	{
+		string data = Boot();
+		Device.Run("tap StartPage btPlay");
+		Device.Run("tap WorldHUD btPause");
+		Device.Run("tap PausePopup btOptions");
+		Assert.Equal("OptionsPopup", Front());
+		UIOptionsPopup options = UIManager.Instance.FrontPopup.GetComponent<UIOptionsPopup>();
+		Device.Run("tap OptionsPopup Signal_OnSoundsOnRelease");
+		Device.Run("tap OptionsPopup Signal_OnMusicOnRelease");
+		Assert.False(GameAudioManager.Instance.SoundsEnabled);
+		Assert.False(GameAudioManager.Instance.MusicsEnabled);
+		Assert.True(options.IconSoundOff.activeSelf && !options.IconSoundOn.activeSelf && options.IconMusicOff.activeSelf);
+		Device.Run("tap OptionsPopup Signal_OnHelpButtonRelease");
+		Assert.Equal("HelpWebPopup", Front());
+		Device.Run("tap HelpWebPopup OnCloseClick");
+		Assert.Contains("nothing to restore", Logged("tap OptionsPopup Signal_OnRestorePurchases"));
+		Assert.Equal(0, GameData.Gems);
+		Device.Run("tap OptionsPopup Signal_OnContinueRelease");
+		Assert.Equal("PausePopup", Front());
+		Device.Run("quit");
+
+		// a restart on the saved data
+		Scene.Reset();
+		string again = Path.Combine(Application.persistentDataPath, "again");
+		Directory.CreateDirectory(again);
+		File.Copy(Path.Combine(data, "PlayerPrefs.dat"), Path.Combine(again, "PlayerPrefs.dat"));
+		Program.Boot(again);
+		Assert.False(GameAudioManager.Instance.SoundsEnabled);
+		Assert.False(GameAudioManager.Instance.MusicsEnabled);
+		Device.Run("tap StartPage btPlay");
+		Device.Run("tap WorldHUD btPause");
+		Device.Run("tap PausePopup btOptions");
+		Device.Run("tap OptionsPopup Signal_OnSoundsOnRelease");
+		Assert.True(GameAudioManager.Instance.SoundsEnabled);
+		Assert.False(GameAudioManager.Instance.MusicsEnabled);
+	}
+
+	[Fact]
+	public void ClearDataAsksFirstThenWipesProgressAndReloads()
+	{
+		Boot();
+		Device.Run("tap StartPage btPlay");
+		GameData.AddGold(120);
+		Device.Run("tap WorldHUD btPause");
+		Device.Run("tap PausePopup btOptions");
+		Device.Run("tap OptionsPopup Signal_OnClearRelease");
+		Assert.Equal("WarningPopup", Front());
+		Assert.Contains("\"Delete all saved progress?\"", Device.Look());
+		Device.Run("tap WarningPopup Signal_OnCancel");
+		Assert.Equal("OptionsPopup", Front());
+		Assert.Equal(120, GameData.Gold);
+
+		Device.Run("tap OptionsPopup Signal_OnClearRelease");
+		Device.Run("tap WarningPopup Signal_OnConfirmClearData");
+		RunUntil(delegate { return Device.ActivePageName() == "StartPage" && GameData.Loaded; });
+		Assert.Equal("StartPage", Device.ActivePageName());
+		Assert.Equal("", Front());
+		Assert.Equal(0, GameData.Gold);
+		Assert.False(TimeManager.Instance.MasterSource.IsPaused);
+
+		// the start page's own clear button wipes too
+		GameData.AddGold(30);
+		DataManager.SavePlayerData();
+		Device.Run("tap StartPage OnClearClick");
+		RunUntil(delegate { return Device.ActivePageName() == "StartPage" && GameData.Loaded; });
+		Assert.Equal(0, GameData.Gold);
+	}
+}
