@@ -178,4 +178,56 @@ public class UITests
 		RunUntil(delegate { return Device.ActivePageName() == "StartPage" && GameData.Loaded; });
 		Assert.Equal(0, GameData.Gold);
 	}
+
+	[Fact]
+	public void WorldHudButtonsAndStatusBarFollowThePlayer()
+	{
+		Boot();
+		Device.Run("tap StartPage btPlay");
+		GameData.AddGold(40);
+		GameData.AddGems(3);
+		Program.Run(0.5f);
+		string screen = Device.Look();
+		Assert.Contains("[WorldHUD] \"1\" \"0/100\"", screen);
+		Assert.Contains("\"40\" \"3\"", screen);
+		GameObject minimap = WorldGame.Instance.HUD.Minimap;
+		bool shown = minimap.activeSelf;
+		Device.Run("tap WorldHUD ToggleMinimap");
+		Assert.NotEqual(shown, minimap.activeSelf);
+		Device.Run("tap WorldHUD OpenQuestMenu");
+		Assert.Equal("QuestMenu", Front());
+		Device.Run("tap WorldHUD OpenEquipmentMenu");
+		// one animated popup at a time: the equipment waits for the quest menu
+		Assert.Equal("QuestMenu", Front());
+		Device.Run("tap QuestMenu OnCloseClick");
+		Assert.Equal("EquipmentPopup", Front());
+	}
+
+	[Fact]
+	public void LevelUpAndCongratulationsPopupsShowAndGiveWay()
+	{
+		Boot();
+		Device.Run("tap StartPage btPlay");
+		Device.Run("tap WorldHUD Debug_XP");
+		Device.Run("tap WorldHUD Debug_XP");
+		Assert.Equal("", Front());
+		Device.Run("tap WorldHUD Debug_XP");
+		Assert.Equal("LevelUpPopup", Front());
+		Assert.Equal(2, GameData.PlayerLevel);
+		Assert.Contains("[WorldHUD] \"2\" \"5/150\"", Device.Look());
+		Assert.Contains("\"Level Up!\"", Device.Look());
+		Device.Run("wait 3");
+		Assert.Equal("EquipmentPopup", Front());
+		Device.Run("tap EquipmentPopup Signal_OnCloseRelease");
+		Assert.Equal("", Front());
+
+		// as the end of a stage opens it (GameManager.CompletedGameTask, which first teleports the
+		// player to a camp the level does not hold)
+		UIRoot.Instance.OpenPopup("CongratulationsPopup");
+		RunUntil(delegate { return Front() == "CongratulationsPopup"; });
+		Assert.Contains("\"Continue\"", Device.Look());
+		Device.Run("tap CongratulationsPopup OnClose");
+		Assert.NotEqual("CongratulationsPopup", Front());
+		Assert.Equal("WorldHUD", Device.ActivePageName());
+	}
 }
