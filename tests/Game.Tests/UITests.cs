@@ -230,4 +230,86 @@ public class UITests
 		Assert.NotEqual("CongratulationsPopup", Front());
 		Assert.Equal("WorldHUD", Device.ActivePageName());
 	}
+
+	// the object that asked for a confirmation, as a rest tent or a travel spot
+	public class Asker : MonoBehaviour
+	{
+		public string Answers = "";
+
+		void OnYes(GameObject popup)
+		{
+			Answers += "yes ";
+		}
+
+		void OnNo(GameObject popup)
+		{
+			Answers += "no ";
+		}
+	}
+
+	[Fact]
+	public void ConfirmFeedbackAndNoticePopupsAnswerAndClose()
+	{
+		Boot();
+		Device.Run("tap StartPage btPlay");
+		Asker asker = new GameObject("RestTent").AddComponent<Asker>();
+		UIRoot.Instance.OpenPopup("ConfirmPopup").GetComponent<UIConfirmPopup>().Setup("Rest?", Item.ItemID.Gold, 25, "OnYes", "OnNo", asker.gameObject);
+		Program.Run(0.5f);
+		Assert.Equal("ConfirmPopup", Front());
+		Assert.Contains("\"x 25\"", Device.Look());
+		Device.Run("tap ConfirmPopup ConfirmButton");
+		Assert.Equal("yes ", asker.Answers);
+		Device.Run("tap ConfirmPopup CancelButton");
+		Assert.Equal("yes no ", asker.Answers);
+		Assert.Equal("", Front());
+
+		UIRoot.Instance.OpenPopup("FeedbackPopup").GetComponent<UIFeedbackPopup>().Setup("Not enough gold", true);
+		Program.Run(0.5f);
+		Assert.Equal("FeedbackPopup", Front());
+		Assert.Contains("\"Not enough gold\" \"OK\"", Device.Look());
+		Device.Run("tap FeedbackPopup ConfirmButton");
+		Assert.Equal("", Front());
+
+		bool closed = false;
+		UIRoot.Instance.OpenPopup("NoticePopup").GetComponent<UINoticePopup>().Setup("wrong_code_info1", "wrong_code_info2", delegate { closed = true; });
+		Program.Run(0.5f);
+		Assert.Equal("NoticePopup", Front());
+		Assert.Contains("\"Wrong code\"", Device.Look());
+		Device.Run("tap NoticePopup OnClose");
+		Assert.True(closed);
+		Assert.Equal("", Front());
+	}
+
+	[Fact]
+	public void OverlayShowsHelpNoticeAndShareOffersOneAtATime()
+	{
+		Boot();
+		Device.Run("tap StartPage btPlay");
+		UIGenericHUD hud = WorldGame.Instance.GenericHUD;
+		Device.Run("tap WorldHUD btPause");
+		hud.ShowHelpNotice(HelpNotice.HelpNoticeTypes.GoldProtection);
+		Program.Run(1.5f);
+		// it waits for the pause popup to close
+		Assert.False(hud.HelpNoticeObj.activeSelf);
+		Device.Run("tap PausePopup btContinue");
+		Assert.True(hud.HelpNoticeObj.activeSelf);
+		Assert.Equal("Coin Protection", hud.HelpNoticeTitle.text);
+		Assert.Equal("Open Store", hud.HelpNoticeButtonText.text);
+		hud.HideHelpNotice();
+
+		hud.ShowFacebookSharePopup(GameCenterAchievements.AchievementType.CompleteNanook_ID);
+		hud.ShowFacebookSharePopup(GameCenterAchievements.AchievementType.CompleteSepron_ID);
+		Program.Run(1.5f);
+		Assert.True(hud.IsFacebookSharePopupActive);
+		Assert.Equal("Share", hud.ShareOnFBObj.GetComponent<UIShareOnFacebookMenu>().shareText.text);
+		Assert.False(WorldGame.Instance.HUD.ButtonsAnchor.activeSelf);
+		// closing it brings the second one, closing that leaves none
+		hud.HideFacebookSharePopup();
+		Program.Run(1.5f);
+		Assert.True(hud.IsFacebookSharePopupActive);
+		hud.HideFacebookSharePopup();
+		Program.Run(1.5f);
+		Assert.False(hud.IsFacebookSharePopupActive);
+		Assert.True(WorldGame.Instance.HUD.ButtonsAnchor.activeSelf);
+	}
 }
