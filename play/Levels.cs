@@ -86,13 +86,6 @@ public static class Levels
 		managers.tag = "GameManagers";
 		GameObject globals = Scripted("Managers", "TimeManager", "AchievementsManager", "EffectsManager",
 			"DialogsManager", "TutorialsManager", "GameAudioManager");
-		// the quests and the daily quests are children beside the quest manager
-		GameObject quests = new GameObject("Quests");
-		GameObject questManager = Scripted("QuestManager");
-		questManager.transform.parent = quests.transform;
-		// the prologue quest that Play on the start page looks up by name
-		Scripted("00_FollowNanookFootprints", "Quest").transform.parent = questManager.transform;
-		SceneRules.Add(questManager, typeof(QuestManager));
 		GameObject habitats = Scripted("Habitats", "HabitatsManager");
 		habitats.tag = "Habitats";
 		GameObject lights = Scripted("LightsManager", "LightsManager");
@@ -104,6 +97,14 @@ public static class Levels
 
 		// the world wakes before the screens, so that the saved progress is loaded when they show
 		GameObject world = Scripted("WorldGame", "WorldGame");
+		// the quests and the daily quests are children beside the quest manager; a quest loads its
+		// saved state through the world as it wakes
+		GameObject quests = new GameObject("Quests");
+		GameObject questManager = Scripted("QuestManager");
+		questManager.transform.parent = quests.transform;
+		// the prologue quest that Play on the start page looks up by name
+		Scripted("00_FollowNanookFootprints", "Quest").transform.parent = questManager.transform;
+		SceneRules.Add(questManager, typeof(QuestManager));
 
 		GameObject ui = Scripted("UIManager", "UIManager");
 		Scripted("UICamera", "Camera").transform.parent = ui.transform;

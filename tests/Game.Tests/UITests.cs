@@ -222,12 +222,17 @@ public class UITests
 		Assert.Equal("", Front());
 
 		// as the end of a stage opens it (GameManager.CompletedGameTask, which first teleports the
-		// player to a camp the level does not hold)
+		// player to a camp the level does not hold); waiting popups open by priority
+		Device.Run("tap WorldHUD OpenQuestMenu");
+		UIRoot.Instance.OpenPopup("EquipmentPopup");
 		UIRoot.Instance.OpenPopup("CongratulationsPopup");
-		RunUntil(delegate { return Front() == "CongratulationsPopup"; });
-		Assert.Contains("\"Continue\"", Device.Look());
+		Program.Run(0.5f);
+		Assert.Equal("QuestMenu", Front());
+		Device.Run("tap QuestMenu OnCloseClick");
+		Assert.Equal("CongratulationsPopup", Front());
+		Assert.Contains("\"Quest Completed\" \"You completed the main quest!\" \"Continue\"", Device.Look());
 		Device.Run("tap CongratulationsPopup OnClose");
-		Assert.NotEqual("CongratulationsPopup", Front());
+		Assert.Equal("EquipmentPopup", Front());
 		Assert.Equal("WorldHUD", Device.ActivePageName());
 	}
 
