@@ -110,7 +110,12 @@ public static class Levels
 		Scripted("UICamera", "Camera").transform.parent = ui.transform;
 		GameObject root = Scripted("UIRoot", "TimeSource", "UIRoot");
 		root.tag = "UI";
-		Scripted("GenericHUD", "UIGenericHUD").transform.parent = root.transform;
+		GameObject generic = Scripted("GenericHUD", "UIGenericHUD");
+		generic.transform.parent = root.transform;
+		// the share popup the overlay shows (a GameObject field, which the rule would leave blank)
+		GameObject share = Scripted("ShareOnFBObj", "UIShareOnFacebookMenu");
+		share.transform.parent = generic.transform;
+		generic.GetComponent<UIGenericHUD>().ShareOnFBObj = share;
 		for (int i = 0; i < screens.GetLength(0); i++)
 		{
 			string name = screens[i, 0];
@@ -154,6 +159,21 @@ public static class Levels
 		if (PlaceContent != null)
 		{
 			PlaceContent();
+		}
+		// the scene opens on the start page, unless a change of world goes on into it (UIStartPage.Start)
+		new GameObject("SceneStart").AddComponent<SceneStart>();
+	}
+
+	// Shows the page a world scene opens on, once the screens are awake and before they start.
+	class SceneStart : MonoBehaviour
+	{
+		void Awake()
+		{
+			if (!UIStartPage.ChangedScene)
+			{
+				UIManager.Instance.GoToPage("StartPage");
+			}
+			Destroy(gameObject);
 		}
 	}
 
