@@ -109,7 +109,7 @@ public static class Levels
 		for (int i = 0; i < screens.GetLength(0); i++)
 		{
 			string name = screens[i, 0];
-			bool page = name.EndsWith("Page") || name.EndsWith("HUD") || name == "SecretCodesMenu";
+			bool page = (name.EndsWith("Page") || name.EndsWith("HUD") || name == "SecretCodesMenu") && Array.IndexOf(animated, name) < 0;
 			GameObject screen = Scripted(name, "Animation", screens[i, 1], page ? "UIPage" : "UIPopup");
 			if (Array.IndexOf(animated, name) >= 0)
 			{
@@ -124,8 +124,13 @@ public static class Levels
 		Scripted("Minimap", "KGFMapSystem").transform.parent = root.transform.Find("WorldHUD");
 
 		// the player and the camera wake once the screens they open are awake
-		GameObject player = Scripted("Player", "CharacterController", "Character", "WorldPlayer", "PlayerFightLogic", "LogicsManager",
+		// (held asleep until Tom's fishing rod, a prefab of the rod and its rope, is in his hands)
+		GameObject player = new GameObject("Player");
+		player.SetActive(false);
+		AddScripts(player, "CharacterController", "Character", "WorldPlayer", "PlayerFightLogic", "LogicsManager",
 			"ArtifactsGfxManager", "PlayerSounds", "SwordChargeFX");
+		player.GetComponent<WorldPlayer>().FishingRod = FishingRod();
+		player.SetActive(true);
 		player.tag = "Player";
 		player.layer = LayerMask.NameToLayer("PLAYER");
 		Scripted("tom", "Animator").transform.parent = player.transform;
@@ -139,10 +144,26 @@ public static class Levels
 		}
 	}
 
+	static GameObject FishingRod()
+	{
+		GameObject rod = new GameObject("FishingRod");
+		EngineLoop.MarkAsPrefab(rod);
+		rod.AddComponent<Animator>();
+		new GameObject("Rod").transform.parent = rod.transform;
+		GameObject rope = new GameObject("Rope");
+		rope.transform.parent = rod.transform;
+		rod.AddComponent<FishRope>().Line = rope.AddComponent<LineRenderer>();
+		return rod;
+	}
+
 	// A root object holding the named components (engine or game scripts).
 	static GameObject Scripted(string name, params string[] components)
 	{
-		GameObject go = new GameObject(name);
+		return AddScripts(new GameObject(name), components);
+	}
+
+	static GameObject AddScripts(GameObject go, params string[] components)
+	{
 		foreach (string component in components)
 		{
 			Type type = typeof(GameObject).Assembly.GetType("UnityEngine." + component) ?? typeof(GameObject).Assembly.GetType(component) ?? typeof(WorldGame).Assembly.GetType(component);

@@ -1,0 +1,117 @@
+/*
+ * Test helper for the minigames: boots through the start program, taps Play into the world, then
+ * places the minigame's objects as a level would hold them (components filled by the start's scene
+ * rule), taps objects in the world through the main camera, and sets private serialized fields.
+ */
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class MinigameScene
+{
+	// The start, into the named world: Nanook by the start page's Play, another world as the
+	// world map's Play goes there (through the loading level).
+	public static void Boot(string world)
+	{
+		Scene.Reset();
+		Program.Boot(Application.persistentDataPath);
+		if (world != "Nanook")
+		{
+			// a player who has seen the world's opening before
+			GameData.SepronStarted = true;
+			GameData.EposStarted = true;
+			UIStartPage.ChangedScene = true;
+			LoadingScreen.LevelToLoad = world;
+			Application.LoadLevel("loading");
+			RunUntil(delegate() { return Application.loadedLevelName == world && Device.ActivePageName() != ""; }, 30f);
+		}
+		// the level's player and camera are the open world's logic and camera
+		GameObject.FindGameObjectWithTag("Player").GetComponent<WorldPlayer>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
+		Camera.main.GetComponent<WorldCamera>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
+		if (Device.ActivePageName() == "StartPage")
+		{
+			Device.Run("tap StartPage btPlay");
+		}
+		// the Play handler stops at the prologue quest no level holds (README, known limits):
+		// its last lines, the camera restore and the fade-in, run here
+		WorldGame.Instance.Cam.Restore(0f, true);
+		UIRoot.Instance.FadeToTransparent(0.5f);
+		Scene.Run(2.5f);
+		// the first-visit movement tutorial shows; the player closes it
+		Device.Run("tap Movement_TutorialWebPopup OnCloseClick");
+	}
+
+	// An object at pos holding the named components, woken with its fields filled.
+	public static GameObject Place(string name, Vector3 pos, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = pos;
+		foreach (Type t in components)
+		{
+			SceneRules.Add(go, t);
+		}
+		go.SetActive(true);
+		return go;
+	}
+
+	public static GameObject Child(GameObject parent, string name, Vector3 localPos, params Type[] components)
+	{
+		GameObject go = Place(name, Vector3.zero, components);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = localPos;
+		return go;
+	}
+
+	public static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	public static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	// A tap on the screen where the main camera, turned toward it, sees the object.
+	public static void Tap(GameObject target, Vector3 from)
+	{
+		Camera cam = Camera.main;
+		cam.transform.position = from;
+		cam.transform.LookAt(target.transform.position);
+		Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+		Input.SetMouseButton(0, true);
+		EngineLoop.Step(1f / 30f);
+		Input.SetMouseButton(0, false);
+		EngineLoop.Step(1f / 30f);
+	}
+
+	// A tap on a screen's button that lets the game run only a frame after it.
+	public static void TapQuick(string screen, string button)
+	{
+		float settle = Device.Settle;
+		Device.Settle = 0f;
+		try
+		{
+			Device.Run("tap " + screen + " " + button);
+		}
+		finally
+		{
+			Device.Settle = settle;
+		}
+	}
+
+	// Runs until the condition holds or the seconds pass; says whether it held.
+	public static bool RunUntil(Func<bool> done, float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 1f / 30f)
+		{
+			if (done())
+			{
+				return true;
+			}
+			EngineLoop.Step(1f / 30f);
+		}
+		return done();
+	}
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class MinigameTests
+{
+	// A river fishing spot as its level holds it: cameras, Tom's place, the bobber and the fish pools.
+	static FishingSpot PlaceFishingSpot(int cost, int chances)
+	{
+		MinigameScene.Place("TexShiftManager", Vector3.zero, typeof(TexShiftManager));
+		GameObject go = MinigameScene.Place("FishingSpot", new Vector3(0f, 0f, 30f), typeof(BoxCollider), typeof(FishingSpot));
+		go.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		FishingSpot spot = go.GetComponent<FishingSpot>();
+		spot.FishingSpotCost = cost;
+		spot.FishingSpotChances = chances;
+		spot.FishingSpotRespawnTicks = 2;
+		spot.FishHookTimeWindow = 3f;
+		spot.Mask = ~0;
+		MinigameScene.Child(go, "CameraPosIdle", new Vector3(0f, 3f, -6f));
+		MinigameScene.Child(go, "CameraPosActive", new Vector3(1f, 2f, -4f)).transform.rotation = Quaternion.Euler(20f, 0f, 0f);
+		MinigameScene.Child(go, "FishingCamera", new Vector3(0f, 3f, -6f), typeof(Camera));
+		GameObject bobber = MinigameScene.Child(go, "Bobber", new Vector3(0f, 0f, 2f), typeof(Animation), typeof(FishingBobber));
+		MinigameScene.Child(bobber, "BobberTip", Vector3.zero);
+		List<FishData> pools = new List<FishData>();
+		foreach (string name in new string[] { "WornBoot", "RiverTuna", "Terrorfish" })
+		{
+			GameObject fishGo = new GameObject(name);
+			EngineLoop.MarkAsPrefab(fishGo);
+			FishData fish = fishGo.AddComponent<FishData>();
+			fish.FishType = (FishData.FishTypes)Enum.Parse(typeof(FishData.FishTypes), name);
+			fish.IsJunk = name == "WornBoot";
+			fish.FishMaxTime = 10f;
+			fish.FishStrength = 3f;
+			fish.FishRewards = new List<FishData.FishReward>();
+			FishData.FishReward gold = new FishData.FishReward();
+			gold.FishRewardType = Item.ItemID.Gold;
+			gold.FishRewardAmount = 7;
+			fish.FishRewards.Add(gold);
+			pools.Add(fish);
+		}
+		MinigameScene.Set(spot, "Fishes_Junk", new FishData[] { pools[0] });
+		MinigameScene.Set(spot, "Fishes_Normal", new FishData[] { pools[1] });
+		MinigameScene.Set(spot, "Fishes_Rare", new FishData[] { pools[2] });
+		Scene.Run(0.1f);
+		return spot;
+	}
+
+	static UIFishingHUD FishingHUD()
+	{
+		return WorldGame.Instance.FishingHUD;
+	}
+
+	// Pulls against the fish until it is landed or the fight is over.
+	static void ReelIn(UIFishingHUD hud)
+	{
+		MinigameScene.RunUntil(delegate() { return hud.GetFishDir() != UIFishingHUD.FishMarkerDirection.NONE; }, 2f);
+		for (int i = 0; i < 20 && hud.btLeft.gameObject.activeSelf; i++)
+		{
+			MinigameScene.TapQuick("FishingHUD", hud.GetFishDir() == UIFishingHUD.FishMarkerDirection.LEFT ? "btRight" : "btLeft");
+		}
+	}
+
+	[Fact]
+	public void FishingCastsPaysBitesAndLandsTheFishForItsReward()
+	{
+		MinigameScene.Boot("Sepron");
+		GameData.AddGold(50);
+		FishingSpot spot = PlaceFishingSpot(10, 3);
+		MinigameScene.Tap(spot.gameObject, new Vector3(0f, 1f, 24f));
+		Assert.True(UIRoot.Instance.IsOpen("ConfirmPopup"));
+		Device.Run("tap ConfirmPopup ConfirmButton");
+		Assert.Equal(40, GameData.Gold);
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "FishingHUD"; }, 3f));
+		UIFishingHUD hud = FishingHUD();
+		Assert.True(MinigameScene.RunUntil(delegate() { return hud.PullNowText.activeSelf; }, 8f));
+		Assert.Equal(WorldPlayer.States.FISHING_HURRY, WorldGame.Instance.Player.State);
+		MinigameScene.TapQuick("FishingHUD", "btPull");
+		ReelIn(hud);
+		Assert.Equal(UIFishingHUD.FishMarkerDirection.RETRIEVED, hud.GetFishDir());
+		Assert.True(MinigameScene.RunUntil(delegate() { return UIRoot.Instance.IsOpen("RewardPage"); }, 6f));
+		Assert.Equal(7, spot.totalCoinsEarned);
+		Device.Run("tap RewardPage btCollect");
+		Assert.True(MinigameScene.RunUntil(delegate() { return !UIRoot.Instance.IsOpen("RewardPage"); }, 4f));
+		Assert.Equal(47, GameData.Gold);
+		Device.Run("tap FishingHUD btQuit");
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "WorldHUD"; }, 6f));
+	}
+}
