@@ -448,7 +448,7 @@ public class FishingSpot : MonoBehaviour
 		m_bBusy = true;
 		
 		
-		while (m_pCamera.transform.position != m_kCamIdlePos.transform.position && m_pCamera.transform.rotation != m_kCamIdlePos.transform.rotation)
+		while (m_pCamera.transform.position != m_kCamIdlePos.transform.position || m_pCamera.transform.rotation != m_kCamIdlePos.transform.rotation)
 		{
 			if ( Vector3.Distance( m_pCamera.transform.position, m_kCamIdlePos.transform.position ) < 0.02f )
 			{
@@ -474,7 +474,7 @@ public class FishingSpot : MonoBehaviour
 		m_bBusy = true;
 		
 		
-		while (m_pCamera.transform.position != m_kCamActivePos.transform.position && m_pCamera.transform.rotation != m_kCamActivePos.transform.rotation)
+		while (m_pCamera.transform.position != m_kCamActivePos.transform.position || m_pCamera.transform.rotation != m_kCamActivePos.transform.rotation)
 		{
 			if ( Vector3.Distance( m_pCamera.transform.position, m_kCamActivePos.transform.position ) < 0.02f )
 			{

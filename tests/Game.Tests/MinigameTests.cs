@@ -18,7 +18,7 @@ public class MinigameTests
 		spot.FishHookTimeWindow = 3f;
 		spot.Mask = ~0;
 		MinigameScene.Child(go, "CameraPosIdle", new Vector3(0f, 3f, -6f));
-		MinigameScene.Child(go, "CameraPosActive", new Vector3(1f, 2f, -4f)).transform.rotation = Quaternion.Euler(20f, 0f, 0f);
+		MinigameScene.Child(go, "CameraPosActive", new Vector3(1f, 2f, -4f));
 		MinigameScene.Child(go, "FishingCamera", new Vector3(0f, 3f, -6f), typeof(Camera));
 		GameObject bobber = MinigameScene.Child(go, "Bobber", new Vector3(0f, 0f, 2f), typeof(Animation), typeof(FishingBobber));
 		MinigameScene.Child(bobber, "BobberTip", Vector3.zero);
@@ -85,5 +85,73 @@ public class MinigameTests
 		Assert.Equal(47, GameData.Gold);
 		Device.Run("tap FishingHUD btQuit");
 		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "WorldHUD"; }, 6f));
+	}
+
+	// A free cast at the spot, up to the bite.
+	static UIFishingHUD CastAndWaitForBite(FishingSpot spot)
+	{
+		MinigameScene.Tap(spot.gameObject, new Vector3(0f, 1f, 24f));
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "FishingHUD"; }, 3f));
+		UIFishingHUD hud = FishingHUD();
+		Assert.True(MinigameScene.RunUntil(delegate() { return hud.PullNowText.activeSelf; }, 8f));
+		return hud;
+	}
+
+	static int ChancesLeft(FishingSpot spot)
+	{
+		return (int)MinigameScene.Get(spot, "m_iFishingSpotChances");
+	}
+
+	[Fact]
+	public void AFishPulledWithItsTugIsNotReeledAndGetsAwayWhenItsTimeRunsOut()
+	{
+		MinigameScene.Boot("Sepron");
+		FishingSpot spot = PlaceFishingSpot(0, 3);
+		UIFishingHUD hud = CastAndWaitForBite(spot);
+		MinigameScene.TapQuick("FishingHUD", "btPull");
+		// the spot's camera glides to its close view (the same angle as the idle view)
+		Transform cam = spot.GetComponentInChildren<Camera>().transform;
+		Assert.True(MinigameScene.RunUntil(delegate() { return cam.position == spot.transform.Find("CameraPosActive").position; }, 3f));
+		for (int i = 0; i < 5; i++)
+		{
+			MinigameScene.TapQuick("FishingHUD", hud.GetFishDir() == UIFishingHUD.FishMarkerDirection.LEFT ? "btLeft" : "btRight");
+		}
+		Assert.True(hud.btLeft.gameObject.activeSelf);
+		Assert.True(MinigameScene.RunUntil(delegate() { return !hud.btLeft.gameObject.activeSelf; }, 10f));
+		Assert.Equal(2, ChancesLeft(spot));
+		Assert.Equal(0, spot.totalCoinsEarned);
+		Assert.Equal(WorldPlayer.States.FISHING_IDLE, WorldGame.Instance.Player.State);
+		Assert.True(MinigameScene.RunUntil(delegate() { return cam.position == spot.transform.Find("CameraPosIdle").position; }, 3f));
+	}
+
+	[Fact]
+	public void APullBeforeTheBiteOrAfterItsWindowHooksNothing()
+	{
+		MinigameScene.Boot("Sepron");
+		FishingSpot spot = PlaceFishingSpot(0, 3);
+		MinigameScene.Tap(spot.gameObject, new Vector3(0f, 1f, 24f));
+		MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "FishingHUD"; }, 3f);
+		MinigameScene.TapQuick("FishingHUD", "btPull");
+		UIFishingHUD hud = FishingHUD();
+		Assert.False(hud.btLeft.gameObject.activeSelf);
+		Assert.True(MinigameScene.RunUntil(delegate() { return hud.PullNowText.activeSelf; }, 8f));
+		Scene.Run(spot.FishHookTimeWindow + 0.1f);
+		Assert.False(hud.PullNowText.activeSelf);
+		MinigameScene.TapQuick("FishingHUD", "btPull");
+		Assert.False(hud.btLeft.gameObject.activeSelf);
+		Assert.Equal(3, ChancesLeft(spot));
+	}
+
+	[Fact]
+	public void ASpotOutOfChancesClosesTheSessionAndComesBackAfterItsRespawnTicks()
+	{
+		MinigameScene.Boot("Sepron");
+		FishingSpot spot = PlaceFishingSpot(0, 1);
+		UIFishingHUD hud = CastAndWaitForBite(spot);
+		MinigameScene.TapQuick("FishingHUD", "btPull");
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "WorldHUD"; }, 16f));
+		Assert.False(spot.GetComponent<BoxCollider>().enabled);
+		Assert.True(MinigameScene.RunUntil(delegate() { return spot.GetComponent<BoxCollider>().enabled; }, 12f));
+		Assert.Equal(1, ChancesLeft(spot));
 	}
 }
