@@ -51,6 +51,7 @@ public static class MinigameScene
 		{
 			SceneRules.Add(go, t);
 		}
+		SceneRules.Fill(go);
 		go.SetActive(true);
 		return go;
 	}

@@ -154,4 +154,87 @@ public class MinigameTests
 		Assert.True(MinigameScene.RunUntil(delegate() { return spot.GetComponent<BoxCollider>().enabled; }, 12f));
 		Assert.Equal(1, ChancesLeft(spot));
 	}
+
+	// Elenna with her bow, the bow effects with the arrow prefabs, and the bow challenges' manager,
+	// as the Epos level holds them; shots go along +z from near the origin.
+	static Elenna PlaceElenna()
+	{
+		GameObject go = MinigameScene.Place("Elenna", new Vector3(0f, 0f, 0f), typeof(CharacterController), typeof(Follower), typeof(Elenna));
+		MinigameScene.Child(go, "helena", Vector3.zero, typeof(Animator));
+		MinigameScene.Child(go.transform.Find("helena").gameObject, "arrow", Vector3.zero);
+		MinigameScene.Child(go, "Look", Vector3.zero, typeof(LookPlayer));
+		Elenna elenna = go.GetComponent<Elenna>();
+		WorldGame.Instance.ElennaNPC = elenna;
+		WorldGame.Instance.arrowsMask = 1 << 11;
+		EposEffects effects = MinigameScene.Place("EposEffects", Vector3.zero, typeof(EposEffects)).GetComponent<EposEffects>();
+		effects.Arrow = ArrowPrefab(Arrow.ArrowTypes.Normal);
+		effects.ExplosiveArrow = ArrowPrefab(Arrow.ArrowTypes.Explosive);
+		MinigameScene.Place("BowChallengesManager", Vector3.zero, typeof(BowChallengesManager));
+		Scene.Run(0.1f);
+		return elenna;
+	}
+
+	// The arrow prefab: a holder turned as it flies, the arrow (tip along its -y) and its mesh.
+	static GameObject ArrowPrefab(Arrow.ArrowTypes type)
+	{
+		GameObject holder = new GameObject(type + "ArrowPrefab");
+		GameObject arrow = new GameObject("Arrow");
+		arrow.SetActive(false);
+		arrow.transform.parent = holder.transform;
+		arrow.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+		arrow.AddComponent<Rigidbody>().useGravity = false;
+		arrow.AddComponent<BoxCollider>().size = new Vector3(0.2f, 1f, 0.2f);
+		arrow.AddComponent<Arrow>().ArrowType = type;
+		GameObject explosion = new GameObject("ExplosionPrefab");
+		explosion.AddComponent<SphereCollider>().isTrigger = true;
+		explosion.GetComponent<SphereCollider>().radius = 3f;
+		explosion.AddComponent<Rigidbody>().isKinematic = true;
+		EngineLoop.MarkAsPrefab(explosion);
+		arrow.GetComponent<Arrow>().ArrowExplosionPrefab = explosion;
+		GameObject mesh = new GameObject("Mesh");
+		mesh.transform.parent = arrow.transform;
+		new GameObject("Shaft").transform.parent = mesh.transform;
+		arrow.SetActive(true);
+		EngineLoop.MarkAsPrefab(holder);
+		return holder;
+	}
+
+	// A target on the arrows' layer, straight ahead of Elenna's bow.
+	static GameObject PlaceTarget(string name, Elenna elenna, float distance, params Type[] components)
+	{
+		Transform fire = elenna.ArrowFirePosition;
+		GameObject go = MinigameScene.Place(name, fire.position + fire.forward * distance, components);
+		go.layer = 11;
+		BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+		box.size = new Vector3(4f, 4f, 4f);
+		box.isTrigger = true;
+		return go;
+	}
+
+	static void Shoot(Arrow.ArrowTypes type)
+	{
+		Elenna.EquippedArrowType = type;
+		MinigameScene.TapQuick("BowHUD", "ShootArrow");
+		Scene.Run(1f);
+	}
+
+	[Fact]
+	public void ABowSessionAtABowSpotShootsAnArrowIntoATarget()
+	{
+		MinigameScene.Boot("Epos");
+		Elenna elenna = PlaceElenna();
+		BowSpot spot = MinigameScene.Place("BowSpot", new Vector3(0f, 0f, -5f), typeof(BowSpot)).GetComponent<BowSpot>();
+		spot.SendMessage("StartBowSession");
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "BowHUD"; }, 2f));
+		Assert.True(Elenna.BowEnabled);
+		Assert.False(WorldGame.Instance.Player.gameObject.activeSelf);
+		GameObject target = PlaceTarget("Target", elenna, 20f, typeof(ArrowTarget));
+		target.GetComponent<ArrowTarget>().DestroyOnHit = true;
+		Shoot(Arrow.ArrowTypes.Normal);
+		Assert.True(target == null);
+		spot.SendMessage("EndBowSession");
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "WorldHUD"; }, 2f));
+		Assert.False(Elenna.BowEnabled);
+		Assert.True(WorldGame.Instance.Player.gameObject.activeSelf);
+	}
 }
