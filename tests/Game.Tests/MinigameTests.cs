@@ -237,4 +237,70 @@ public class MinigameTests
 		Assert.False(Elenna.BowEnabled);
 		Assert.True(WorldGame.Instance.Player.gameObject.activeSelf);
 	}
+
+	// A bow session opened by the world HUD's bow icon.
+	static Elenna OpenBow()
+	{
+		MinigameScene.Boot("Epos");
+		Elenna elenna = PlaceElenna();
+		Device.Run("tap WorldHUD OnBowIconClick");
+		Assert.Equal("BowHUD", Device.ActivePageName());
+		return elenna;
+	}
+
+	[Theory]
+	[InlineData(Arrow.ArrowTypes.Normal, false)]
+	[InlineData(Arrow.ArrowTypes.Explosive, true)]
+	public void OnlyAnExplosiveArrowBringsFragileRocksDown(Arrow.ArrowTypes type, bool fall)
+	{
+		Elenna elenna = OpenBow();
+		GameObject go = PlaceTarget("FragileRocks", elenna, 15f, typeof(SphereCollider), typeof(FragileRocks));
+		go.GetComponent<SphereCollider>().radius = 2f;
+		go.GetComponent<SphereCollider>().isTrigger = true;
+		FragileRocks rocks = go.GetComponent<FragileRocks>();
+		Shoot(type);
+		Scene.Run(4f);
+		Assert.Equal(fall, rocks.FragileRocks_End.activeSelf);
+		Assert.Equal(!fall, rocks.FragileRocks_Start.activeSelf);
+		Assert.Equal(fall, bool.Parse(DataManager.GetGenericData("FragileRocksRocksFallen", false)));
+	}
+
+	[Fact]
+	public void AShotBatFallsToTheGroundAndIsGone()
+	{
+		Elenna elenna = OpenBow();
+		GameObject bat = PlaceTarget("Bat", elenna, 20f, typeof(Rigidbody), typeof(ArrowTarget), typeof(BatTarget));
+		GameObject ground = MinigameScene.Place("Ground", bat.transform.position + Vector3.down * 4f, typeof(BoxCollider));
+		ground.layer = 12;
+		ground.GetComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+		BatTarget batTarget = bat.GetComponent<BatTarget>();
+		batTarget.GroundLayer = 1 << 12;
+		Scene.Run(0.1f);
+		Shoot(Arrow.ArrowTypes.Normal);
+		Assert.True(batTarget.Dead);
+		Assert.True(MinigameScene.RunUntil(delegate() { return bat == null; }, 4f));
+	}
+
+	[Theory]
+	[InlineData(MovingTarget.MovingTargetTypes.Once, false)]
+	[InlineData(MovingTarget.MovingTargetTypes.Loop, true)]
+	public void AMovingTargetGoesAlongItsPathAndLoopsBackIfSoMade(MovingTarget.MovingTargetTypes type, bool loops)
+	{
+		MinigameScene.Boot("Epos");
+		GameObject go = MinigameScene.Place("MovingTarget", Vector3.zero, typeof(MovingTarget));
+		MovingTarget target = go.GetComponent<MovingTarget>();
+		target.MovingType = type;
+		target.Path = new MovingTarget.MoveStep[2];
+		for (int i = 0; i < 2; i++)
+		{
+			target.Path[i] = new MovingTarget.MoveStep();
+			target.Path[i].MoveStepType = MovingTarget.MoveStep.MoveStepTypes.MoveTowards;
+			target.Path[i].MoveSpeed = 10f;
+			target.Path[i].MoveStepPos = MinigameScene.Place("Point" + i, new Vector3(0f, 0f, 10f * (i + 1)), typeof(Transform)).transform;
+		}
+		Vector3 first = target.Path[0].MoveStepPos.position;
+		Vector3 last = target.Path[1].MoveStepPos.position;
+		Assert.True(MinigameScene.RunUntil(delegate() { return Vector3.Distance(go.transform.position, last) < 0.5f; }, 3f));
+		Assert.Equal(loops, MinigameScene.RunUntil(delegate() { return Vector3.Distance(go.transform.position, first) < 0.5f; }, 3f));
+	}
 }
