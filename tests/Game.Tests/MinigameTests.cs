@@ -303,4 +303,51 @@ public class MinigameTests
 		Assert.True(MinigameScene.RunUntil(delegate() { return Vector3.Distance(go.transform.position, last) < 0.5f; }, 3f));
 		Assert.Equal(loops, MinigameScene.RunUntil(delegate() { return Vector3.Distance(go.transform.position, first) < 0.5f; }, 3f));
 	}
+
+	// An arrow switch ahead of Elenna, its signal wired to a method of the receiver.
+	static void PlaceSwitch(Elenna elenna, GameObject receiver, string method)
+	{
+		ArrowSwitch sw = PlaceTarget("ArrowSwitch", elenna, 15f, typeof(ArrowSwitch)).GetComponent<ArrowSwitch>();
+		sw.SwitchEvent = new SBS.Core.Signal();
+		sw.SwitchEvent.AddTarget(receiver, method);
+	}
+
+	[Fact]
+	public void AnArrowOnASwitchMovesThePlatformsToTheirNextPlace()
+	{
+		Elenna elenna = OpenBow();
+		GameObject go = MinigameScene.Place("EposMinigame_Platforms", new Vector3(30f, 0f, 0f), typeof(EposMinigame_Platforms));
+		EposMinigame_Platforms platforms = go.GetComponent<EposMinigame_Platforms>();
+		foreach (PlatformsGroup each in new PlatformsGroup[] { platforms.Platforms1, platforms.Platforms2, platforms.Platforms3 })
+		{
+			// the places are marked beside the platforms, not on them
+			each.Positions.parent = null;
+			MinigameScene.Child(each.Positions.gameObject, "pos0", Vector3.zero);
+		}
+		PlatformsGroup group = platforms.Platforms1;
+		MinigameScene.Child(group.Positions.gameObject, "pos1", new Vector3(0f, 5f, 0f)).transform.rotation = Quaternion.Euler(0f, 5f, 0f);
+		PlaceSwitch(elenna, go, "OnSwitchHit_1");
+		Shoot(Arrow.ArrowTypes.Normal);
+		Assert.False(WorldGame.Instance.Cam.InputEnabled);
+		Scene.Run(6f);
+		Assert.True(WorldGame.Instance.Cam.InputEnabled);
+		Assert.Equal("BowHUD", Device.ActivePageName());
+		Assert.Equal(group.Positions.Find("pos1").position, group.transform.position);
+		Assert.True(group.Positions.Find("pos1").rotation == group.transform.rotation);
+	}
+
+	[Fact]
+	public void AnArrowOnASwitchRevealsASecretForGood()
+	{
+		Elenna elenna = OpenBow();
+		GameObject go = MinigameScene.Place("ArrowSecret", new Vector3(30f, 0f, 0f), typeof(ArrowSecret));
+		ArrowSecret secret = go.GetComponent<ArrowSecret>();
+		secret.SecretEndingPos.localPosition = new Vector3(0f, -3f, 0f);
+		PlaceSwitch(elenna, go, "TriggerSecret");
+		Shoot(Arrow.ArrowTypes.Normal);
+		Scene.Run(6f);
+		Assert.Equal(secret.SecretEndingPos.position, secret.SecretObject.position);
+		Assert.False(secret.DisableWhenDiscovered.activeSelf);
+		Assert.True(bool.Parse(DataManager.GetGenericData("ArrowSecretDiscovered", false)));
+	}
 }
