@@ -43,9 +43,9 @@ public class BC_DestroyObjects : BowChallenge {
 		WorldGame.Instance.BowHUD.UpdateChallengeInfo(m_fCurrentTimer, AvailableTime, "\n \nJars " + m_iDestroyedObjects + "/" + DestroyCount);
 
 		// m_fCurrentTimer holds the start time: if the challenge starts at 100 with AvailableTime
-		// 30, it fails once TimeManager.time passes 130. The timeout is checked first, so it wins
-		// if the last jar falls on the same frame.
-		if(TimeManager.time - m_fCurrentTimer > AvailableTime) {
+		// 30, it fails once TimeManager.time passes 130 (an AvailableTime of -1 never runs out).
+		// The timeout is checked first, so it wins if the last jar falls on the same frame.
+		if(AvailableTime >= 0 && TimeManager.time - m_fCurrentTimer > AvailableTime) {
 			FailedChallenge();
 		}
 		else if(m_iDestroyedObjects >= DestroyCount) {

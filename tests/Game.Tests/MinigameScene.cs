@@ -39,6 +39,9 @@ public static class MinigameScene
 		Scene.Run(2.5f);
 		// the first-visit movement tutorial shows; the player closes it
 		Device.Run("tap Movement_TutorialWebPopup OnCloseClick");
+		// WorldPlayer.OnEnable stops at that same missing quest (world.md B5) before it switches
+		// the player's controller on
+		WorldGame.Instance.Player.GetComponent<CharacterController>().enabled = true;
 	}
 
 	// An object at pos holding the named components, woken with its fields filled.

@@ -350,4 +350,53 @@ public class MinigameTests
 		Assert.False(secret.DisableWhenDiscovered.activeSelf);
 		Assert.True(bool.Parse(DataManager.GetGenericData("ArrowSecretDiscovered", false)));
 	}
+
+	// A destroy-the-jars challenge whose trigger lies where the player stands.
+	static BC_DestroyObjects PlaceChallenge(float time)
+	{
+		MinigameScene.Boot("Epos");
+		PlaceElenna();
+		GameObject go = MinigameScene.Place("Challenge", WorldGame.Instance.Player.transform.position, typeof(BoxCollider), typeof(BC_DestroyObjects));
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
+		BC_DestroyObjects challenge = go.GetComponent<BC_DestroyObjects>();
+		challenge.ObjectToDestroy = "Jars";
+		challenge.DestroyCount = 2;
+		challenge.AvailableTime = time;
+		challenge.ChallengeObjects.SetActive(false);
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "BowHUD"; }, 2f));
+		Assert.True(BowChallengesManager.Instance.IsInChallenge);
+		return challenge;
+	}
+
+	[Fact]
+	public void ABowChallengeIsWonByHittingItsJarsInTimeAndClosedByContinue()
+	{
+		BC_DestroyObjects challenge = PlaceChallenge(30f);
+		Assert.True(challenge.ChallengeObjects.activeSelf);
+		Elenna elenna = WorldGame.Instance.ElennaNPC;
+		for (int i = 0; i < 2; i++)
+		{
+			PlaceTarget("Jar", elenna, 20f, typeof(ArrowTarget)).GetComponent<ArrowTarget>().DestroyOnHit = true;
+			Shoot(Arrow.ArrowTypes.Normal);
+		}
+		Assert.False(BowChallengesManager.Instance.IsInChallenge);
+		UIBowHUD hud = WorldGame.Instance.BowHUD;
+		Assert.True(hud.ChallengeRewardCompleteObj.activeSelf);
+		Assert.True(challenge == null);
+		Device.Run("tap BowHUD OnContinueAfterChallengeClick");
+		Assert.Equal("WorldHUD", Device.ActivePageName());
+		Assert.True(WorldGame.Instance.Player.gameObject.activeSelf);
+	}
+
+	[Theory]
+	[InlineData(5f, true)]
+	[InlineData(-1f, false)]
+	public void ABowChallengeFailsWhenItsTimeRunsOutUnlessItHasNone(float time, bool fails)
+	{
+		PlaceChallenge(time);
+		Scene.Run(8f);
+		Assert.Equal(fails, WorldGame.Instance.BowHUD.ChallengeRewardFailObj.activeSelf);
+		Assert.Equal(!fails, BowChallengesManager.Instance.IsInChallenge);
+	}
 }
