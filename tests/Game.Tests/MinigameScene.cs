@@ -47,23 +47,22 @@ public static class MinigameScene
 	// An object at pos holding the named components, woken with its fields filled.
 	public static GameObject Place(string name, Vector3 pos, params Type[] components)
 	{
+		return Child(null, name, pos, components);
+	}
+
+	// The same under a parent (null: at the root), placed before it wakes.
+	public static GameObject Child(GameObject parent, string name, Vector3 localPos, params Type[] components)
+	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
-		go.transform.position = pos;
+		go.transform.parent = parent == null ? null : parent.transform;
+		go.transform.localPosition = localPos;
 		foreach (Type t in components)
 		{
 			SceneRules.Add(go, t);
 		}
 		SceneRules.Fill(go);
 		go.SetActive(true);
-		return go;
-	}
-
-	public static GameObject Child(GameObject parent, string name, Vector3 localPos, params Type[] components)
-	{
-		GameObject go = Place(name, Vector3.zero, components);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = localPos;
 		return go;
 	}
 

@@ -399,4 +399,84 @@ public class MinigameTests
 		Assert.Equal(fails, WorldGame.Instance.BowHUD.ChallengeRewardFailObj.activeSelf);
 		Assert.Equal(!fails, BowChallengesManager.Instance.IsInChallenge);
 	}
+
+	[Fact]
+	public void TheCatapultsBarrelFliesIntoTheGateAndTheGateFallsForGood()
+	{
+		MinigameScene.Boot("Epos");
+		GameObject go = MinigameScene.Place("Catapult", new Vector3(100f, 0f, 0f), typeof(Catapult));
+		Catapult catapult = go.GetComponent<Catapult>();
+		catapult.FlamingBarrel.AddComponent<BoxCollider>();
+		catapult.FlamingBarrel.AddComponent<Rigidbody>();
+		GameObject gate = MinigameScene.Place("CatapultTrigger", new Vector3(113f, 0f, 0f), typeof(BoxCollider), typeof(CatapultTrigger));
+		gate.GetComponent<BoxCollider>().isTrigger = true;
+		gate.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+		Scene.Run(0.1f);
+		Assert.True(catapult.GateStart.activeSelf);
+		go.SendMessage("ShootBarrel");
+		Assert.True(MinigameScene.RunUntil(delegate() { return catapult.FlamingBarrel == null; }, 4f));
+		Assert.True(MinigameScene.RunUntil(delegate() { return catapult.GateEnd.activeSelf; }, 3f));
+		Assert.True(catapult.GateStart == null);
+		Assert.True(bool.Parse(DataManager.GetGenericData("EposGateDestroyed", false)));
+	}
+
+	[Fact]
+	public void TheBoatRidesTheSwellRollsHarderWhenHitAndCarriesTom()
+	{
+		MinigameScene.Boot("Sepron");
+		Ocean ocean = MinigameScene.Place("Ocean", Vector3.zero, typeof(Ocean)).GetComponent<Ocean>();
+		GameObject battle = MinigameScene.Place("SeaBattle", new Vector3(5f, 0f, 5f), typeof(BattleData));
+		GameObject go = MinigameScene.Child(battle, "Boat", Vector3.zero, typeof(Boat));
+		Boat boat = go.GetComponent<Boat>();
+		GameObject follow = MinigameScene.Place("FollowBoat", Vector3.zero, typeof(PlayerFollowBoat));
+		// (the scene rule's own boat gives way to the sea battle's)
+		UnityEngine.Object.Destroy(follow.GetComponent<PlayerFollowBoat>().boat.gameObject);
+		follow.GetComponent<PlayerFollowBoat>().boat = boat;
+		float top = 0f;
+		for (int i = 0; i < 90; i++)
+		{
+			Scene.Run(1f / 30f);
+			top = Mathf.Max(top, Mathf.Abs(boat.Roll));
+		}
+		Assert.InRange(top, 2.5f, 3.01f);
+		Assert.InRange(go.transform.position.y, -ocean.WaveHeight, ocean.WaveHeight);
+		Assert.Equal(go.transform.position.y + 0.18f, WorldGame.Instance.Player.transform.position.y, 2);
+		go.SendMessage("OnPlayerHit", PlayerFightLogic.HitDirections.CenterLeft);
+		top = 0f;
+		for (int i = 0; i < 60; i++)
+		{
+			Scene.Run(1f / 30f);
+			top = Mathf.Max(top, Mathf.Abs(boat.Roll));
+		}
+		Assert.InRange(top, 6f, 9.01f);
+	}
+
+	[Theory]
+	[InlineData("Signal_OnSnowballButtonPressed", true)]
+	[InlineData("Failed", false)]
+	public void TheEposQteSlowsTheClockAndTheButtonDecidesTheMove(string input, bool success)
+	{
+		MinigameScene.Boot("Epos");
+		GameObject battle = MinigameScene.Place("QteBattle", Vector3.zero, typeof(SpamBubblesCamera), typeof(BattleData));
+		GameObject beast = MinigameScene.Place("Epos", Vector3.zero, typeof(Character));
+		beast.SetActive(false);
+		beast.transform.parent = battle.transform;
+		EposQteLogic qte = (EposQteLogic)SceneRules.Add(beast, typeof(EposQteLogic));
+		qte.beingHitMove = new MoveData();
+		qte.attackMove = new AttackMoveData();
+		beast.SetActive(true);
+		// the fight's feedback flyers, as UIRoot's list holds them
+		foreach (string name in new string[] { "SvolazRed", "SvolazCyan" })
+		{
+			GameObject flyer = MinigameScene.Place(name, Vector3.zero, typeof(UIFlyer));
+			MinigameScene.Child(flyer, "AnimatedObj", Vector3.zero);
+			MinigameScene.Child(flyer.transform.Find("AnimatedObj").gameObject, "TfFlyerLabel", Vector3.zero, typeof(UITextField));
+			UIManager.Instance.RegisterFlyerPrefab(flyer.GetComponent<UIFlyer>(), 1);
+		}
+		float before = TimeManager.time;
+		Scene.Run(1f);
+		Assert.InRange(TimeManager.time - before, 0.15f, 0.25f);
+		beast.SendMessage(input, (UIButton)null);
+		Assert.Same(success ? qte.beingHitMove : qte.attackMove, beast.GetComponent<Character>().CurrentMove);
+	}
 }
