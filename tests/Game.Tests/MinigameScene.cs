@@ -53,6 +53,14 @@ public static class MinigameScene
 	// The same under a parent (null: at the root), placed before it wakes.
 	public static GameObject Child(GameObject parent, string name, Vector3 localPos, params Type[] components)
 	{
+		GameObject go = Asleep(parent, name, localPos, components);
+		go.SetActive(true);
+		return go;
+	}
+
+	// The same, kept asleep until the caller has set its values and wakes it.
+	public static GameObject Asleep(GameObject parent, string name, Vector3 localPos, params Type[] components)
+	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
 		go.transform.parent = parent == null ? null : parent.transform;
@@ -62,7 +70,6 @@ public static class MinigameScene
 			SceneRules.Add(go, t);
 		}
 		SceneRules.Fill(go);
-		go.SetActive(true);
 		return go;
 	}
 

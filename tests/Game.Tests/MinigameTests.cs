@@ -479,4 +479,90 @@ public class MinigameTests
 		beast.SendMessage(input, (UIButton)null);
 		Assert.Same(success ? qte.beingHitMove : qte.attackMove, beast.GetComponent<Character>().CurrentMove);
 	}
+
+	// The lever listening for the group's signal.
+	class Door : MonoBehaviour
+	{
+		public bool Opened;
+
+		void Open()
+		{
+			Opened = true;
+		}
+	}
+
+	[Theory]
+	[InlineData(new int[] { 0, 1, 2 }, true)]
+	[InlineData(new int[] { 0, 2, 1 }, false)]
+	public void LeversPulledInTheirOrderCompleteTheSwitchGroupAWrongOneResetsIt(int[] order, bool opens)
+	{
+		MinigameScene.Boot("Sepron");
+		GameObject go = MinigameScene.Place("SwordSwitches", Vector3.zero, typeof(SwitchGroup));
+		SwitchGroup group = go.GetComponent<SwitchGroup>();
+		Switch[] levers = new Switch[3];
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject lever = MinigameScene.Child(go, "Sword" + i, new Vector3(i, 0f, 0f), typeof(SphereCollider), typeof(Switch));
+			MinigameScene.Child(lever, "Model", Vector3.zero, typeof(Animation));
+			levers[i] = lever.GetComponent<Switch>();
+		}
+		group.Combination = (Switch[])levers.Clone();
+		Door door = MinigameScene.Place("Door", Vector3.zero, typeof(Door)).GetComponent<Door>();
+		group.OnCombinationComplete = new SBS.Core.Signal();
+		group.OnCombinationComplete.AddTarget(door.gameObject, "Open");
+		Scene.Run(0.1f);
+		foreach (int i in order)
+		{
+			levers[i].SendMessage("OnSwitchPress");
+			Scene.Run(0.5f);
+		}
+		Scene.Run(1f);
+		Assert.Equal(opens, door.Opened);
+		Assert.Equal(opens, levers[2].Triggered);
+		Assert.Equal(opens, levers[0].Triggered);
+	}
+
+	[Fact]
+	public void ACrumblingObjectFallsAfterItsTapsNotCountingTooQuickOnes()
+	{
+		MinigameScene.Boot("Nanook");
+		GameObject go = MinigameScene.Asleep(null, "CrumblingPillar", new Vector3(3f, 0f, 3f), typeof(CrumbleObject));
+		CrumbleObject crumble = go.GetComponent<CrumbleObject>();
+		crumble.TapTimes = 2;
+		crumble.SaveAndLoad = true;
+		crumble.CrumbleClip.length = 0.5f;
+		crumble.FallClip.length = 0.5f;
+		go.SetActive(true);
+		Door fallen = MinigameScene.Place("Bridge", Vector3.zero, typeof(Door)).GetComponent<Door>();
+		crumble.OnFall = new SBS.Core.Signal();
+		crumble.OnFall.AddTarget(fallen.gameObject, "Open");
+		Scene.Run(0.1f);
+		go.SendMessage("Crumble");
+		Scene.Run(0.1f);
+		go.SendMessage("Crumble");
+		Scene.Run(1f);
+		Assert.False(fallen.Opened);
+		go.SendMessage("Crumble");
+		Scene.Run(1f);
+		Assert.True(fallen.Opened);
+		Assert.True(bool.Parse(DataManager.GetGenericData("CrumblingPillarFallen", false)));
+	}
+
+	[Fact]
+	public void AFireballThrownAtTomHitsHisProjectileColliderAndIsGone()
+	{
+		MinigameScene.Boot("Epos");
+		GameObject go = MinigameScene.Place("Fireball", Vector3.zero, typeof(Rigidbody), typeof(SphereCollider), typeof(EposFireball));
+		go.GetComponent<SphereCollider>().isTrigger = true;
+		EposFireball ball = go.GetComponent<EposFireball>();
+		GameObject start = MinigameScene.Place("ThrowStart", new Vector3(0f, 1f, 30f), typeof(Transform));
+		GameObject target = MinigameScene.Place("TomTarget", new Vector3(0f, 1f, 0f), typeof(Transform));
+		GameObject shield = MinigameScene.Place("projectiles_collider", new Vector3(0f, 1f, 10f), typeof(BoxCollider));
+		shield.GetComponent<BoxCollider>().isTrigger = true;
+		shield.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
+		ball.startSpeed = 10f;
+		ball.Throw(start.transform, target.transform);
+		Assert.True(MinigameScene.RunUntil(delegate() { return !go.activeSelf; }, 6f));
+		Assert.InRange(go.transform.position.z, 8f, 12f);
+	}
 }
