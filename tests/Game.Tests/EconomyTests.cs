@@ -163,6 +163,9 @@ public class EconomyTests
 			Assert.Equal("StorePopup", UIManager.Instance.FrontPopup.name);
 			return;
 		}
+		// Sepron's opening cutscene is world content, not placed: a player who has seen it
+		GameData.SepronStarted = true;
+		DataManager.SaveGlobalData();
 		Device.Run("tap WorldMapPage btPlay");
 		Device.Run("wait 3");
 		Assert.Equal("Sepron", Application.loadedLevelName);
