@@ -95,6 +95,12 @@ public static class Device
 		{
 			Signal signal = handler.EndsWith("Press") || handler.EndsWith("Pressed") ? button.onPressedEvent : button.onReleaseEvent;
 			signal.AddTarget(owner.gameObject, handler);
+			// a button held down (the fight's sword, shield and arrows) also has its press handler
+			string press = handler.Replace("Release", "Pressed");
+			if (press != handler && owner.GetType().GetMethod(press, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+			{
+				button.onPressedEvent.AddTarget(owner.gameObject, press);
+			}
 		}
 		if (!button.IsInteractable)
 		{

@@ -109,7 +109,8 @@ public static class Levels
 		for (int i = 0; i < screens.GetLength(0); i++)
 		{
 			string name = screens[i, 0];
-			bool page = name.EndsWith("Page") || name.EndsWith("HUD") || name == "SecretCodesMenu";
+			// the reward page is a popup, opened over the page it rewards
+			bool page = (name.EndsWith("Page") && name != "RewardPage") || name.EndsWith("HUD") || name == "SecretCodesMenu";
 			GameObject screen = Scripted(name, "Animation", screens[i, 1], page ? "UIPage" : "UIPopup");
 			if (Array.IndexOf(animated, name) >= 0)
 			{
@@ -128,6 +129,11 @@ public static class Levels
 			"ArtifactsGfxManager", "PlayerSounds", "SwordChargeFX");
 		player.tag = "Player";
 		player.layer = LayerMask.NameToLayer("PLAYER");
+		// the player's logics wait, off, for the gameplay each serves (the start page is in none)
+		player.GetComponent<WorldPlayer>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
+		player.GetComponent<PlayerFightLogic>().gameplayType = GameplaysManager.GameplayTypes.Fight;
+		player.GetComponent<WorldPlayer>().enabled = false;
+		player.GetComponent<PlayerFightLogic>().enabled = false;
 		Scripted("tom", "Animator").transform.parent = player.transform;
 
 		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");

@@ -366,7 +366,9 @@ public class BeastFightLogic : Logic
 
 	void Update()
 	{
-		if (character.IsDead || playerChar.IsDead || currentBattleData == null)
+		// only the fight phase of this beast's own battle: before it starts, the beast waits
+		GameplaysManager gameplaysManager = GameplaysManager.Instance;
+		if (character.IsDead || playerChar.IsDead || currentBattleData == null || gameplaysManager.CurrentBattleData != currentBattleData || gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight)
 		{
 			return;
 		}
