@@ -41,6 +41,16 @@ public class BattleScene
 		{
 			dots.dotsBlack[i] = Child(dots.gameObject, "DotBlack" + i, Vector3.zero);
 		}
+		UIFightBoostPopup boosts = UIRoot.Instance.transform.Find("FightBoostPopup").GetComponent<UIFightBoostPopup>();
+		boosts.boostsElements = new UIFightBoostElement[3];
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject element = Child(boosts.gameObject, "Boost" + i, Vector3.zero);
+			element.SetActive(false);
+			boosts.boostsElements[i] = element.AddComponent<UIFightBoostElement>();
+			boosts.boostsElements[i].BoostPopup = boosts;
+			SceneRules.Fill(element);
+		}
 		PlaceWorld();
 		Device.Run("tap StartPage btPlay");
 		Scene.Run(2.5f);

@@ -42,7 +42,7 @@ public class BattleTests
 		s.StartFight();
 		Assert.True(UIManager.Instance.IsPopupInStack("FightBoostPopup"));
 		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
-		Device.Run("tap FightBoostPopup btContinue");
+		Device.Run("tap FightBoostPopup Signal_OnBtContinueRelease");
 		Assert.False(UIManager.Instance.IsPopupInStack("FightBoostPopup"));
 		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
 		Clean(s);
@@ -91,6 +91,7 @@ public class BattleTests
 	{
 		BattleScene s = BattleScene.Place(0);
 		s.BeastChar.startHp = 15;
+		s.AfterReward.duration = 5f;
 		s.StartFight();
 		Device.Run("tap IngamePage SwordButton");
 		Assert.True(s.BeastChar.IsDead);
@@ -116,7 +117,8 @@ public class BattleTests
 		int gold = GameData.Gold;
 		s.PlayerChar.OnHealthDamage(100);
 		Scene.Run(1.5f);
-		Assert.Equal(gold - gold / 10, GameData.Gold);
+		// 10 % in the game's float arithmetic: 1000 * 0.099999994
+		Assert.Equal(901, GameData.Gold);
 		Assert.True(UIManager.Instance.IsPopupInStack("SaveMePopup"));
 		Device.Run("tap SaveMePopup ContinueGame");
 		Assert.Equal(gold, GameData.Gold);

@@ -8,16 +8,12 @@ public class ExploreTests
 	public void Explore()
 	{
 		BattleScene s = BattleScene.Place(0);
-		s.BeastChar.startHp = 15;
+		s.Intro.hasBoosters = true;
 		s.StartFight();
-		string a = Device.Run("tap IngamePage SwordButton") + "\n";
-		a += "dead " + s.BeastChar.IsDead + " " + s.Gameplay + " incut " + CutscenesManager.Instance.InCutscene() + "\n";
-		a += Device.Run("wait 2") + "\n";
-		a += "dead " + s.BeastChar.IsDead + " " + s.Gameplay + " incut " + CutscenesManager.Instance.InCutscene() + " battlego " + GameManager.Instance.currentBattleGO + "\n";
-		a += "reward in stack " + UIManager.Instance.IsPopupInStack("RewardPage") + "\n";
-		a += Device.Run("tap QuestMenu btClose") + "\n";
-		a += Device.Run("wait 1") + "\n";
-		a += "reward in stack " + UIManager.Instance.IsPopupInStack("RewardPage") + "\n";
+		string a = Device.Look() + "\n";
+		a += Device.Run("tap FightBoostPopup Signal_OnBtContinueRelease") + "\n";
+		a += Device.Run("wait 2") + "\n" + s.Gameplay + "\n";
+		a += s.Log.ToString().Substring(Math.Max(0, s.Log.ToString().Length - 3000));
 		throw new Exception(a + s.Exceptions());
 	}
 }
