@@ -1,7 +1,7 @@
 /*
  * Base asset of every move a character plays (attacks, defenses, plain animations). It carries the
- * health damage the move deals when it lands and an optional custom sound played when the move
- * starts.
+ * health damage the move deals when it lands, the status (poison, curse) a landed blow gives the
+ * player, and an optional custom sound played when the move starts.
  */
 using System;
 using UnityEngine;
@@ -16,5 +16,6 @@ public class MoveData : ScriptableObject
 	}
 
 	public int damage;
+	public GameplaysManager.PlayerStatusChanges statusChange = GameplaysManager.PlayerStatusChanges.normal;
 	public CustomSoundData customSound;
 }

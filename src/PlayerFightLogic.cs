@@ -3,7 +3,7 @@
  * the player's Character: a sword tap strikes the beast, holding the sword charges it (levels 0 to
  * 3) for a stronger strike on release, the shield blocks while it has energy (a block made just
  * before the blow is perfect), and the arrows evade left or right. It resolves the beast's blows
- * (OnNotifyHit) into shield or health damage and tells GameplaysManager, the battle and the
+ * (OnNotifyHit) into shield or health damage (and the blow's poison or curse) and tells GameplaysManager, the battle and the
  * tutorials what happened; the player's death goes to GameplaysManager as OnPlayerDead. Swipes are
  * passed to the battle's QTE.
  */
@@ -279,6 +279,10 @@ public class PlayerFightLogic : Logic
 		character.StartHit(lockTime);
 		gameplaysManager.SendMessage("OnPlayerBeingHit");
 		gameplaysManager.SendMessage("OnAddPlayerDamage", damage);
+		if (move != null && move.statusChange != GameplaysManager.PlayerStatusChanges.normal)
+		{
+			gameplaysManager.SendMessage("OnPlayerStatusChange", move.statusChange);
+		}
 		if (hitData.beastGO == null)
 		{
 			SendMessage("OnProjectileHitSound", SendMessageOptions.DontRequireReceiver);

@@ -18,6 +18,7 @@ public class BattleScene
 	public Character BeastChar, PlayerChar;
 	public Cutscene Intro, Final, AfterReward;
 	public AttackMoveData Attack, MinionAttack;
+	public QuestStep KillStep;
 	public StringWriter Log = new StringWriter();
 
 	public static BattleScene Place(int minions)
@@ -34,7 +35,8 @@ public class BattleScene
 		ground.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
 		s.Player.transform.position = new Vector3(0f, 1f, 0f);
 		Child(GameObject.Find("QuestManager"), "00_FollowNanookFootprints", Vector3.zero).AddComponent<Quest>().QuestRequirements = new System.Collections.Generic.List<Quest>();
-		// what the scene's prefabs hold beyond the scene rule: the sounds' clip lists, the slice dots
+		// what the scene's prefabs hold beyond the scene rule: the sounds' clip lists, the slice dots,
+		// the boost popup's rows, the potion button's wiring, the fight feedback flyers
 		Clips(s.Player.GetComponent<PlayerSounds>());
 		UISlicesBar dots = UIRoot.Instance.transform.Find("IngamePage/TopCenterAnchor/SlicesElements").GetComponent<UISlicesBar>();
 		for (int i = 0; i < dots.dotsBlack.Length; i++)
@@ -51,8 +53,31 @@ public class BattleScene
 			boosts.boostsElements[i].BoostPopup = boosts;
 			SceneRules.Fill(element);
 		}
+		UIPotions potions = UIRoot.Instance.transform.Find("IngamePage/TopLeftAnchor/Potions").GetComponent<UIPotions>();
+		potions.transform.Find("PotionsButton").GetComponent<UIButton>().onReleaseEvent.AddTarget(potions.gameObject, "Signals_OnPotionsButtonRelease");
+		foreach (string name in new string[] { "SvolazRed", "SvolazCyan", "SvolazGreen" })
+		{
+			GameObject flyer = Child(null, name, Vector3.zero);
+			Child(Child(flyer, "AnimatedObj", Vector3.zero), "TfFlyerLabel", Vector3.zero).AddComponent<UITextField>();
+			EngineLoop.MarkAsPrefab(flyer);
+			UIManager.Instance.RegisterFlyerPrefab(flyer.AddComponent<UIFlyer>(), 3);
+		}
 		PlaceWorld();
 		Device.Run("tap StartPage btPlay");
+		// a quest that asks for Nanook's defeat, as the quest manager holds its quests
+		GameObject hunt = Child(GameObject.Find("QuestManager"), "01_Hunt", Vector3.zero);
+		hunt.SetActive(false);
+		Quest quest = hunt.AddComponent<Quest>();
+		quest.QuestRequirements = new System.Collections.Generic.List<Quest>();
+		s.KillStep = hunt.AddComponent<QuestStep>();
+		s.KillStep.Type = QuestStep.StepType.KILL;
+		s.KillStep.CharID = Character.ID.Nanook;
+		s.KillStep.KillCount = 1;
+		quest.Steps.Add(s.KillStep);
+		hunt.SetActive(true);
+		QuestManager.Instance.NormalQuests.Add(quest);
+		QuestManager.Instance.Quests.Add(quest);
+		QuestManager.Instance.StartAvailableQuests();
 		Scene.Run(2.5f);
 		foreach (string popup in new string[] { "QuestMenu", "Movement_TutorialWebPopup" })
 		{
@@ -176,7 +201,7 @@ public class BattleScene
 
 		Director = Battle.AddComponent<MinionFightDirector>();
 		Director.attackSequence = new MinionAttacksSequence();
-		Director.attackSequence.attacks = new GameplaysManager.MinionAttackTypes[] { GameplaysManager.MinionAttackTypes.SingleCompanionFree };
+		Director.attackSequence.attacks = new GameplaysManager.MinionAttackTypes[] { GameplaysManager.MinionAttackTypes.SingleCompanion };
 
 		Intro = NewCutscene("cutscene_intro", GameplaysManager.GameplayTypes.Fight);
 		Final = NewCutscene("cutscene_final", GameplaysManager.GameplayTypes.OpenWorld);
@@ -193,6 +218,22 @@ public class BattleScene
 		SpawnerComp.difficulty = MonsterSpawner.SpawnDifficulty.easy;
 		Spawner.SetActive(true);
 		Scene.Run(0.2f);
+	}
+
+	/// <summary>
+	/// A second slice, reached when the first one's condition is met, through a cutscene.
+	/// </summary>
+	public void AddSlice(GameplaysManager.GameplayChangeConditions condition, float value)
+	{
+		BattleSliceData first = Data.slices[0];
+		first.changeCondition = condition;
+		first.changeValue = value;
+		first.changeCutscene = NewCutscene("cutscene_slice", GameplaysManager.GameplayTypes.Fight);
+		first.changeCutscene.mustChangeSlice = true;
+		BattleSliceData second = new BattleSliceData();
+		second.playerPosTr = first.playerPosTr;
+		second.beastPosTr = first.beastPosTr;
+		Data.slices = new BattleSliceData[] { first, second };
 	}
 
 	/// <summary>

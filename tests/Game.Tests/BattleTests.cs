@@ -101,6 +101,7 @@ public class BattleTests
 		// the quest menu the world opens comes first; the reward page waits behind it
 		Device.Run("tap QuestMenu btClose");
 		Assert.Contains("[RewardPage] \"Reward\" \"50\" \"100\"", Device.Look());
+		Assert.Equal(1, s.KillStep.CurrentKills);
 		Device.Run("tap RewardPage btCollect");
 		Assert.Equal(50, GameData.Gold);
 		Assert.True(CutscenesManager.Instance.InCutscene());
@@ -125,5 +126,144 @@ public class BattleTests
 		Assert.Equal(12, GameData.Gems);
 		Assert.False(s.PlayerChar.IsDead);
 		Clean(s);
+	}
+
+	[Fact]
+	public void WithoutGemsTheRevivePointsToTheStore()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.StartFight();
+		s.PlayerChar.OnHealthDamage(100);
+		Scene.Run(1.5f);
+		Device.Run("tap SaveMePopup ContinueGame");
+		Assert.True(UIManager.Instance.IsPopupInStack("StorePopup"));
+		Assert.True(s.PlayerChar.IsDead);
+	}
+
+	[Fact]
+	public void RetreatTeleportsHealsAndRespawnsTheBattle()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.StartFight();
+		Device.Run("tap IngamePage SwordButton");
+		s.PlayerChar.OnHealthDamage(100);
+		Scene.Run(1.5f);
+		Device.Run("tap SaveMePopup SkipSaveMePopup");
+		Scene.Run(3f);
+		Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, s.Gameplay);
+		Assert.Equal(new Vector3(-20f, 1f, 0f), s.Player.transform.position);
+		Assert.False(s.PlayerChar.IsDead);
+		Assert.Equal(75, s.PlayerChar.Hp);
+		Assert.True(s.Trigger.activeSelf);
+		Assert.Equal(200, s.BeastChar.Hp);
+		Assert.False(UIManager.Instance.IsPopupInStack("SaveMePopup"));
+		Clean(s);
+	}
+
+	[Fact]
+	public void APoisonousBlowHurtsOverTimeUntilAPotionCuresIt()
+	{
+		BattleScene s = BattleScene.Place(0);
+		GameData.AddPotions(1);
+		int potions = GameData.Potions;
+		s.Attack.statusChange = GameplaysManager.PlayerStatusChanges.poisoned;
+		s.StartFight();
+		Scene.Run(3f);
+		Assert.Equal(85, s.PlayerChar.Hp);
+		s.Data.slices[0].moveSequences = null;
+		Scene.Run(4.5f);
+		Assert.Equal(80, s.PlayerChar.Hp);
+		Device.Run("tap IngamePage PotionsButton");
+		Assert.Equal(GameplaysManager.PlayerStatusChanges.normal, GameplaysManager.Instance.CurrentPlayerStatus);
+		Assert.Equal(100, s.PlayerChar.Hp);
+		Assert.Equal(potions - 1, GameData.Potions);
+		Clean(s);
+	}
+
+	[Fact]
+	public void MinionsStepInToAttack()
+	{
+		BattleScene s = BattleScene.Place(2);
+		s.Data.slices[0].moveSequences = null;
+		s.StartFight();
+		Scene.Run(5f);
+		Assert.Equal(95, s.PlayerChar.Hp);
+		Clean(s);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AWeakBeastCallsTheKillQteWhichTwoRightSwipesWin(bool right)
+	{
+		BattleScene s = BattleScene.Place(1);
+		s.Data.slices[0].moveSequences = null;
+		s.Director.attackSequence.attacks = new GameplaysManager.MinionAttackTypes[] { GameplaysManager.MinionAttackTypes.Double };
+		s.BeastChar.startHp = 20;
+		s.StartFight();
+		Device.Run("tap IngamePage SwordButton");
+		Assert.Equal(GameplaysManager.GameplayTypes.KillQTE, s.Gameplay);
+		Character minion = s.Director.QteMinion.GetComponent<Character>();
+		for (int i = 0; i < 2; i++)
+		{
+			PlayerInputs.SwipeDirections dir = PlayerFightLogic.SwipeFor(s.Data.CurrentQteRequest);
+			s.Player.SendMessage("OnSwipeRequest", right ? dir : dir == PlayerInputs.SwipeDirections.Up ? PlayerInputs.SwipeDirections.Down : PlayerInputs.SwipeDirections.Up);
+		}
+		Scene.Run(0.2f);
+		// a missed QTE comes back while the beast stays weak
+		Assert.Equal(right ? GameplaysManager.GameplayTypes.Fight : GameplaysManager.GameplayTypes.KillQTE, s.Gameplay);
+		Assert.Equal(right, minion.IsDead);
+		Clean(s);
+	}
+
+	[Theory]
+	[InlineData(GameplaysManager.GameplayTypes.Pump)]
+	[InlineData(GameplaysManager.GameplayTypes.Resist)]
+	public void EnoughTapsEndTheSliceAndTheNextOneFights(GameplaysManager.GameplayTypes gameplay)
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Intro.nextGameplay = gameplay;
+		s.AddSlice(GameplaysManager.GameplayChangeConditions.Other, 3f);
+		s.StartFight();
+		Assert.Equal(gameplay, s.Gameplay);
+		for (int i = 0; i < 3; i++)
+		{
+			GameManager.Instance.TouchInput();
+		}
+		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
+		Scene.Run(1.2f);
+		Assert.Equal(1, s.Data.CurrentSliceIdx);
+		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
+		Clean(s);
+	}
+
+	[Fact]
+	public void TapsOutsidePumpAndResistDoNothing()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.AddSlice(GameplaysManager.GameplayChangeConditions.Other, 1f);
+		s.StartFight();
+		GameManager.Instance.TouchInput();
+		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
+		Assert.Equal(0, s.Data.CurrentSliceIdx);
+	}
+
+	[Theory]
+	[InlineData(GameplaysManager.GameplayChangeConditions.BeastHitsTaken, 2f, 2)]
+	[InlineData(GameplaysManager.GameplayChangeConditions.BeastDamageTaken, 40f, 3)]
+	[InlineData(GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc, 90f, 2)]
+	public void SwordHitsEndTheSliceByItsCondition(GameplaysManager.GameplayChangeConditions condition, float value, int hits)
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Data.slices[0].moveSequences = null;
+		s.AddSlice(condition, value);
+		s.StartFight();
+		for (int i = 1; i <= hits; i++)
+		{
+			Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
+			s.Player.SendMessage("OnSwordRequest");
+			s.Player.SendMessage("OnSwordRelease");
+		}
+		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
 	}
 }
