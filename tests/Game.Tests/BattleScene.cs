@@ -25,6 +25,8 @@ public class BattleScene
 	{
 		BattleScene s = new BattleScene();
 		Scene.Reset();
+		// a fresh start: a test before may have left the start page's fade flag up
+		UIStartPage.IsFading = false;
 		Console.SetOut(s.Log);
 		Program.Boot(Application.persistentDataPath);
 		// what the world scene holds: the logics' gameplays, the ground, the prologue quest
