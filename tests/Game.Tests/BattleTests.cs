@@ -1,0 +1,269 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	static void Clean(BattleScene s)
+	{
+		Assert.Equal("", s.Exceptions());
+	}
+
+	[Theory]
+	[InlineData(false, true, GameplaysManager.GameplayTypes.Fight)]
+	[InlineData(true, true, GameplaysManager.GameplayTypes.Fight)]
+	[InlineData(true, false, GameplaysManager.GameplayTypes.Cutscene)]
+	public void TheTriggerStartsTheBattleWithItsIntroCutscene(bool skip, bool canSkip, GameplaysManager.GameplayTypes after)
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Intro.canSkip = canSkip;
+		s.Enter();
+		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
+		Assert.Equal("IngamePage", Device.ActivePageName());
+		Assert.False(s.Trigger.activeSelf);
+		if (skip)
+		{
+			GameManager.Instance.SendMessage("OnSkipCutscene");
+		}
+		else
+		{
+			Scene.Run(s.Intro.duration + 0.1f);
+		}
+		Scene.Run(0.1f);
+		Assert.Equal(after, s.Gameplay);
+		Clean(s);
+	}
+
+	[Fact]
+	public void ACutsceneWithBoostersOpensTheBoostPopupAndContinueStartsTheFight()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Intro.hasBoosters = true;
+		s.StartFight();
+		Assert.True(UIManager.Instance.IsPopupInStack("FightBoostPopup"));
+		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
+		Device.Run("tap FightBoostPopup Signal_OnBtContinueRelease");
+		Assert.False(UIManager.Instance.IsPopupInStack("FightBoostPopup"));
+		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
+		Clean(s);
+	}
+
+	[Theory]
+	[InlineData(0f, 15)]
+	[InlineData(0.5f, 30)]
+	[InlineData(1.5f, 131)]
+	public void TheSwordHitsTheBeastByItsChargeAndTheEnemyBarFollows(float hold, int damage)
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Data.slices[0].moveSequences = null;
+		s.StartFight();
+		Device.Run("hold IngamePage SwordButton " + hold);
+		Assert.Equal(200 - damage, s.BeastChar.Hp);
+		Assert.Equal(-1, s.PlayerChar.PowerChargeLevel);
+		Clean(s);
+	}
+
+	[Theory]
+	[InlineData("", 30, 90)]
+	[InlineData("S", 26, 100)]
+	[InlineData("A", 30, 100)]
+	[InlineData("D", 30, 90)]
+	public void TheBeastsBlowIsTakenBlockedOrEvaded(string key, int shield, int hp)
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.StartFight();
+		if (key == "")
+		{
+			Scene.Run(3.5f);
+		}
+		else
+		{
+			Device.Run("key " + key + " 3.5");
+		}
+		Assert.Equal(shield, s.PlayerChar.ShieldEnergy);
+		Assert.Equal(hp, s.PlayerChar.Hp);
+		Assert.Contains("\"" + hp + "/100\"", Device.Look());
+		Clean(s);
+	}
+
+	[Fact]
+	public void TheBeastsDeathWinsTheBattleAndTheRewardPays()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.BeastChar.startHp = 15;
+		s.AfterReward.duration = 5f;
+		s.StartFight();
+		Device.Run("tap IngamePage SwordButton");
+		Assert.True(s.BeastChar.IsDead);
+		Assert.Equal(100, GameplaysManager.Instance.SuccessBattleXP);
+		Scene.Run(s.Final.duration + 1f);
+		Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, s.Gameplay);
+		// the quest menu the world opens comes first; the reward page waits behind it
+		Device.Run("tap QuestMenu btClose");
+		Assert.Contains("[RewardPage] \"Reward\" \"50\" \"100\"", Device.Look());
+		Assert.Equal(1, s.KillStep.CurrentKills);
+		Device.Run("tap RewardPage btCollect");
+		Assert.Equal(50, GameData.Gold);
+		Assert.True(CutscenesManager.Instance.InCutscene());
+		Clean(s);
+	}
+
+	[Fact]
+	public void DeathTakesGoldAndTheSaveMePopupRevivesForGems()
+	{
+		BattleScene s = BattleScene.Place(0);
+		GameData.AddGold(1000, true, true);
+		GameData.AddGems(20, true);
+		s.StartFight();
+		int gold = GameData.Gold;
+		s.PlayerChar.OnHealthDamage(100);
+		Scene.Run(1.5f);
+		// 10 % in the game's float arithmetic: 1000 * 0.099999994
+		Assert.Equal(901, GameData.Gold);
+		Assert.True(UIManager.Instance.IsPopupInStack("SaveMePopup"));
+		Device.Run("tap SaveMePopup ContinueGame");
+		Assert.Equal(gold, GameData.Gold);
+		Assert.Equal(12, GameData.Gems);
+		Assert.False(s.PlayerChar.IsDead);
+		Clean(s);
+	}
+
+	[Fact]
+	public void WithoutGemsTheRevivePointsToTheStore()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.StartFight();
+		s.PlayerChar.OnHealthDamage(100);
+		Scene.Run(1.5f);
+		Device.Run("tap SaveMePopup ContinueGame");
+		Assert.True(UIManager.Instance.IsPopupInStack("StorePopup"));
+		Assert.True(s.PlayerChar.IsDead);
+	}
+
+	[Fact]
+	public void RetreatTeleportsHealsAndRespawnsTheBattle()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.StartFight();
+		Device.Run("tap IngamePage SwordButton");
+		s.PlayerChar.OnHealthDamage(100);
+		Scene.Run(1.5f);
+		Device.Run("tap SaveMePopup SkipSaveMePopup");
+		Scene.Run(3f);
+		Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, s.Gameplay);
+		Assert.Equal(new Vector3(-20f, 1f, 0f), s.Player.transform.position);
+		Assert.False(s.PlayerChar.IsDead);
+		Assert.Equal(75, s.PlayerChar.Hp);
+		Assert.True(s.Trigger.activeSelf);
+		Assert.Equal(200, s.BeastChar.Hp);
+		Assert.False(UIManager.Instance.IsPopupInStack("SaveMePopup"));
+		Clean(s);
+	}
+
+	[Fact]
+	public void APoisonousBlowHurtsOverTimeUntilAPotionCuresIt()
+	{
+		BattleScene s = BattleScene.Place(0);
+		GameData.AddPotions(1);
+		int potions = GameData.Potions;
+		s.Attack.statusChange = GameplaysManager.PlayerStatusChanges.poisoned;
+		s.StartFight();
+		Scene.Run(3f);
+		Assert.Equal(85, s.PlayerChar.Hp);
+		s.Data.slices[0].moveSequences = null;
+		Scene.Run(4.5f);
+		Assert.Equal(80, s.PlayerChar.Hp);
+		Device.Run("tap IngamePage PotionsButton");
+		Assert.Equal(GameplaysManager.PlayerStatusChanges.normal, GameplaysManager.Instance.CurrentPlayerStatus);
+		Assert.Equal(100, s.PlayerChar.Hp);
+		Assert.Equal(potions - 1, GameData.Potions);
+		Clean(s);
+	}
+
+	[Fact]
+	public void MinionsStepInToAttack()
+	{
+		BattleScene s = BattleScene.Place(2);
+		s.Data.slices[0].moveSequences = null;
+		s.StartFight();
+		Scene.Run(5f);
+		Assert.Equal(95, s.PlayerChar.Hp);
+		Clean(s);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AWeakBeastCallsTheKillQteWhichTwoRightSwipesWin(bool right)
+	{
+		BattleScene s = BattleScene.Place(1);
+		s.Data.slices[0].moveSequences = null;
+		s.Director.attackSequence.attacks = new GameplaysManager.MinionAttackTypes[] { GameplaysManager.MinionAttackTypes.Double };
+		s.BeastChar.startHp = 20;
+		s.StartFight();
+		Device.Run("tap IngamePage SwordButton");
+		Assert.Equal(GameplaysManager.GameplayTypes.KillQTE, s.Gameplay);
+		Character minion = s.Director.QteMinion.GetComponent<Character>();
+		for (int i = 0; i < 2; i++)
+		{
+			PlayerInputs.SwipeDirections dir = PlayerFightLogic.SwipeFor(s.Data.CurrentQteRequest);
+			s.Player.SendMessage("OnSwipeRequest", right ? dir : dir == PlayerInputs.SwipeDirections.Up ? PlayerInputs.SwipeDirections.Down : PlayerInputs.SwipeDirections.Up);
+		}
+		Scene.Run(0.2f);
+		// a missed QTE comes back while the beast stays weak
+		Assert.Equal(right ? GameplaysManager.GameplayTypes.Fight : GameplaysManager.GameplayTypes.KillQTE, s.Gameplay);
+		Assert.Equal(right, minion.IsDead);
+		Clean(s);
+	}
+
+	[Theory]
+	[InlineData(GameplaysManager.GameplayTypes.Pump)]
+	[InlineData(GameplaysManager.GameplayTypes.Resist)]
+	public void EnoughTapsEndTheSliceAndTheNextOneFights(GameplaysManager.GameplayTypes gameplay)
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Intro.nextGameplay = gameplay;
+		s.AddSlice(GameplaysManager.GameplayChangeConditions.Other, 3f);
+		s.StartFight();
+		Assert.Equal(gameplay, s.Gameplay);
+		for (int i = 0; i < 3; i++)
+		{
+			GameManager.Instance.TouchInput();
+		}
+		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
+		Scene.Run(1.2f);
+		Assert.Equal(1, s.Data.CurrentSliceIdx);
+		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
+		Clean(s);
+	}
+
+	[Fact]
+	public void TapsOutsidePumpAndResistDoNothing()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.AddSlice(GameplaysManager.GameplayChangeConditions.Other, 1f);
+		s.StartFight();
+		GameManager.Instance.TouchInput();
+		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
+		Assert.Equal(0, s.Data.CurrentSliceIdx);
+	}
+
+	[Theory]
+	[InlineData(GameplaysManager.GameplayChangeConditions.BeastHitsTaken, 2f, 2)]
+	[InlineData(GameplaysManager.GameplayChangeConditions.BeastDamageTaken, 40f, 3)]
+	[InlineData(GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc, 90f, 2)]
+	public void SwordHitsEndTheSliceByItsCondition(GameplaysManager.GameplayChangeConditions condition, float value, int hits)
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Data.slices[0].moveSequences = null;
+		s.AddSlice(condition, value);
+		s.StartFight();
+		for (int i = 1; i <= hits; i++)
+		{
+			Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
+			s.Player.SendMessage("OnSwordRequest");
+			s.Player.SendMessage("OnSwordRelease");
+		}
+		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
+	}
+}
