@@ -3,10 +3,13 @@
  * other (BattleData.NextBeastMove), a minion attacks when its MinionFightDirector asks. An attack
  * charges, waits the move's charge time, strikes and returns; at each blow it checks the player:
  * an evade to the safe side dodges it, otherwise the blow goes to the player (OnNotifyHit), and a
- * raised shield turns the beast's return into a blocked recoil. The main beast's death wins the
- * battle: OnBattleSuccess, KilledEnemy to the quests and the final cutscene. A dead minion leaves.
+ * raised shield turns the beast's return into a blocked recoil. A throw move (throwTime set) throws
+ * its effect prefab, a pooled EposFireball that decides itself whether it hits. The main beast's
+ * death wins the battle: OnBattleSuccess, KilledEnemy to the quests and the final cutscene. A dead
+ * minion leaves.
  */
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class BeastFightLogic : Logic
@@ -18,6 +21,14 @@ public class BeastFightLogic : Logic
 	public float firstMoveDelay = 1.5f;
 	public float reviveDelay = 2f;
 	public float minionLeaveDelay = 1f;
+	/// <summary>
+	/// Where thrown balls leave from (the beast itself when unset), and the side targets a ball
+	/// aimed at the Left or Right zone flies to; a centre ball flies to the player's projectile
+	/// collider.
+	/// </summary>
+	public Transform throwStartTr;
+	public Transform throwTargetLeft;
+	public Transform throwTargetRight;
 
 	protected Character character;
 	protected CharacterAnimator characterAnim;
@@ -29,6 +40,7 @@ public class BeastFightLogic : Logic
 	protected bool stopped;
 	protected int blowIdx;
 	protected bool blocked;
+	protected List<EposFireball> balls = new List<EposFireball>();
 
 	protected float Now()
 	{
@@ -180,6 +192,48 @@ public class BeastFightLogic : Logic
 		{
 			CameraManager.Instance.StartShake(attack.shakeType, attack.shakeIntensity, attack.shakeDuration, attack.shakeSmoothStart, attack.shakeSmoothEnd, true, true);
 		}
+	}
+
+	/// <summary>
+	/// A throw move's ball leaves: a free ball of the pool (or a new copy of the move's effect
+	/// prefab) flies toward the target of the move's first hit zone, carrying the move's damage.
+	/// </summary>
+	void OnThrowProjectile()
+	{
+		AttackMoveData attack = character.CurrentMove as AttackMoveData;
+		if (!enabled || attack == null || attack.effectPrefab == null || character.IsDead)
+		{
+			return;
+		}
+		EposFireball ball = null;
+		for (int i = 0; i < balls.Count && ball == null; i++)
+		{
+			if (!balls[i].gameObject.activeSelf)
+			{
+				ball = balls[i];
+			}
+		}
+		if (ball == null)
+		{
+			ball = ((GameObject)Instantiate(attack.effectPrefab)).GetComponent<EposFireball>();
+			balls.Add(ball);
+		}
+		Transform target = GameManager.Instance.playerGO.GetComponent<WorldPlayer>().projectilesCollider.transform;
+		float pan = 0f;
+		if (attack.firstHitZone == Character.EvadeDirections.Left && throwTargetLeft != null)
+		{
+			target = throwTargetLeft;
+			pan = -0.5f;
+		}
+		else if (attack.firstHitZone == Character.EvadeDirections.Right && throwTargetRight != null)
+		{
+			target = throwTargetRight;
+			pan = 0.5f;
+		}
+		ball.attackMoveData = attack;
+		ball.gameObject.SetActive(true);
+		ball.Throw(throwStartTr != null ? throwStartTr : transform, target);
+		SendMessage("OnPlayBeastThrowSwish", pan, SendMessageOptions.DontRequireReceiver);
 	}
 
 	void OnAttackFinished()

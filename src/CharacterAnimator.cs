@@ -1,9 +1,10 @@
 /*
  * Plays a beast's or minion's moves on its Animator and reports their progress back to the
  * character's logics, the way animation events would: OnAttackChargeReady when the charge is done,
- * ApplyDamage at each blow of the strike, OnAttackFinished, OnAttackReturnFinished after the return
- * (or after being blocked), OnDefenseFinished and OnSpecialOneFinished. The timing comes from the
- * clip lengths set here divided by each move's animation speed, on the master clock.
+ * ApplyDamage at each blow of the strike (OnThrowProjectile instead, for a throw), OnAttackFinished,
+ * OnAttackReturnFinished after the return (or after being blocked), OnDefenseFinished and
+ * OnSpecialOneFinished. The timing comes from the clip lengths set here divided by each move's
+ * animation speed, on the master clock.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -150,8 +151,17 @@ public class CharacterAnimator : MonoBehaviour
 		float length = Len(attackLength, attack.attackSpeed);
 		float firstHit = attack.firstHitMaxTime > 0 ? Len(attack.firstHitMaxTime, attack.attackSpeed) : length * 0.5f;
 		float lastHit = firstHit;
-		Schedule(firstHit, "ApplyDamage", null);
-		if (!attack.singleLongMove && attack.secondHitMaxTime > 0)
+		if (attack.throwTime >= 0)
+		{
+			// a throw has no blow: the ball leaves the hand at the move's throw time
+			lastHit = Len(attack.throwTime, attack.attackSpeed);
+			Schedule(lastHit, "OnThrowProjectile", null);
+		}
+		else
+		{
+			Schedule(firstHit, "ApplyDamage", null);
+		}
+		if (attack.throwTime < 0 && !attack.singleLongMove && attack.secondHitMaxTime > 0)
 		{
 			lastHit = Len(attack.secondHitMaxTime, attack.attackSpeed);
 			Schedule(lastHit, "ApplyDamage", null);

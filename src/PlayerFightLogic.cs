@@ -86,10 +86,14 @@ public class PlayerFightLogic : Logic
 		return fighting && !character.IsDead && !character.IsHit;
 	}
 
+	/// <summary>
+	/// A battle starts: the collider thrown balls hit goes on (the world turns it off again).
+	/// </summary>
 	void OnInitBattle(BattleData battleData)
 	{
 		currentBattleData = battleData;
 		swordHeld = false;
+		GetComponent<WorldPlayer>().projectilesCollider.SetActive(true);
 	}
 
 	// ---- sword ----

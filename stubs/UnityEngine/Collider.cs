@@ -23,7 +23,8 @@ namespace UnityEngine
 			{
 				for (Transform t = transform; (object)t != null; t = t.parent)
 				{
-					Rigidbody rb = t.GetComponent<Rigidbody>();
+					// the plain lookup: the host's rule for missing components must not add a body here
+					Rigidbody rb = (Rigidbody)t.gameObject.GetComponent(typeof(Rigidbody));
 					if (rb != null)
 					{
 						return rb;

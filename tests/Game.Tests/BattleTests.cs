@@ -185,6 +185,8 @@ public class BattleTests
 	{
 		BattleScene s = BattleScene.Place(2);
 		s.Data.slices[0].moveSequences = null;
+		// the pause after an intervention is drawn from the two; one of 6 s leaves a single blow
+		s.Director.minInterventionTime = s.Director.maxInterventionTime;
 		s.StartFight();
 		Scene.Run(5f);
 		Assert.Equal(95, s.PlayerChar.Hp);
