@@ -45,4 +45,36 @@ public class FireballTests
 		Assert.Equal(hp, s.PlayerChar.Hp);
 		Assert.Equal("", s.Exceptions());
 	}
+
+	static void Until(System.Func<bool> done)
+	{
+		for (int i = 0; i < 300 && !done(); i++)
+		{
+			Scene.Run(1f / 30f);
+		}
+	}
+
+	// the beast's blow lands some 0.55 s after its attack is ready; a shield raised within 0.25 s of it
+	// is perfect, and three perfect blocks in a row make Sepron's achievement
+	[Theory]
+	[InlineData(0.35f, true)]
+	[InlineData(0f, false)]
+	public void ThreePerfectBlocksInARowMakeTheStreakAchievement(float raiseAfterReady, bool achieved)
+	{
+		BattleScene s = BattleScene.Place(0);
+		WorldGame.Instance.CurrentWorld = WorldGame.WorldType.SEPRON;
+		s.StartFight();
+		for (int i = 0; i < 3; i++)
+		{
+			Until(delegate() { return s.BeastChar.IsAttackingReady; });
+			Scene.Run(raiseAfterReady);
+			Input.SetKey(KeyCode.S, true);
+			Scene.Run(0.8f);
+			Input.SetKey(KeyCode.S, false);
+			Until(delegate() { return s.BeastChar.IsIdle(); });
+		}
+		Assert.Equal(18, s.PlayerChar.ShieldEnergy);
+		Assert.Equal(achieved, AchievementsManager.Instance.GetWorldAchievements(WorldGame.WorldType.SEPRON)["PerfectBlocksRow"].Steps[0].CanCollect);
+		Assert.Equal("", s.Exceptions());
+	}
 }
