@@ -77,4 +77,27 @@ public class FireballTests
 		Assert.Equal(achieved, AchievementsManager.Instance.GetWorldAchievements(WorldGame.WorldType.SEPRON)["PerfectBlocksRow"].Steps[0].CanCollect);
 		Assert.Equal("", s.Exceptions());
 	}
+
+	// the shield button shows the energy left, or the broken shield; its script is on the page's
+	// button, as the page prefab holds it
+	[Theory]
+	[InlineData(4, "26", false)]
+	[InlineData(30, "", true)]
+	public void ABlockedBlowUpdatesTheIngameShieldButton(int shieldDamage, string text, bool broken)
+	{
+		BattleScene s = BattleScene.Place(0);
+		Transform button = UIRoot.Instance.transform.Find("IngamePage/BottomLeftAnchor/ShieldButton");
+		button.gameObject.AddComponent<UIShieldButton>();
+		s.Attack.shieldDamage = shieldDamage;
+		s.StartFight();
+		Assert.Equal("30", button.Find("tfShield").GetComponent<UITextField>().text);
+		Device.Run("key S 3.5");
+		Assert.Equal(broken, button.Find("BrokenShieldIco").gameObject.activeSelf);
+		Assert.Equal(!broken, button.Find("tfShield").gameObject.activeSelf);
+		if (!broken)
+		{
+			Assert.Equal(text, button.Find("tfShield").GetComponent<UITextField>().text);
+		}
+		Assert.Equal("", s.Exceptions());
+	}
 }
