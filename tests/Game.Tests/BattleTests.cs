@@ -63,6 +63,40 @@ public class BattleTests
 		Clean(s);
 	}
 
+	static int In(int value, int min, int max)
+	{
+		return value >= min && value <= max ? 1 : 0;
+	}
+
+	// quick sword hits count up a combo; the sixth pays one prize drawn at random (a critical blow,
+	// a gem, 5-10 HP, 2-3 gold, a shield point or 1-2 XP), and a second without a hit ends it
+	[Fact]
+	public void SixQuickHitsMakeAComboThatPaysOnePrizeAndLapses()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Data.slices[0].moveSequences = null;
+		s.StartFight();
+		s.PlayerChar.OnHealthDamage(50);
+		s.PlayerChar.OnSetShieldEnergy(20, 30);
+		UICombos combos = UIManager.Instance.ActivePage.GetComponent<UIIngamePage>().combosUISystem;
+		for (int i = 0; i < 5; i++)
+		{
+			MinigameScene.TapQuick("IngamePage", "SwordButton");
+			Scene.Run(0.2f);
+		}
+		Assert.Equal("5", combos.btfHitNum.text);
+		Assert.False(combos.BonusObj.activeSelf);
+		int beastHp = s.BeastChar.Hp, gems = GameData.Gems, gold = GameData.Gold, xp = GameData.PlayerExp;
+		MinigameScene.TapQuick("IngamePage", "SwordButton");
+		int prizes = In(beastHp - s.BeastChar.Hp, 22, 22) + In(GameData.Gems - gems, 1, 1) + In(s.PlayerChar.Hp, 55, 60)
+			+ In(GameData.Gold - gold, 2, 3) + In(s.PlayerChar.ShieldEnergy, 21, 21) + In(GameData.PlayerExp - xp, 1, 2);
+		Assert.Equal(1, prizes);
+		Assert.True(combos.BonusObj.activeSelf);
+		Scene.Run(1.2f);
+		Assert.False(combos.HitObj.activeSelf);
+		Clean(s);
+	}
+
 	[Theory]
 	[InlineData("", 30, 90)]
 	[InlineData("S", 26, 100)]
