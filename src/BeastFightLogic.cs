@@ -1,12 +1,13 @@
 /*
- * A beast's or minion's side of a battle. The main beast plays the battle's moves one after the
- * other (BattleData.NextBeastMove), a minion attacks when its MinionFightDirector asks. An attack
- * charges, waits the move's charge time, strikes and returns; at each blow it checks the player:
- * an evade to the safe side dodges it, otherwise the blow goes to the player (OnNotifyHit), and a
- * raised shield turns the beast's return into a blocked recoil. A throw move (throwTime set) throws
- * its effect prefab, a pooled EposFireball that decides itself whether it hits. The main beast's
- * death wins the battle: OnBattleSuccess, KilledEnemy to the quests and the final cutscene. A dead
- * minion leaves.
+ * A beast's or minion's side of a battle, in the phase its gameplayType names (Fight, or Throw for
+ * a beast's throwing logic; LogicsManager enables it then). The main beast plays the battle's moves
+ * one after the other (BattleData.NextBeastMove), a minion attacks when its MinionFightDirector
+ * asks. An attack charges, waits the move's charge time, strikes and returns; at each blow it
+ * checks the player: an evade to the safe side dodges it, otherwise the blow goes to the player
+ * (OnNotifyHit), and a raised shield turns the beast's return into a blocked recoil. A throw move
+ * (throwTime set) throws its effect prefab, a pooled EposFireball that decides itself whether it
+ * hits. The main beast's death wins the battle: OnBattleSuccess, KilledEnemy to the quests and the
+ * final cutscene. A dead minion leaves.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -420,9 +421,10 @@ public class BeastFightLogic : Logic
 
 	void Update()
 	{
-		// only the fight phase of this beast's own battle: before it starts, the beast waits
+		// only this logic's phase (Fight, or Throw on a throwing beast) of its own battle: before it
+		// starts, the beast waits
 		GameplaysManager gameplaysManager = GameplaysManager.Instance;
-		if (character.IsDead || playerChar.IsDead || currentBattleData == null || gameplaysManager.CurrentBattleData != currentBattleData || gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight)
+		if (character.IsDead || playerChar.IsDead || currentBattleData == null || gameplaysManager.CurrentBattleData != currentBattleData || gameplaysManager.currentGameplayType != gameplayType)
 		{
 			return;
 		}

@@ -46,6 +46,29 @@ public class FireballTests
 		Assert.Equal("", s.Exceptions());
 	}
 
+	// a cutscene hands the battle to the Throw phase: the beast's throw logic throws, the sword is
+	// off, and an evade still saves the player
+	[Theory]
+	[InlineData(KeyCode.None, 90)]
+	[InlineData(KeyCode.D, 100)]
+	public void InTheThrowPhaseTheBeastThrowsAndTheSwordRests(KeyCode key, int hp)
+	{
+		BattleScene s = BattleScene.Place(0);
+		Throwing(s);
+		s.Intro.nextGameplay = GameplaysManager.GameplayTypes.Throw;
+		s.Beast.GetComponent<BeastFightLogic>().gameplayType = GameplaysManager.GameplayTypes.Throw;
+		s.StartFight();
+		Assert.Equal(GameplaysManager.GameplayTypes.Throw, s.Gameplay);
+		s.Player.SendMessage("OnSwordRequest");
+		s.Player.SendMessage("OnSwordRelease");
+		Assert.Equal(200, s.BeastChar.Hp);
+		Input.SetKey(key, true);
+		Scene.Run(4f);
+		Input.SetKey(key, false);
+		Assert.Equal(hp, s.PlayerChar.Hp);
+		Assert.Equal("", s.Exceptions());
+	}
+
 	static void Until(System.Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++)
