@@ -130,6 +130,8 @@ public static class Levels
 			{
 				screen.GetComponent<UIPopup>().pausesGame = true;
 			}
+			// the fight boost popup readies a fight as it wakes: it waits, off, until a cutscene opens it
+			screen.SetActive(name != "FightBoostPopup");
 			screen.transform.parent = root.transform;
 		}
 		Scripted("Minimap", "KGFMapSystem").transform.parent = root.transform.Find("WorldHUD");
