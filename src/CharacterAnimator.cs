@@ -73,21 +73,15 @@ public class CharacterAnimator : MonoBehaviour
 		}
 	}
 
-	protected void Schedule(float delay, string message, object arg)
+	// A message (with its argument, or none) or, with no message, an animation to play after delay.
+	protected void Schedule(float delay, string message, object arg, int animHash = 0, float animSpeed = 0f)
 	{
 		Callback c = new Callback();
 		c.time = Now() + delay;
 		c.message = message;
 		c.arg = arg;
-		callbacks.Add(c);
-	}
-
-	protected void ScheduleAnim(float delay, int hash, float speed)
-	{
-		Callback c = new Callback();
-		c.time = Now() + delay;
-		c.animHash = hash;
-		c.animSpeed = speed;
+		c.animHash = animHash;
+		c.animSpeed = animSpeed;
 		callbacks.Add(c);
 	}
 
@@ -111,8 +105,8 @@ public class CharacterAnimator : MonoBehaviour
 			Play(defense.AnimStartInt, true, defense.animStartSpeed);
 			float loopStart = Len(defenseStartLength, defense.animStartSpeed);
 			float loopEnd = loopStart + Random.Range(defense.minLoopDuration, defense.maxLoopDuration);
-			ScheduleAnim(loopStart, defense.AnimLoopInt, defense.animLoopSpeed);
-			ScheduleAnim(loopEnd, defense.AnimEndInt, defense.animEndSpeed);
+			Schedule(loopStart, null, null, defense.AnimLoopInt, defense.animLoopSpeed);
+			Schedule(loopEnd, null, null, defense.AnimEndInt, defense.animEndSpeed);
 			Schedule(loopEnd + Len(defenseEndLength, defense.animEndSpeed), "OnDefenseFinished", null);
 		}
 		else if (move is SpecialMoveData)

@@ -53,11 +53,6 @@ public class UIButton : MonoBehaviour
 		}
 	}
 
-	public bool IsHeld
-	{
-		get { return isHeld; }
-	}
-
 	// Can this button take a touch now?
 	public bool IsInteractable
 	{

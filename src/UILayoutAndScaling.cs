@@ -9,7 +9,6 @@ public class UILayoutAndScaling : MonoBehaviour
 {
 	public enum ScalingType
 	{
-		None,
 		World
 	}
 }

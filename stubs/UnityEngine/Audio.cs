@@ -20,16 +20,14 @@ namespace UnityEngine
 		public bool loop;
 		public bool mute;
 		public float time;
-		public float minDistance = 1f;
 		public float maxDistance = 500f;
 
 		bool m_Playing;
-		bool m_Paused;
 		float m_OneShotLeft;
 
 		public bool isPlaying
 		{
-			get { return (m_Playing && !m_Paused) || m_OneShotLeft > 0f; }
+			get { return m_Playing || m_OneShotLeft > 0f; }
 		}
 
 		public void Play()
@@ -38,30 +36,15 @@ namespace UnityEngine
 			{
 				return;
 			}
-			if (!m_Paused)
-			{
-				time = 0f;
-			}
+			time = 0f;
 			m_Playing = true;
-			m_Paused = false;
 		}
 
 		public void Stop()
 		{
 			m_Playing = false;
-			m_Paused = false;
 			m_OneShotLeft = 0f;
 			time = 0f;
-		}
-
-		public void Pause()
-		{
-			m_Paused = m_Playing;
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
 		}
 
 		// Plays beside the main clip; isPlaying holds until the longest one-shot is over.
@@ -80,7 +63,7 @@ namespace UnityEngine
 				return;
 			}
 			m_OneShotLeft -= dt * pitch;
-			if (!m_Playing || m_Paused)
+			if (!m_Playing)
 			{
 				return;
 			}

@@ -1,7 +1,7 @@
 /* Stand-in for the engine's colliders and character controller: shapes kept as axis-aligned world
    bounds (the box, sphere or capsule put through the transform). CharacterController.Move slides
    the controller axis by axis, stops it against solid colliders (OnControllerColliderHit), sets
-   isGrounded/collisionFlags and raises the trigger messages at once. */
+   isGrounded and raises the trigger messages at once. */
 using System;
 using System.Collections.Generic;
 
@@ -11,11 +11,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-
-		public Bounds bounds
-		{
-			get { return WorldBounds(); }
-		}
 
 		public Rigidbody attachedRigidbody
 		{
@@ -96,19 +91,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		internal override Bounds WorldBounds()
-		{
-			return CapsuleBounds(center, radius, height, direction);
-		}
-	}
-
 	/* The mesh asset of a MeshCollider or MeshFilter: only its local bounds are kept. */
 	public class Mesh : Object
 	{
@@ -157,16 +139,6 @@ namespace UnityEngine
 		{
 			get { return collider.gameObject; }
 		}
-
-		public Transform transform
-		{
-			get { return collider.transform; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return collider.attachedRigidbody; }
-		}
 	}
 
 	public class CharacterController : Collider
@@ -176,26 +148,13 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 		public float height = 2f;
-		public float slopeLimit = 45f;
-		public float stepOffset = 0.3f;
 
 		CollisionFlags m_Flags;
-		Vector3 m_Velocity;
 		float m_FallSpeed;
 
 		public bool isGrounded
 		{
 			get { return (m_Flags & CollisionFlags.Below) != 0; }
-		}
-
-		public CollisionFlags collisionFlags
-		{
-			get { return m_Flags; }
-		}
-
-		public Vector3 velocity
-		{
-			get { return m_Velocity; }
 		}
 
 		internal override Bounds WorldBounds()
@@ -210,7 +169,6 @@ namespace UnityEngine
 				Debug.LogError("CharacterController.Move called on inactive controller");
 				return CollisionFlags.None;
 			}
-			Vector3 start = transform.position;
 			List<Collider> solids = Physics.LiveColliders();
 			List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
 			m_Flags = CollisionFlags.None;
@@ -262,8 +220,6 @@ namespace UnityEngine
 					hits.Add(hit);
 				}
 			}
-			float dt = Time.deltaTime;
-			m_Velocity = dt > 0f ? (transform.position - start) / dt : Vector3.zero;
 			for (int i = 0; i < hits.Count; i++)
 			{
 				m_GameObject.SendMessage("OnControllerColliderHit", hits[i], SendMessageOptions.DontRequireReceiver);

@@ -30,11 +30,6 @@ namespace UnityEngine
 			set { m_GameObject.tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_GameObject.tag == tag;
-		}
-
 		public T GetComponent<T>()
 		{
 			return m_GameObject.GetComponent<T>();

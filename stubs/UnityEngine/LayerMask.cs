@@ -1,6 +1,5 @@
 /* Stand-in for the engine's LayerMask: a bit mask of layers, convertible to and from int, with the
-   layer name table (the engine's built-in layers plus the ones the scripts ask for; the host may
-   name more with SetLayerName). */
+   layer name table (the engine's built-in layers plus the ones the scripts ask for). */
 using System;
 
 namespace UnityEngine
@@ -22,11 +21,6 @@ namespace UnityEngine
 			names[8] = "PLAYER";
 			names[9] = "NPC";
 			return names;
-		}
-
-		public static void SetLayerName(int layer, string name)
-		{
-			s_Names[layer] = name;
 		}
 
 		public static int NameToLayer(string layerName)

@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5
 	}
 
@@ -25,16 +24,6 @@ namespace UnityEngine
 		public Collider collider
 		{
 			get { return m_Collider; }
-		}
-
-		public Transform transform
-		{
-			get { return m_Collider == null ? null : m_Collider.transform; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return m_Collider == null ? null : m_Collider.attachedRigidbody; }
 		}
 	}
 

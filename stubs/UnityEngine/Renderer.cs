@@ -145,12 +145,6 @@ namespace UnityEngine
 	{
 		UpperLeft,
 		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight
+		MiddleCenter
 	}
 }

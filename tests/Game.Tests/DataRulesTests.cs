@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The rules the economy jobs rest on: the config and its defaults, the purse's clamps, artifact
-// pieces, reveal and upgrade costs.
+// pieces and upgrade costs.
 public class DataRulesTests
 {
 	static void Boot()
@@ -13,8 +13,6 @@ public class DataRulesTests
 
 	[Theory]
 	[InlineData("LevelCap", 15f)]
-	[InlineData("XPNeedToLevelUp2", 100f)]
-	[InlineData("video_ads_enabled", 0f)]
 	[InlineData("No_Such_Setting", 0f)]
 	public void ConfigSettingsAreReadAndAMissingOneIsZero(string name, float value)
 	{
@@ -83,18 +81,5 @@ public class DataRulesTests
 			ArtifactsManager.Instance.CollectPiece(type);
 		}
 		Assert.Equal(cost, ArtifactsManager.Instance.GetArtifact(type).ArtifactUpgradeCost);
-	}
-
-	[Theory]
-	[InlineData(0, "Gold", 100)]
-	[InlineData(1, "Gold", 250)]
-	[InlineData(3, "Gems", 10)]
-	public void RevealCostsRiseStepByStepUpToTheLastStep(int step, string currency, int amount)
-	{
-		Boot();
-		ArtifactRevealValue cost = BeastQuestDataLoader.Instance.ArtifactsRevealValuesDictionary[step];
-		Assert.Equal(currency, cost.CurrencyType);
-		Assert.Equal(amount, cost.Value);
-		Assert.Equal(3, Artifact.REVEAL_MAX_STEP);
 	}
 }

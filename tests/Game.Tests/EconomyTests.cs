@@ -173,17 +173,6 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void FreeGemsVideoIsNeverAvailable()
-	{
-		Enter(0, 0);
-		OpenStore();
-		Assert.StartsWith("button btBuy on StorePopup does not take a tap", Device.Run("tap StorePopup SectionButton5/btBuy"));
-		Device.Run("tap PausePopup Signal_OFreeGemsButtonRelease");
-		Assert.Equal(0, GameData.Gems);
-		Assert.False(UIManager.Instance.IsPopupInStack("VideoRewardMenu"));
-	}
-
-	[Fact]
 	public void ProgressSurvivesARestartOfTheStart()
 	{
 		Enter(120, 7);

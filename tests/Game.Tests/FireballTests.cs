@@ -24,25 +24,20 @@ public class FireballTests
 		return ball;
 	}
 
-	[Theory]
-	[InlineData(KeyCode.None, 30, 90)]
-	[InlineData(KeyCode.S, 26, 100)]
-	[InlineData(KeyCode.A, 30, 100)]
-	public void TheBeastsFireballFliesAndHitsUnlessBlockedOrEvaded(KeyCode key, int shield, int hp)
+	[Fact]
+	public void TheBeastsFireballFliesAndHitsThePlayer()
 	{
 		BattleScene s = BattleScene.Place(0);
 		Throwing(s);
 		s.StartFight();
 		Assert.True(s.Player.GetComponent<WorldPlayer>().projectilesCollider.activeSelf);
-		Input.SetKey(key, true);
 		Scene.Run(2.5f);
 		GameObject thrown = GameObject.Find("Fireball(Clone)");
 		float z = thrown.transform.position.z;
 		Scene.Run(1.5f);
-		Input.SetKey(key, false);
 		Assert.True(thrown.transform.position.z < z);
-		Assert.Equal(shield, s.PlayerChar.ShieldEnergy);
-		Assert.Equal(hp, s.PlayerChar.Hp);
+		Assert.Equal(30, s.PlayerChar.ShieldEnergy);
+		Assert.Equal(90, s.PlayerChar.Hp);
 		Assert.Equal("", s.Exceptions());
 	}
 

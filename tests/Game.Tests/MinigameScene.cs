@@ -9,22 +9,24 @@ using UnityEngine;
 
 public static class MinigameScene
 {
-	// The start, into the named world: Nanook by the start page's Play, another world as the
-	// world map's Play goes there (through the loading level).
+	// The start, into the named world: Nanook by the start page's Play as the open world's tests
+	// enter it, another world as the world map's Play goes there (through the loading level).
 	public static void Boot(string world)
 	{
+		if (world == "Nanook")
+		{
+			WorldScene.Start();
+			return;
+		}
 		Scene.Reset();
 		Program.Boot(Application.persistentDataPath);
-		if (world != "Nanook")
-		{
-			// a player who has seen the world's opening before
-			GameData.SepronStarted = true;
-			GameData.EposStarted = true;
-			UIStartPage.ChangedScene = true;
-			LoadingScreen.LevelToLoad = world;
-			Application.LoadLevel("loading");
-			RunUntil(delegate() { return Application.loadedLevelName == world && Device.ActivePageName() != ""; }, 30f);
-		}
+		// a player who has seen the world's opening before
+		GameData.SepronStarted = true;
+		GameData.EposStarted = true;
+		UIStartPage.ChangedScene = true;
+		LoadingScreen.LevelToLoad = world;
+		Application.LoadLevel("loading");
+		RunUntil(delegate() { return Application.loadedLevelName == world && Device.ActivePageName() != ""; }, 30f);
 		// the level's player and camera are the open world's logic and camera
 		GameObject.FindGameObjectWithTag("Player").GetComponent<WorldPlayer>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
 		Camera.main.GetComponent<WorldCamera>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
@@ -32,10 +34,6 @@ public static class MinigameScene
 		{
 			Device.Run("tap StartPage btPlay");
 		}
-		// the Play handler stops at the prologue quest no level holds (README, known limits):
-		// its last lines, the camera restore and the fade-in, run here
-		WorldGame.Instance.Cam.Restore(0f, true);
-		UIRoot.Instance.FadeToTransparent(0.5f);
 		Scene.Run(2.5f);
 		// the world's quest menu and the first-visit movement tutorial show; the player closes them
 		if (UIRoot.Instance.IsOpen("QuestMenu"))
@@ -43,8 +41,8 @@ public static class MinigameScene
 			Device.Run("tap QuestMenu OnCloseClick");
 		}
 		Device.Run("tap Movement_TutorialWebPopup OnCloseClick");
-		// WorldPlayer.OnEnable stops at that same missing quest (world.md B5) before it switches
-		// the player's controller on
+		// WorldPlayer.OnEnable stops at the prologue quest no level holds (world.md B5) before it
+		// switches the player's controller on
 		WorldGame.Instance.Player.GetComponent<CharacterController>().enabled = true;
 	}
 

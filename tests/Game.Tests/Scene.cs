@@ -1,6 +1,7 @@
 /*
- * Test helper: starts each test on an empty engine with its own PlayerPrefs folder, and runs the
- * engine's loop as the start program does.
+ * Test helper: starts each test on an empty engine with its own PlayerPrefs folder (the last
+ * test's folder is removed then, and the run's last one when the run ends), and runs the engine's
+ * loop as the start program does.
  */
 using System;
 using System.IO;
@@ -12,12 +13,29 @@ public static class Scene
 {
 	public static readonly string DataDir = Path.Combine(AppContext.BaseDirectory, "Data");
 
+	static string folder;
+
+	static Scene()
+	{
+		AppDomain.CurrentDomain.ProcessExit += delegate { RemoveFolder(); };
+	}
+
 	public static void Reset()
 	{
 		EngineLoop.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Application.persistentDataPath);
+		RemoveFolder();
+		folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = folder;
+		Directory.CreateDirectory(folder);
 		PlayerPrefs.DeleteAll();
+	}
+
+	static void RemoveFolder()
+	{
+		if (folder != null && Directory.Exists(folder))
+		{
+			Directory.Delete(folder, true);
+		}
 	}
 
 	public static void Run(float seconds)

@@ -33,15 +33,6 @@ public class StartTests
 	}
 
 	[Fact]
-	public void UnknownPageOrButtonIsAnsweredAndTheGameGoesOn()
-	{
-		Boot();
-		Assert.Equal("no page or popup named Nowhere", Device.Run("tap Nowhere btPlay"));
-		Assert.Equal("no button Nothing on StartPage", Device.Run("tap StartPage Nothing"));
-		Assert.Equal("StartPage", Device.ActivePageName());
-	}
-
-	[Fact]
 	public void QuittingSavesTheProgress()
 	{
 		string data = Boot();

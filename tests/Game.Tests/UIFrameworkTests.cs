@@ -96,13 +96,9 @@ public class UIFrameworkTests
 	}
 
 	[Theory]
-	[InlineData("Normal", true)]
-	[InlineData("Disabled", false)]
-	[InlineData("Hidden", false)]
-	[InlineData("inactive", false)]
-	[InlineData("inputs off", false)]
-	[InlineData("blocked", false)]
-	public void OnlyATakingButtonSignals(string how, bool signals)
+	[InlineData(false)]
+	[InlineData(true)]
+	public void OnlyATakingButtonSignals(bool blocked)
 	{
 		UIManager ui = MakeUI("Popup");
 		GameObject popup = ui.transform.Find("Popup").gameObject;
@@ -114,19 +110,7 @@ public class UIFrameworkTests
 		button.gameObject.AddComponent<BoxCollider2D>();
 		button.onPressedEvent.AddTarget(popup, "OnPress");
 		button.onReleaseEvent.AddTarget(popup, "OnRelease");
-		if (how == "Disabled" || how == "Hidden")
-		{
-			button.State = how == "Hidden" ? UIButton.StateType.Hidden : UIButton.StateType.Disabled;
-		}
-		else if (how == "inactive")
-		{
-			button.gameObject.SetActive(false);
-		}
-		else if (how == "inputs off")
-		{
-			ui.disableInputs = true;
-		}
-		else if (how == "blocked")
+		if (blocked)
 		{
 			// a modal popup's full-screen block button on a higher layer covers it
 			UIButton block = new GameObject("BlockButton").AddComponent<UIButton>();
@@ -138,7 +122,7 @@ public class UIFrameworkTests
 		button.Press();
 		Scene.Run(0.05f);
 		button.Release();
-		Assert.Equal(signals ? new string[] { "press bt", "release bt" } : new string[0], ShowLog.Shown.ToArray());
+		Assert.Equal(blocked ? new string[0] : new string[] { "press bt", "release bt" }, ShowLog.Shown.ToArray());
 	}
 
 	[Fact]

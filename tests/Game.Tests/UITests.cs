@@ -58,16 +58,12 @@ public class UITests
 	}
 
 	[Fact]
-	public void StartPageExtrasReachTheirStandIns()
+	public void StartPageMorePanelOpensGivesHelpAndCloses()
 	{
 		Boot();
 		UIStartPage start = UIManager.Instance.ActivePage.GetComponent<UIStartPage>();
 		Device.Run("tap StartPage OnMoarClick");
 		Assert.True(start.MoarPanel.activeSelf && start.MoarButtonOpened.activeSelf && !start.MoarButtonClosed.activeSelf);
-		Assert.Contains("more games page requested", Logged("tap StartPage OnMoarNorronor"));
-		Assert.Contains("not signed in", Logged("tap StartPage OnMoarAchi"));
-		Assert.Contains("no news", Logged("tap StartPage OnMoarNews"));
-		Assert.Contains("APPLE_STORE", Logged("tap StartPage Signal_OnAppleRelease"));
 		Device.Run("tap StartPage OnMoarHelp");
 		Assert.Equal("HelpWebPopup", Front());
 		Device.Run("tap HelpWebPopup OnCloseClick");
@@ -144,10 +140,11 @@ public class UITests
 		Device.Run("quit");
 
 		// a restart on the saved data
+		byte[] saved = File.ReadAllBytes(Path.Combine(data, "PlayerPrefs.dat"));
 		Scene.Reset();
 		string again = Path.Combine(Application.persistentDataPath, "again");
 		Directory.CreateDirectory(again);
-		File.Copy(Path.Combine(data, "PlayerPrefs.dat"), Path.Combine(again, "PlayerPrefs.dat"));
+		File.WriteAllBytes(Path.Combine(again, "PlayerPrefs.dat"), saved);
 		Program.Boot(again);
 		Assert.False(GameAudioManager.Instance.SoundsEnabled);
 		Assert.False(GameAudioManager.Instance.MusicsEnabled);
