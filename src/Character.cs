@@ -4,8 +4,8 @@
  * an attack (charge, ready, strike, return), being blocked, a defense, blocking, evading or
  * reeling from a hit. The fight logics set these phases; the messages the engine delivers (heal,
  * damage, revive, move starts and animation callbacks) update them here. Every health or shield
- * change is broadcast to the UI (UpdateHealthBars, UpdateShieldUI), and a death is told to the
- * sibling logics with OnCharacterDied.
+ * change is broadcast to the UI (UpdateHealthBars, UpdateShieldUI; the player's health also to the
+ * world HUD's status bar), and a death is told to the sibling logics with OnCharacterDied.
  */
 using System;
 using UnityEngine;
@@ -443,6 +443,11 @@ public class Character : MonoBehaviour
 		if (GameManager.Instance != null && GameManager.Instance.uiGO != null)
 		{
 			GameManager.Instance.uiGO.BroadcastMessage("UpdateHealthBars", this, SendMessageOptions.DontRequireReceiver);
+		}
+		// the world HUD shows the player's health in its status bar
+		if (IsPlayer() && WorldGame.Instance != null && WorldGame.Instance.HUD != null)
+		{
+			WorldGame.Instance.HUD.TopStatusBar.RefreshData();
 		}
 	}
 

@@ -90,6 +90,29 @@ public class EconomyTests
 		Assert.Equal(100, GameData.Gold);
 	}
 
+	[Fact]
+	public void AmuletOfLifeRaisesTheHealthTheHudShowsAlsoAfterARestart()
+	{
+		Enter(100, 6);
+		ArtifactsManager.Instance.EnableArtifacts();
+		Device.Run("tap WorldHUD OpenEquipmentMenu");
+		Device.Run("tap EquipmentPopup Signal_ShowAmuletsMenu");
+		Device.Run("tap EquipmentPopup UIArtifactItem_1/HiddenStuff/RevealButton");
+		Device.Run("tap EquipmentPopup UIArtifactItem_1/ShowStuff/Plus");
+		Device.Run("tap EquipmentPopup BuyButton");
+		Assert.Contains("\"100/110\"", Device.Look());
+		string data = Application.persistentDataPath;
+		Device.Run("quit");
+		// a fresh engine, and the amulet's ability off as in a new process: the saved equipment turns it on
+		EngineLoop.Reset();
+		AmuletOfLife.EnabledAbility = false;
+		Program.Boot(data);
+		Device.Run("tap StartPage btPlay");
+		Device.Run("wait 2");
+		Assert.Contains("\"100/110\"", Device.Look());
+		AmuletOfLife.EnabledAbility = false;
+	}
+
 	// a piece found in the world (as a gold bag hands it over) shows the collected menu until Continue
 	[Fact]
 	public void ArtifactCollectedMenuShowsTheFoundPiece()
