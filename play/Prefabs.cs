@@ -18,6 +18,7 @@ public static class Prefabs
 		Achievements(root.Find("AchievementsMenu").GetComponent<UIAchievementsMenu>());
 		Equipment(root.Find("EquipmentPopup").GetComponent<UIEquipmentPopup>());
 		ArtifactCollected(root.Find("GenericHUD").GetComponent<UIGenericHUD>().UIArtifactCollectedMenuPrefab);
+		DailyReward(root.Find("QuestMenu").GetComponent<UIQuestMenu>());
 	}
 
 	// the artifact collected menu, with its continue button
@@ -128,5 +129,14 @@ public static class Prefabs
 		}
 		Button(menu, "Menu/ClearButton", menu.gameObject, "OnClearClick");
 		Button(menu, "Menu/ConfirmButton", menu.gameObject, "OnConfirmClick");
+	}
+
+	// the daily reward's chests, the ones the daily menu labels; the closed chest is tapped to collect
+	static void DailyReward(UIQuestMenu menu)
+	{
+		Transform reward = menu.DailyMenu.transform.Find("Reward");
+		menu.RewardGhost = reward.Find("TreasureChest_Ghost").gameObject;
+		menu.RewardAcquired = reward.Find("TreasureChest_Opened").gameObject;
+		menu.RewardClosed = Button(reward, "TreasureChest_Closed", menu.gameObject, "OnCollectDailyQuestsReward").gameObject;
 	}
 }

@@ -253,7 +253,8 @@ public class QuestManager : MonoBehaviour
 
     if (curTitle.StartsWith(strKey))
     {
-      curTitle = currQuest.Steps[0].StepName;
+      // a daily quest keeps its steps in the backup once done (as after a reload)
+      curTitle = (isDaily ? currQuest.StepsBackup : currQuest.Steps)[0].StepName;
     }
 
     return(curTitle);
@@ -274,7 +275,7 @@ public class QuestManager : MonoBehaviour
 
     if (curTitle.StartsWith(strKey))
     {
-      curTitle = currQuest.Steps[stepIndex].StepDescription;
+      curTitle = (isDaily ? currQuest.StepsBackup : currQuest.Steps)[stepIndex].StepDescription;
     }
 
     return(curTitle);
@@ -717,12 +718,13 @@ public class QuestManager : MonoBehaviour
 
     // Awake switched the daily quests off, so Find could not see them: they are woken here
     GameObject DailyQuestsGO = transform.parent.FindChild("DailyQuests").gameObject;
-    DailyQuestsGO.SetActive(true);
 
     if (DailyQuestsGO == null)
     {
       return;
     }
+
+    DailyQuestsGO.SetActive(true);
 
     DailyQuestsObject = DailyQuestsGO.transform;
 

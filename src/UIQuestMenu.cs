@@ -45,7 +45,6 @@ public class UIQuestMenu : MonoBehaviour
         CollectEffect.SetActive(false);
         bool rewardClosedActive = QuestManager.Instance.HasCompletedAllDailyQuests() && !QuestManager.Instance.HasCollectedDailyReward();
 
-		rewardClosedActive = false;
         if (rewardClosedActive)
         {
             GameAudioManager.Instance.PlaySound("quest_completed", 1);

@@ -201,7 +201,7 @@ public class QuestStepTests
 	}
 
 	[Fact]
-	public void DailyQuestsStartWhenTheStoryIsDoneAndTheirTimerRuns()
+	public void DailyQuestsStartWhenTheStoryIsDoneAndTheirChestPaysThePrizeOnce()
 	{
 		WorldScene.Start(delegate
 		{
@@ -215,6 +215,7 @@ public class QuestStepTests
 				q.transform.parent = pool;
 				q.Steps[0].GenericStepType = QuestStep.GenericTaskTypes.ScareRabbit;
 				q.Steps[0].ItemToCollectCount = 1;
+				q.Steps[0].HasRewards = false;
 			}
 		});
 		QuestManager qm = QuestManager.Instance;
@@ -224,8 +225,17 @@ public class QuestStepTests
 		Scene.Run(1f);
 		Assert.Equal(3, qm.CurrentDailyQuests.FindAll(delegate(Quest q) { return q.IsCompleted; }).Count);
 		Assert.True(qm.HasCompletedAllDailyQuests());
-		Device.Run("tap WorldHUD questButton");
+		Device.Run("tap WorldHUD OpenQuestMenu");
 		Assert.StartsWith("23:59:", WorldGame.Instance.QuestMenu.DailyQuestTimeText.text);
+		// the closed chest shows; a tap on it pays the daily prize, and it shows collected after a reload
+		Assert.Contains("TreasureChest_Closed", Device.Look());
+		int gems = GameData.Gems;
+		Device.Run("tap QuestMenu TreasureChest_Closed");
+		Assert.Equal(gems + (int)BeastQuestDataLoader.Instance.GetConfigValue("Daily_Gems_Prize"), GameData.Gems);
+		WorldScene.Reload();
+		Device.Run("tap WorldHUD OpenQuestMenu");
+		Assert.True(WorldGame.Instance.QuestMenu.RewardAcquired.activeSelf);
+		Assert.False(WorldGame.Instance.QuestMenu.RewardClosed.activeSelf);
 	}
 
 	[Fact]
