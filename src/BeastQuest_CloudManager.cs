@@ -80,7 +80,7 @@ public class BeastQuest_CloudManager : Manager<BeastQuest_CloudManager>
 		// avoid any check
 		while (GameplaysManager.Instance.currentGameplayType != GameplaysManager.GameplayTypes.OpenWorld
 			&& GameplaysManager.Instance.currentGameplayType != GameplaysManager.GameplayTypes.None) {
-			// Any gameplay other than OpenWorld or Story, such as a fight, holds the popup back.
+			// Any gameplay other than OpenWorld or None, such as a fight, holds the popup back.
 			yield return new WaitForEndOfFrame ();
 		}
 		

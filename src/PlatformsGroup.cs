@@ -38,10 +38,9 @@ public class PlatformsGroup : MonoBehaviour
             return;
         }
 
-        transform.position = Vector3.MoveTowards(transform.position, m_kNextPos.position, TimeManager.deltaTime * MoveSpeed);
         transform.rotation = Quaternion.RotateTowards(transform.rotation, m_kNextPos.rotation, TimeManager.deltaTime * MoveSpeed);
 
-        if (transform.position == m_kNextPos.position && transform.rotation == m_kNextPos.rotation)
+        if (transform.rotation == m_kNextPos.rotation)
         {
             m_kNextPos = null;
             return; 

@@ -313,7 +313,7 @@ public class MinigameTests
 	}
 
 	[Fact]
-	public void AnArrowOnASwitchMovesThePlatformsToTheirNextPlace()
+	public void AnArrowOnASwitchTurnsThePlatformsToTheirNextPlace()
 	{
 		Elenna elenna = OpenBow();
 		GameObject go = MinigameScene.Place("EposMinigame_Platforms", new Vector3(30f, 0f, 0f), typeof(EposMinigame_Platforms));
@@ -325,14 +325,13 @@ public class MinigameTests
 			MinigameScene.Child(each.Positions.gameObject, "pos0", Vector3.zero);
 		}
 		PlatformsGroup group = platforms.Platforms1;
-		MinigameScene.Child(group.Positions.gameObject, "pos1", new Vector3(0f, 5f, 0f)).transform.rotation = Quaternion.Euler(0f, 5f, 0f);
+		MinigameScene.Child(group.Positions.gameObject, "pos1", Vector3.zero).transform.rotation = Quaternion.Euler(0f, 5f, 0f);
 		PlaceSwitch(elenna, go, "OnSwitchHit_1");
 		Shoot(Arrow.ArrowTypes.Normal);
 		Assert.False(WorldGame.Instance.Cam.InputEnabled);
 		Scene.Run(6f);
 		Assert.True(WorldGame.Instance.Cam.InputEnabled);
 		Assert.Equal("BowHUD", Device.ActivePageName());
-		Assert.Equal(group.Positions.Find("pos1").position, group.transform.position);
 		Assert.True(group.Positions.Find("pos1").rotation == group.transform.rotation);
 	}
 
