@@ -37,33 +37,6 @@ public class BattleScene
 		ground.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
 		s.Player.transform.position = new Vector3(0f, 1f, 0f);
 		Child(GameObject.Find("QuestManager"), "00_FollowNanookFootprints", Vector3.zero).AddComponent<Quest>().QuestRequirements = new System.Collections.Generic.List<Quest>();
-		// what the scene's prefabs hold beyond the scene rule: the sounds' clip lists, the slice dots,
-		// the boost popup's rows, the potion button's wiring, the fight feedback flyers
-		Clips(s.Player.GetComponent<PlayerSounds>());
-		UISlicesBar dots = UIRoot.Instance.transform.Find("IngamePage/TopCenterAnchor/SlicesElements").GetComponent<UISlicesBar>();
-		for (int i = 0; i < dots.dotsBlack.Length; i++)
-		{
-			dots.dotsBlack[i] = Child(dots.gameObject, "DotBlack" + i, Vector3.zero);
-		}
-		UIFightBoostPopup boosts = UIRoot.Instance.transform.Find("FightBoostPopup").GetComponent<UIFightBoostPopup>();
-		boosts.boostsElements = new UIFightBoostElement[3];
-		for (int i = 0; i < 3; i++)
-		{
-			GameObject element = Child(boosts.gameObject, "Boost" + i, Vector3.zero);
-			element.SetActive(false);
-			boosts.boostsElements[i] = element.AddComponent<UIFightBoostElement>();
-			boosts.boostsElements[i].BoostPopup = boosts;
-			SceneRules.Fill(element);
-		}
-		UIPotions potions = UIRoot.Instance.transform.Find("IngamePage/TopLeftAnchor/Potions").GetComponent<UIPotions>();
-		potions.transform.Find("PotionsButton").GetComponent<UIButton>().onReleaseEvent.AddTarget(potions.gameObject, "Signals_OnPotionsButtonRelease");
-		foreach (string name in new string[] { "SvolazRed", "SvolazCyan", "SvolazGreen" })
-		{
-			GameObject flyer = Child(null, name, Vector3.zero);
-			Child(Child(flyer, "AnimatedObj", Vector3.zero), "TfFlyerLabel", Vector3.zero).AddComponent<UITextField>();
-			EngineLoop.MarkAsPrefab(flyer);
-			UIManager.Instance.RegisterFlyerPrefab(flyer.AddComponent<UIFlyer>(), 3);
-		}
 		PlaceWorld();
 		Device.Run("tap StartPage btPlay");
 		// a quest that asks for Nanook's defeat, as the quest manager holds its quests

@@ -35,14 +35,22 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void ACutsceneWithBoostersOpensTheBoostPopupAndContinueStartsTheFight()
+	public void ACutsceneWithBoostersOpensTheBoostPopupWhereABoostIsBoughtAndContinueStartsTheFight()
 	{
 		BattleScene s = BattleScene.Place(0);
 		s.Intro.hasBoosters = true;
+		GameData.AddGold(250);
 		s.StartFight();
 		Assert.True(UIManager.Instance.IsPopupInStack("FightBoostPopup"));
 		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
-		Device.Run("tap FightBoostPopup Signal_OnBtContinueRelease");
+		// the first boost (the shield's) costs coins, the next ones gems
+		Device.Run("tap FightBoostPopup BoostElement1/btBuy");
+		Assert.True(GameplaysManager.Instance.ShieldBoosterActive());
+		Assert.Equal(50, GameData.Gold);
+		Device.Run("tap FightBoostPopup BoostElement2/btBuy");
+		Assert.Equal("StorePopup", UIManager.Instance.FrontPopup.name);
+		UIManager.Instance.PopPopup();
+		Device.Run("tap FightBoostPopup btContinue");
 		Assert.False(UIManager.Instance.IsPopupInStack("FightBoostPopup"));
 		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
 		Clean(s);

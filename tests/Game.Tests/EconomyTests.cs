@@ -75,7 +75,7 @@ public class EconomyTests
 		Enter(200, 10);
 		ArtifactsManager.Instance.EnableArtifacts();
 		Device.Run("tap WorldHUD OpenEquipmentMenu");
-		Device.Run("tap EquipmentPopup Signal_ShowAmuletsMenu");
+		Device.Run("tap EquipmentPopup AmuletsTabButtonDisabled");
 		Device.Run("tap EquipmentPopup UIArtifactItem_0/HiddenStuff/RevealButton");
 		Artifact wisdom = ArtifactsManager.Instance.GetArtifact(Artifact.ArtifactTypes.AmuletOfWisdom);
 		Assert.Equal(100, GameData.Gold);
@@ -85,6 +85,11 @@ public class EconomyTests
 		Assert.Equal(1, wisdom.ArtifactLevel);
 		Assert.True(wisdom.ArtifactEnabled);
 		Assert.Equal(10 - 3 * 2, GameData.Gems);
+		// each tab shows its own rows
+		Device.Run("tap EquipmentPopup RunesTabButtonDisabled");
+		UIEquipmentPopup popup = UIManager.Instance.FrontPopup.GetComponent<UIEquipmentPopup>();
+		Assert.True(popup.RunesScroller.gameObject.activeInHierarchy && !popup.AmuletsScroller.gameObject.activeInHierarchy);
+		Device.Run("tap EquipmentPopup AmuletsTabButtonDisabled");
 		Device.Run("tap EquipmentPopup UIArtifactItem_1/HiddenStuff/RevealButton");
 		Assert.Equal("StorePopup", UIManager.Instance.FrontPopup.name);
 		Assert.Equal(100, GameData.Gold);
@@ -115,7 +120,7 @@ public class EconomyTests
 		Enter(0, 0);
 		ArtifactsManager.Instance.EnableArtifacts();
 		Device.Run("tap WorldHUD OpenEquipmentMenu");
-		Device.Run("tap EquipmentPopup Signal_ShowAmuletsMenu");
+		Device.Run("tap EquipmentPopup AmuletsTabButtonDisabled");
 		Device.Run("tap EquipmentPopup UIArtifactItem_5/HiddenStuff/RevealButtonWithCode");
 		Assert.Equal("SecretCodesMenu", Device.ActivePageName());
 		foreach (char digit in code)

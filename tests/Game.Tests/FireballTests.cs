@@ -3,8 +3,7 @@ using Xunit;
 
 public class FireballTests
 {
-	// the beast's move throws a fireball prefab; the player holds his projectile collider, as the
-	// player prefab does
+	// the beast's move throws a fireball prefab at the player's projectile collider
 	static GameObject Throwing(BattleScene s)
 	{
 		GameObject ball = new GameObject("Fireball");
@@ -16,11 +15,6 @@ public class FireballTests
 		EngineLoop.MarkAsPrefab(ball);
 		s.Attack.effectPrefab = ball;
 		s.Attack.throwTime = 0.1f;
-		GameObject collider = s.Player.GetComponent<WorldPlayer>().projectilesCollider;
-		collider.name = "projectiles_collider";
-		BoxCollider box = collider.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(2f, 4f, 1f);
 		return ball;
 	}
 

@@ -248,6 +248,18 @@ public class MinigameTests
 		return elenna;
 	}
 
+	// the HUD's toggle picks the explosive arrows, once the bow is found
+	[Fact]
+	public void TheArrowsToggleTurnsToExplosiveArrowsOnceTheBowIsFound()
+	{
+		OpenBow();
+		Device.Run("tap BowHUD ArrowsToggle");
+		Assert.Equal(Arrow.ArrowTypes.Normal, Elenna.EquippedArrowType);
+		Elenna.BowDiscovered = true;
+		Device.Run("tap BowHUD ArrowsToggle");
+		Assert.Equal(Arrow.ArrowTypes.Explosive, Elenna.EquippedArrowType);
+	}
+
 	[Theory]
 	[InlineData(Arrow.ArrowTypes.Normal, false)]
 	[InlineData(Arrow.ArrowTypes.Explosive, true)]
@@ -465,14 +477,6 @@ public class MinigameTests
 		qte.beingHitMove = new MoveData();
 		qte.attackMove = new AttackMoveData();
 		beast.SetActive(true);
-		// the fight's feedback flyers, as UIRoot's list holds them
-		foreach (string name in new string[] { "SvolazRed", "SvolazCyan" })
-		{
-			GameObject flyer = MinigameScene.Place(name, Vector3.zero, typeof(UIFlyer));
-			MinigameScene.Child(flyer, "AnimatedObj", Vector3.zero);
-			MinigameScene.Child(flyer.transform.Find("AnimatedObj").gameObject, "TfFlyerLabel", Vector3.zero, typeof(UITextField));
-			UIManager.Instance.RegisterFlyerPrefab(flyer.GetComponent<UIFlyer>(), 1);
-		}
 		float before = TimeManager.time;
 		Scene.Run(1f);
 		Assert.InRange(TimeManager.time - before, 0.15f, 0.25f);

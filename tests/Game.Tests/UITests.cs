@@ -97,17 +97,17 @@ public class UITests
 		Assert.False(clock.IsPaused);
 
 		Device.Run("tap WorldHUD btPause");
-		Device.Run("tap PausePopup btStartPage");
+		Device.Run("tap PausePopup quitGameButton");
 		Assert.Equal("ConfirmQuitWebPopup", Front());
 		// the confirmation's block button covers the pause popup
 		Assert.Contains("does not take a tap now", Device.Run("tap PausePopup btContinue"));
-		Device.Run("tap ConfirmQuitWebPopup Signal_OnCancel");
+		Device.Run("tap ConfirmQuitWebPopup btNo");
 		Assert.Equal("PausePopup", Front());
 
 		Device.Run("tap PausePopup btStartPage");
 		float settle = Device.Settle;
 		Device.Settle = 0f;
-		Device.Run("tap ConfirmQuitWebPopup Signal_OnConfirm");
+		Device.Run("tap ConfirmQuitWebPopup btYes");
 		Device.Settle = settle;
 		Assert.Equal("", Front());
 		LoadingScreen loading = null;
@@ -170,12 +170,12 @@ public class UITests
 		Device.Run("tap OptionsPopup Signal_OnClearRelease");
 		Assert.Equal("WarningPopup", Front());
 		Assert.Contains("\"Delete all saved progress?\"", Device.Look());
-		Device.Run("tap WarningPopup Signal_OnCancel");
+		Device.Run("tap WarningPopup btNo");
 		Assert.Equal("OptionsPopup", Front());
 		Assert.Equal(120, GameData.Gold);
 
 		Device.Run("tap OptionsPopup Signal_OnClearRelease");
-		Device.Run("tap WarningPopup Signal_OnConfirmClearData");
+		Device.Run("tap WarningPopup btYes");
 		RunUntil(delegate { return Device.ActivePageName() == "StartPage" && GameData.Loaded; });
 		Assert.Equal("StartPage", Device.ActivePageName());
 		Assert.Equal("", Front());
@@ -185,7 +185,7 @@ public class UITests
 		// the start page's own clear button wipes too
 		GameData.AddGold(30);
 		DataManager.SavePlayerData();
-		Device.Run("tap StartPage OnClearClick");
+		Device.Run("tap StartPage btClearData");
 		RunUntil(delegate { return Device.ActivePageName() == "StartPage" && GameData.Loaded; });
 		Assert.Equal(0, GameData.Gold);
 	}

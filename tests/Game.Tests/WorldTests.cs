@@ -193,7 +193,8 @@ public class QuestStepTests
 			quest.SkipCost = 5;
 		});
 		GameData.AddGems(gems);
-		QuestManager.Instance.SendMessage("SkipFirst", (UIButton)null);
+		Device.Run("tap WorldHUD questButton");
+		Device.Run("tap QuestMenu SkipQuestButton");
 		Scene.Run(1f);
 		Assert.Equal(skipped, quest.IsCompleted);
 		Assert.Equal(skipped ? 0 : gems, GameData.Gems);
