@@ -1,9 +1,9 @@
 /*
  * The levels the game loads, built as their scenes would hold the scripts: the first level (the
  * preloader with the data loader and the world loader, kept across levels), the "loading" level,
- * and the world levels (the managers, the player, the camera and the UI root with every page, popup
- * and HUD as a child named as the code opens it). No world content is placed. Objects are made in
- * the order their Awake reads each other; SceneRules fills the rest.
+ * and the world levels (the managers, the player and Elenna, the camera and the UI root with every
+ * page, popup and HUD as a child named as the code opens it). No world content is placed. Objects
+ * are made in the order their Awake reads each other; SceneRules fills the rest.
  */
 using System;
 using System.IO;
@@ -74,20 +74,22 @@ public static class Levels
 		loader.localizationsSepron = Data("translations_sepron.xml");
 		loader.localizationsEpos = Data("translations_epos.xml");
 		data.AddComponent<WorldLoader>();
-		SceneRules.Fill(data);
-		SceneRules.Fill(Scripted("Preloader", "UIPreloader"));
+		SceneRules.FillLevel(data);
+		SceneRules.FillLevel(Scripted("Preloader", "UIPreloader"));
 	}
 
 	static void BuildLoading()
 	{
-		SceneRules.Fill(Scripted("LoadingScreen", "LoadingScreen"));
+		SceneRules.FillLevel(Scripted("LoadingScreen", "LoadingScreen"));
 	}
 
 	static void BuildWorld()
 	{
 		GameObject managers = Scripted("GameManagers", "GameManager", "GameplaysManager", "CutscenesManager", "CheatsManager");
 		managers.tag = "GameManagers";
-		GameObject globals = Scripted("Managers", "TimeManager", "AchievementsManager", "EffectsManager",
+		// the clock keeps its object across levels: it sits on its own
+		Scripted("TimeManager", "TimeManager");
+		GameObject globals = Scripted("Managers", "AchievementsManager", "EffectsManager",
 			"DialogsManager", "TutorialsManager", "GameAudioManager", "DelayedCallsManager");
 		GameObject habitats = Scripted("Habitats", "HabitatsManager");
 		habitats.tag = "Habitats";
@@ -153,14 +155,26 @@ public static class Levels
 		player.GetComponent<PlayerFightLogic>().enabled = false;
 		Scripted("tom", "Animator").transform.parent = player.transform;
 
+		// Elenna follows the player (her Follower turns to him as it wakes); her model looks at him
+		GameObject elenna = new GameObject("Elenna");
+		elenna.transform.position = new Vector3(3f, 0f, -3f);
+		elenna.AddComponent<CharacterController>();
+		Follower follower = elenna.AddComponent<Follower>();
+		follower.Target = player.transform;
+		follower.SPEED = 1f;
+		follower.MIN_DISTANCE = 4f;
+		follower.TELEPORT_DISTANCE = 40f;
+		world.GetComponent<WorldGame>().ElennaNPC = elenna.AddComponent<Elenna>();
+		Scripted("helena", "Animator", "LookPlayer").transform.parent = elenna.transform;
+
 		GameObject cam = Scripted("Main Camera", "Camera", "CameraManager", "WorldCamera", "CutsceneCamera", "LogicsManager");
 		cam.tag = "MainCamera";
 		// the open world's camera takes over when the gameplay turns to OpenWorld
 		cam.GetComponent<WorldCamera>().gameplayType = GameplaysManager.GameplayTypes.OpenWorld;
 
-		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, prologue, ui, root, player, cam })
+		foreach (GameObject go in new GameObject[] { managers, globals, quests, habitats, lights, title, world, prologue, ui, root, player, elenna, cam })
 		{
-			SceneRules.Fill(go);
+			SceneRules.FillLevel(go);
 		}
 		Prefabs.Build(root.transform);
 		if (PlaceContent != null)

@@ -1,47 +1,42 @@
 /*
  * The scene rule of the start. The engine's scenes are not in the repo, so what a scene would hold
  * in the serialized fields the scripts read is made here by one generic rule: a reference field
- * shown in the inspector gets a child object named after the field (unless the scripts both set it
- * and test it for null: state of their own), holding a component of the field's type (a blank object for a GameObject field, a blank
- * prefab for a field named as one, a blank asset for a clip, material or text). A child the scripts
- * look up by name, and a component they ask of an object made by this rule, are made the same way
- * when first asked for, and so is a clip the scripts ask of an animation (a blank one, over at
- * once). World content (quests, dialogs, cutscenes, battles, NPCs, chests,
- * music sequences) is not made: a field of such a type stays empty.
+ * shown in the inspector gets a child object named after the field (but for the few fields that the
+ * scripts set and test for null: state of their own), holding a component of the field's type (a
+ * blank object for a GameObject field, a blank prefab for a field named as one, a blank asset for a
+ * clip, material or text). A child the scripts look up by name under an object that this rule or
+ * the level made, and a component they ask of an object made by this rule (or a copy of a made
+ * prefab), are made the same way when first asked for, and so is a clip the scripts ask of an
+ * animation (a blank one, over at once). World content (quests, dialogs, cutscenes, battles, NPCs,
+ * chests, music sequences) is not made: a field of such a type stays empty.
  */
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using UnityEngine;
 
 public static class SceneRules
 {
 	static readonly HashSet<GameObject> made = new HashSet<GameObject>();
+	// the objects the level built: children are made under them too
+	static readonly HashSet<GameObject> built = new HashSet<GameObject>();
 	static readonly HashSet<string> prefabs = new HashSet<string>();
-	static readonly Dictionary<string, string> sources = new Dictionary<string, string>();
+	// the fields the scripts set and test for null themselves (Class.field)
+	static readonly HashSet<string> ownState = new HashSet<string>
+	{
+		"BeastEffects.beastTr", "Collectable.gfxMdl", "Effects.EffectsPlaceholder", "GameManager.currentBattleGO",
+		"HabitatsManager.CurrentHabitat", "OnTapEvent.Caller", "StageLoader.LoadingText", "TimeManager.MasterSource",
+		"UIManager.UITimeSource"
+	};
 	static readonly Type[] worldContent =
 	{
 		typeof(Quest), typeof(QuestStep), typeof(Dialog), typeof(Cutscene), typeof(TitleCutscene), typeof(BattleTrigger),
-		typeof(MonsterSpawner), typeof(Elenna), typeof(ArtifactsChest), typeof(AduroMagicChest), typeof(AudioSequence)
+		typeof(MonsterSpawner), typeof(ArtifactsChest), typeof(AduroMagicChest), typeof(AudioSequence)
 	};
 	static readonly MethodInfo addComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
 
 	public static void Install()
 	{
-		if (sources.Count == 0)
-		{
-			Assembly self = typeof(SceneRules).Assembly;
-			foreach (string resource in self.GetManifestResourceNames())
-			{
-				string text = new StreamReader(self.GetManifestResourceStream(resource)).ReadToEnd();
-				foreach (Match m in Regex.Matches(text, @"\b(?:class|struct)\s+(\w+)"))
-				{
-					sources[m.Groups[1].Value] = text;
-				}
-			}
-		}
 		Transform.MissingChild = MakeChild;
 		GameObject.MissingComponent = MakeComponent;
 		Animation.MissingClip = MakeClip;
@@ -52,6 +47,16 @@ public static class SceneRules
 		AnimationClip clip = new AnimationClip();
 		clip.name = name;
 		return clip;
+	}
+
+	// Fills a root object that the level built, under which children may be made.
+	public static void FillLevel(GameObject root)
+	{
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+		{
+			built.Add(t.gameObject);
+		}
+		Fill(root);
 	}
 
 	// Fills the fields of every script under root, as its scene would have.
@@ -74,7 +79,7 @@ public static class SceneRules
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				bool shown = (f.IsPublic && !f.IsNotSerialized && !f.IsDefined(typeof(HideInInspector), false)) || f.IsDefined(typeof(SerializeField), false);
-				if (!shown || f.IsInitOnly || !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || f.GetValue(c) != null || SetByScript(t, c.GetType(), f.Name))
+				if (!shown || f.IsInitOnly || !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || f.GetValue(c) != null || ownState.Contains(t.Name + "." + f.Name))
 				{
 					continue;
 				}
@@ -87,19 +92,6 @@ public static class SceneRules
 		}
 	}
 
-	static bool SetByScript(Type declaring, Type actual, string field)
-	{
-		string set = @"(?m)(^\s*|[;{}(.]\s*)" + field + @"\s*=(?!=)";
-		string tested = @"\b" + field + @"\s*[!=]=\s*null|null\s*[!=]=\s*" + field + @"\b";
-		return Matches(declaring, set) && Matches(declaring, tested) || Matches(actual, set) && Matches(actual, tested);
-	}
-
-	static bool Matches(Type type, string pattern)
-	{
-		string text;
-		return sources.TryGetValue(type.Name, out text) && Regex.IsMatch(text, pattern);
-	}
-
 	static UnityEngine.Object Make(Transform parent, string name, Type type, int depth)
 	{
 		if (type == typeof(GameObject))
@@ -109,6 +101,7 @@ public static class SceneRules
 				GameObject prefab = new GameObject(name);
 				EngineLoop.MarkAsPrefab(prefab);
 				prefabs.Add(name + "(Clone)");
+				prefab.AddComponent<MadePrefab>();
 				return prefab;
 			}
 			return NewChild(parent, name);
@@ -188,6 +181,10 @@ public static class SceneRules
 	{
 		foreach (string part in path.Split('/'))
 		{
+			if (!Made(t.gameObject))
+			{
+				return null;
+			}
 			Transform next = null;
 			foreach (Transform child in t)
 			{
@@ -200,6 +197,28 @@ public static class SceneRules
 			t = next != null ? next : NewChild(t, part).transform;
 		}
 		return t;
+	}
+
+	// made by this rule or the level, or a part of a made prefab or of a copy of one (renamed or not)
+	static bool Made(GameObject go)
+	{
+		if (made.Contains(go) || built.Contains(go))
+		{
+			return true;
+		}
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			if (t.GetComponents<MadePrefab>().Length > 0)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// Marks a prefab this rule made; its copies carry it.
+	class MadePrefab : Component
+	{
 	}
 
 	static Component MakeComponent(GameObject go, Type type)

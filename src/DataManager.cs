@@ -52,6 +52,8 @@ public class DataManager : MonoBehaviour
 
     public static void SavePlayerData()
     {
-        DelayedCallsManager.Call(WorldGame.Instance.BeastQuestDB.SavePlayerData);
+        // the call may run after a level load (a save queued as the level unloads): it saves
+        // through the database of the world loaded then, not the one unloaded with its old data
+        DelayedCallsManager.Call(delegate { WorldGame.Instance.BeastQuestDB.SavePlayerData(); });
     }
 }

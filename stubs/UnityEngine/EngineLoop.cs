@@ -1,6 +1,7 @@
 /* Stand-in for the engine's player loop, driven by the host: Step runs one frame in the engine's
    order (level load, input, Start, fixed steps with physics, Update, coroutines,
-   LateUpdate, end of frame, destroys). Levels are built by code registered per name; prefabs are
+   LateUpdate, end of frame, destroys); a behaviour that goes live during a frame gets its Start and
+   first Update in the next one. Levels are built by code registered per name; prefabs are
    objects the host marks as such. */
 using System;
 using System.Collections.Generic;
@@ -23,6 +24,9 @@ namespace UnityEngine
 
 		// while a level builder runs, Awake/OnEnable wait until the whole level exists
 		internal static bool s_Building;
+
+		// the frame whose scripts run (set once the level is loaded)
+		internal static int s_Frame;
 
 		public static bool QuitRequested;
 
@@ -62,12 +66,13 @@ namespace UnityEngine
 			}
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
+			s_Frame = Time.frameCount;
 
 			MonoBehaviour[] all = MonoBehaviour.s_All.ToArray();
 			for (int i = 0; i < all.Length; i++)
 			{
 				MonoBehaviour mb = all[i];
-				if (!mb.m_Started && mb.m_Live && !mb.m_Destroyed)
+				if (!mb.m_Started && mb.m_Live && !mb.m_Destroyed && mb.m_LiveFrame != s_Frame)
 				{
 					mb.m_Started = true;
 					System.Collections.IEnumerator routine = Messages.CallForRoutine(mb, "Start");
@@ -97,14 +102,15 @@ namespace UnityEngine
 			RunDestroys();
 		}
 
-		// Calls a per-frame message on every started, enabled behaviour of an active object.
+		// Calls a per-frame message on every started, enabled behaviour of an active object that went
+		// live before this frame.
 		static void RunAll(string message)
 		{
 			MonoBehaviour[] all = MonoBehaviour.s_All.ToArray();
 			for (int i = 0; i < all.Length; i++)
 			{
 				MonoBehaviour mb = all[i];
-				if (mb.m_Started && mb.m_Live && !mb.m_Destroyed)
+				if (mb.m_Started && mb.m_Live && !mb.m_Destroyed && mb.m_LiveFrame != s_Frame)
 				{
 					Messages.Magic(mb, message);
 				}
@@ -202,6 +208,7 @@ namespace UnityEngine
 			s_PendingOp = null;
 			s_FixedAccumulator = 0f;
 			s_Building = false;
+			s_Frame = 0;
 			QuitRequested = false;
 			Application.s_LoadedLevelName = "";
 			Time.Reset();

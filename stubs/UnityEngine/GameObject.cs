@@ -164,7 +164,13 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>(false);
-			return all.Length > 0 ? all[0] : default(T);
+			if (all.Length > 0)
+			{
+				return all[0];
+			}
+			// none found: the host's rule may answer for the object itself, as for GetComponent
+			Component c = MissingComponent != null && activeInHierarchy ? MissingComponent(this, typeof(T)) : null;
+			return (T)(object)c;
 		}
 
 		public T[] GetComponentsInChildren<T>()

@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal bool m_Awoken;
 		internal bool m_Started;
 		internal bool m_Live;	// OnEnable sent and no OnDisable since
+		internal int m_LiveFrame;	// the frame it went live in (EngineLoop.s_Frame)
 		internal readonly List<Coroutine> m_Routines = new List<Coroutine>();
 
 		public static void print(object message)
@@ -44,6 +45,7 @@ namespace UnityEngine
 			if (live && !m_Live)
 			{
 				m_Live = true;
+				m_LiveFrame = EngineLoop.s_Frame;
 				Messages.Magic(this, "OnEnable");
 			}
 			else if (!live && m_Live)

@@ -104,15 +104,10 @@ public class BattleScene
 		return go;
 	}
 
-	// Elenna, the teleporter and the habitat the battle stands in, with its death teleport point
+	// the teleporter and the habitat the battle stands in, with its death teleport point
 	static void PlaceWorld()
 	{
-		GameObject elenna = Child(null, "Elenna", new Vector3(3f, 1f, -3f));
-		elenna.AddComponent<CharacterController>();
-		elenna.AddComponent<Follower>().Target = GameManager.Instance.playerGO.transform;
-		WorldGame.Instance.ElennaNPC = elenna.AddComponent<Elenna>();
-		Child(elenna, "helena", Vector3.zero).AddComponent<Animator>();
-		SceneRules.Fill(elenna);
+		WorldGame.Instance.ElennaNPC.transform.position = new Vector3(3f, 1f, -3f);
 		GameObject teleporter = Child(null, "Teleporter", Vector3.zero);
 		teleporter.AddComponent<Teleporter>();
 		Habitat habitat = Child(HabitatsManager.Instance.gameObject, "Habitat", Vector3.zero).AddComponent<Habitat>();

@@ -17,6 +17,10 @@ public class MinigameTests
 		spot.FishingSpotRespawnTicks = 2;
 		spot.FishHookTimeWindow = 3f;
 		spot.Mask = ~0;
+		foreach (string name in new string[] { "FishIcon", "TomPos", "CameraPosReward", "PlayerExitPos" })
+		{
+			MinigameScene.Child(go, name, Vector3.zero);
+		}
 		MinigameScene.Child(go, "CameraPosIdle", new Vector3(0f, 3f, -6f));
 		MinigameScene.Child(go, "CameraPosActive", new Vector3(1f, 2f, -4f));
 		MinigameScene.Child(go, "FishingCamera", new Vector3(0f, 3f, -6f), typeof(Camera));
@@ -155,16 +159,12 @@ public class MinigameTests
 		Assert.Equal(1, ChancesLeft(spot));
 	}
 
-	// Elenna with her bow, the bow effects with the arrow prefabs, and the bow challenges' manager,
+	// Elenna at the origin, the bow effects with the arrow prefabs, and the bow challenges' manager,
 	// as the Epos level holds them; shots go along +z from near the origin.
 	static Elenna PlaceElenna()
 	{
-		GameObject go = MinigameScene.Place("Elenna", new Vector3(0f, 0f, 0f), typeof(CharacterController), typeof(Follower), typeof(Elenna));
-		MinigameScene.Child(go, "helena", Vector3.zero, typeof(Animator));
-		MinigameScene.Child(go.transform.Find("helena").gameObject, "arrow", Vector3.zero);
-		MinigameScene.Child(go, "Look", Vector3.zero, typeof(LookPlayer));
-		Elenna elenna = go.GetComponent<Elenna>();
-		WorldGame.Instance.ElennaNPC = elenna;
+		Elenna elenna = WorldGame.Instance.ElennaNPC;
+		elenna.transform.position = Vector3.zero;
 		WorldGame.Instance.arrowsMask = 1 << 11;
 		EposEffects effects = MinigameScene.Place("EposEffects", Vector3.zero, typeof(EposEffects)).GetComponent<EposEffects>();
 		effects.Arrow = ArrowPrefab(Arrow.ArrowTypes.Normal);

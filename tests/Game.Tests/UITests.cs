@@ -82,14 +82,18 @@ public class UITests
 	{
 		Boot();
 		Play();
+		int managers = UnityEngine.Object.FindObjectsOfType<DelayedCallsManager>().Length;
 		TimeSource clock = TimeManager.Instance.MasterSource;
-		// the P key opens and closes it
+		// the P key opens and closes it, and opens it again
 		Device.Run("key P 0.1");
 		Assert.Equal("PausePopup", Front());
 		Assert.True(clock.IsPaused);
 		Device.Run("key P 0.1");
 		Assert.Equal("", Front());
 		Assert.False(clock.IsPaused);
+		Device.Run("key P 0.1");
+		Assert.Equal("PausePopup", Front());
+		Device.Run("key P 0.1");
 		Device.Run("tap WorldHUD btPause");
 		Assert.Equal("PausePopup", Front());
 		Device.Run("tap PausePopup btContinue");
@@ -118,6 +122,8 @@ public class UITests
 		RunUntil(delegate { return Device.ActivePageName() == "StartPage"; });
 		Assert.Equal("StartPage", Device.ActivePageName());
 		Assert.False(clock.IsPaused);
+		// the level's managers went with the level it left
+		Assert.Equal(managers, UnityEngine.Object.FindObjectsOfType<DelayedCallsManager>().Length);
 	}
 
 	[Fact]
@@ -162,9 +168,12 @@ public class UITests
 	[Fact]
 	public void ClearDataAsksFirstThenWipesProgressAndReloads()
 	{
-		Boot();
+		string data = Boot();
 		Play();
 		GameData.AddGold(120);
+		GameData.PlayerLevel = 2;
+		GameData.PlayerExp = 10;
+		DataManager.SavePlayerData();
 		Device.Run("tap WorldHUD btPause");
 		Device.Run("tap PausePopup btOptions");
 		Device.Run("tap OptionsPopup Signal_OnClearRelease");
@@ -180,7 +189,18 @@ public class UITests
 		Assert.Equal("StartPage", Device.ActivePageName());
 		Assert.Equal("", Front());
 		Assert.Equal(0, GameData.Gold);
+		Assert.Equal(1, GameData.PlayerLevel);
+		Assert.Equal(0, GameData.PlayerExp);
 		Assert.False(TimeManager.Instance.MasterSource.IsPaused);
+
+		// so it stays after a restart
+		Scene.Reset();
+		string again = Path.Combine(Application.persistentDataPath, "again");
+		Directory.CreateDirectory(again);
+		File.Copy(Path.Combine(data, "PlayerPrefs.dat"), Path.Combine(again, "PlayerPrefs.dat"));
+		Program.Boot(again);
+		Assert.Equal(1, GameData.PlayerLevel);
+		Assert.Equal(0, GameData.PlayerExp);
 
 		// the start page's own clear button wipes too
 		GameData.AddGold(30);

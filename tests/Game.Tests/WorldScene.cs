@@ -1,8 +1,9 @@
 /*
  * Test helper: the open world as its scene would hold it. Start boots through play's Levels with
- * world content placed while the level is built (the prologue quest and its cutscene, Elenna, the
- * ground, and whatever the test places), then taps Play. The Place helpers put the first commit's
- * components on GameObjects as a scene would; Tap clicks an object through the main camera.
+ * world content placed while the level is built (the prologue quest and its cutscene, the ground,
+ * and whatever the test places; the level's Elenna stands by the player), then taps Play. The Place
+ * helpers put the first commit's components on GameObjects as a scene would; Tap clicks an object
+ * through the main camera.
  */
 using System;
 using UnityEngine;
@@ -47,7 +48,7 @@ public static class WorldScene
 		wc.MinX = -10f;
 		wc.MaxX = 10f;
 		GameObject.Find("Player").transform.position = new Vector3(0f, 1f, 0f);
-		PlaceElenna();
+		GameObject.Find("Elenna").transform.position = new Vector3(3f, 1f, -3f);
 		// the prologue: a cutscene that unlocks the first quest, which only needs to be shown
 		UnityEngine.Object.DestroyImmediate(GameObject.Find("00_FollowNanookFootprints"));
 		Prologue = AddQuest("00_FollowNanookFootprints", QuestStep.StepType.FILLER);
@@ -77,24 +78,6 @@ public static class WorldScene
 				}
 			}
 		}
-	}
-
-	static void PlaceElenna()
-	{
-		GameObject go = new GameObject("Elenna");
-		go.transform.position = new Vector3(3f, 1f, -3f);
-		go.AddComponent<CharacterController>();
-		Follower f = go.AddComponent<Follower>();
-		f.Target = GameObject.Find("Player").transform;
-		f.SPEED = 1f;
-		f.MIN_DISTANCE = 4f;
-		f.TELEPORT_DISTANCE = 40f;
-		go.AddComponent<Elenna>();
-		GameObject model = new GameObject("helena");
-		model.transform.parent = go.transform;
-		model.AddComponent<Animator>();
-		model.AddComponent<LookPlayer>();
-		SceneRules.Fill(go);
 	}
 
 	// A quest under the quest manager with one step of each type given, in order.

@@ -276,6 +276,17 @@ public class TriggerTests
 	}
 
 	[Fact]
+	public void ATeleportToASpotTheTeleporterLacksLeavesThePlayerInPlace()
+	{
+		WorldScene.Start(delegate { new GameObject("Teleporter").AddComponent<Teleporter>(); });
+		Transform player = WorldGame.Instance.Player.transform;
+		player.position = new Vector3(10f, 1f, 10f);
+		Teleporter.Instance.Teleport("TP_Nowhere", 0f, 0f, 0f);
+		Scene.Run(0.5f);
+		Assert.InRange(Vector3.Distance(player.position, new Vector3(10f, 1f, 10f)), 0f, 1f);
+	}
+
+	[Fact]
 	public void CutsceneTriggerPlaysItsCutsceneAndGivesTheWorldBack()
 	{
 		Cutscene scene = null;
@@ -398,6 +409,7 @@ public class CollectableTests
 	static T PlaceCollectable<T>(string name, Item.ItemID id, int taps) where T : Collectable
 	{
 		GameObject go = WorldScene.Place(name, new Vector3(0f, 0.5f, 4f), Vector3.one, false, typeof(Item));
+		new GameObject("model").transform.parent = go.transform;
 		go.GetComponent<Item>().ID = id;
 		T c = (T)SceneRules.Add(go, typeof(T));
 		SceneRules.Fill(go);
@@ -415,6 +427,8 @@ public class CollectableTests
 			mold = PlaceCollectable<Collectable>("Mold", Item.ItemID.Mold, 2);
 			mold.RespawnTime = 1;
 		});
+		// in reach it shows its distance effect's particles
+		Assert.NotNull(mold.GetComponentInChildren<ParticleSystem>());
 		WorldScene.Tap(mold.gameObject);
 		int paid = GameData.Gold + GameData.Gems + GameData.Potions;
 		Assert.True(paid > 0);
