@@ -2,7 +2,8 @@
  * The device and the screen of the start. A command taps, holds or keys as a player would: a tap
  * presses and releases a button of the named page or popup, whose Signal is wired, as its prefab
  * would be, to the screen's handler named for it (Signal_On<Button>Release and the like; the
- * handler's own name works too). The screen is printed as the active page, the open popups, the
+ * handler's own name works too); touch taps the middle of the screen and swipe drags across it,
+ * through the engine's mouse input. The screen is printed as the active page, the open popups, the
  * texts and buttons they show, and the player's coins, gems, level and XP.
  */
 using System;
@@ -42,6 +43,16 @@ public static class Device
 				Program.Run(seconds);
 				Input.SetKey(key, false);
 				break;
+			case "touch":
+				Drag(Vector3.zero);
+				break;
+			case "swipe":
+				if (w.Length < 2 || Array.IndexOf(Ways, w[1]) < 0)
+				{
+					return "usage: swipe " + string.Join("|", Ways);
+				}
+				Drag(new Vector3(w[1].EndsWith("left") ? -1f : w[1].EndsWith("right") ? 1f : 0f, w[1].StartsWith("up") ? 1f : w[1].StartsWith("down") ? -1f : 0f, 0f));
+				break;
 			case "wait":
 				if (w.Length < 2 || !float.TryParse(w[1], out seconds))
 				{
@@ -55,7 +66,7 @@ public static class Device
 				Application.Quit();
 				return "bye";
 			default:
-				return "unknown command: " + w[0] + " (tap, hold, key, wait, look, quit)";
+				return "unknown command: " + w[0] + " (tap, hold, touch, swipe, key, wait, look, quit)";
 		}
 		if (reply != null)
 		{
@@ -63,6 +74,20 @@ public static class Device
 		}
 		Program.Run(Settle);
 		return Look();
+	}
+
+	static readonly string[] Ways = { "left", "right", "up", "down", "upleft", "upright", "downleft", "downright" };
+
+	// A finger on the screen through the mouse: down a quarter of the screen's height before the
+	// middle on the way, a frame later up as far past it (a tap at the middle for no way).
+	static void Drag(Vector3 way)
+	{
+		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMousePosition(middle - way * (Screen.height / 4f));
+		Input.SetMouseButton(0, true);
+		EngineLoop.Step(Program.Step);
+		Input.SetMousePosition(middle + way * (Screen.height / 4f));
+		Input.SetMouseButton(0, false);
 	}
 
 	static string Tap(string screenName, string buttonName, float seconds)

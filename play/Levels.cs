@@ -85,7 +85,7 @@ public static class Levels
 
 	static void BuildWorld()
 	{
-		GameObject managers = Scripted("GameManagers", "GameManager", "GameplaysManager", "CutscenesManager", "CheatsManager");
+		GameObject managers = Scripted("GameManagers", "GameManager", "GameplaysManager", "CutscenesManager", "CheatsManager", "PlayerInputs");
 		managers.tag = "GameManagers";
 		GameObject globals = Scripted("Managers", "TimeManager", "AchievementsManager", "EffectsManager",
 			"DialogsManager", "TutorialsManager", "GameAudioManager", "DelayedCallsManager");

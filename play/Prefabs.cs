@@ -3,7 +3,8 @@
  * screen lists in an array or finds under a name of its own, wired as the prefab wired them (the
  * store's tabs and sections, the world map's doors, the secret code keys, the artifact rows', the
  * artifact upgrade menu's and the artifact collected menu's buttons) and the achievements'
- * scrolling list and rows. Everything else under them is made by the scene rule when first asked for.
+ * scrolling list and rows, and the fight's flying button. Everything else under them is made by the
+ * scene rule when first asked for.
  */
 using System;
 using UnityEngine;
@@ -18,6 +19,19 @@ public static class Prefabs
 		Achievements(root.Find("AchievementsMenu").GetComponent<UIAchievementsMenu>());
 		Equipment(root.Find("EquipmentPopup").GetComponent<UIEquipmentPopup>());
 		ArtifactCollected(root.Find("GenericHUD").GetComponent<UIGenericHUD>().UIArtifactCollectedMenuPrefab);
+		FlyingButton(root.GetComponent<UIRoot>());
+	}
+
+	// the fight's flying button, with its entry animation, touch box and life time; UIRoot wakes
+	// again to fill its pool with whole copies
+	static void FlyingButton(UIRoot ui)
+	{
+		foreach (Type t in new Type[] { typeof(Animation), typeof(BoxCollider2D), typeof(UIButton), typeof(UIFlyingButton) })
+		{
+			SceneRules.Add(ui.FlyingButtonPrefab, t);
+		}
+		ui.enabled = false;
+		ui.enabled = true;
 	}
 
 	// the artifact collected menu, with its continue button

@@ -3,7 +3,8 @@
  * first one and runs the engine stand-in's loop at a fixed step until the start page shows, then
  * takes the player's input from standard input, one command a line, and prints what the screen
  * shows after each:
- *   tap PAGE BUTTON | hold PAGE BUTTON SECONDS | key KEYCODE SECONDS | wait SECONDS | look | quit
+ *   tap PAGE BUTTON | hold PAGE BUTTON SECONDS | touch | swipe DIRECTION | key KEYCODE SECONDS |
+ *   wait SECONDS | look | quit
  * PlayerPrefs are kept in the folder given by --data DIR (default: ~/.local/share/game-scripts).
  */
 using System;

@@ -206,6 +206,13 @@ public static class SceneRules
 	{
 		// a copy of a made prefab is made too
 		Type concrete = made.Contains(go) || prefabs.Contains(go.name) ? Concrete(type) : null;
-		return concrete == null ? null : Add(go, concrete, 1);
+		Component c = concrete == null ? null : Add(go, concrete, 1);
+		// a button made here has no place on the screen: its touch box is off (it is tapped by name),
+		// but for a popup's BlockButton, which covers the screen
+		if (c is BoxCollider2D && go.name != "BlockButton")
+		{
+			((BoxCollider2D)c).enabled = false;
+		}
+		return c;
 	}
 }

@@ -31,6 +31,7 @@ public class EposQteLogic : Logic
 	protected BattleData currentBattleData;
 	protected SpamBubblesCamera bubblesCamera;
     protected CameraManager cameraManager;
+	protected float failTime = -1;
 
 	void OnEnable()
 	{
@@ -49,11 +50,15 @@ public class EposQteLogic : Logic
 	
 		bubblesCamera.OnSetStartTransform(killCamTr, easingType, easingDuration);
 		
+		// The QTE button over the enemy stays up for the battle's QTE time; unpressed, the QTE fails.
+		uiRoot.SpawnFlyingButton(transform.position, gameObject, "Signal_OnSnowballButtonPressed", currentBattleData.qteDuration);
+		failTime = currentTime + currentBattleData.qteDuration;
 		
 	}
 	
 	void Signal_OnSnowballButtonPressed(UIButton button)
 	{
+		failTime = -1;
 		uiRoot.LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("success"), false);
 		
 		// CurrentMove has to be assigned before OnStartNewMove so that the enemy picks up the new
@@ -183,5 +188,10 @@ public class EposQteLogic : Logic
 		float currentTime = TimeManager.Instance.MasterSource.TotalTime;
 
 	
+		if (failTime > 0 && currentTime >= failTime)
+		{
+			failTime = -1;
+			Failed();
+		}
 	}
 }

@@ -17,6 +17,7 @@ namespace UnityEngine
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }

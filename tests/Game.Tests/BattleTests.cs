@@ -17,13 +17,14 @@ public class BattleTests
 	{
 		BattleScene s = BattleScene.Place(0);
 		s.Intro.canSkip = canSkip;
+		s.Intro.duration = 5f;
 		s.Enter();
 		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
 		Assert.Equal("IngamePage", Device.ActivePageName());
 		Assert.False(s.Trigger.activeSelf);
 		if (skip)
 		{
-			GameManager.Instance.SendMessage("OnSkipCutscene");
+			Device.Run("touch");
 		}
 		else
 		{
@@ -242,13 +243,14 @@ public class BattleTests
 		Character minion = s.Director.QteMinion.GetComponent<Character>();
 		for (int i = 0; i < 2; i++)
 		{
-			PlayerInputs.SwipeDirections dir = PlayerFightLogic.SwipeFor(s.Data.CurrentQteRequest);
-			s.Player.SendMessage("OnSwipeRequest", right ? dir : dir == PlayerInputs.SwipeDirections.Up ? PlayerInputs.SwipeDirections.Down : PlayerInputs.SwipeDirections.Up);
+			string dir = PlayerFightLogic.SwipeFor(s.Data.CurrentQteRequest).ToString().Replace("To", "").ToLower();
+			Device.Run("swipe " + (right ? dir : dir == "up" ? "down" : "up"));
 		}
-		Scene.Run(0.2f);
 		// a missed QTE comes back while the beast stays weak
 		Assert.Equal(right ? GameplaysManager.GameplayTypes.Fight : GameplaysManager.GameplayTypes.KillQTE, s.Gameplay);
 		Assert.Equal(right, minion.IsDead);
+		Device.Run("tap IngamePage SwordButton");
+		Assert.Equal(right, s.BeastChar.IsDead);
 		Clean(s);
 	}
 
@@ -261,13 +263,11 @@ public class BattleTests
 		s.Intro.nextGameplay = gameplay;
 		s.AddSlice(GameplaysManager.GameplayChangeConditions.Other, 3f);
 		s.StartFight();
-		Assert.Equal(gameplay, s.Gameplay);
 		for (int i = 0; i < 3; i++)
 		{
-			GameManager.Instance.TouchInput();
+			Assert.Equal(gameplay, s.Gameplay);
+			Device.Run("touch");
 		}
-		Assert.Equal(GameplaysManager.GameplayTypes.Cutscene, s.Gameplay);
-		Scene.Run(1.2f);
 		Assert.Equal(1, s.Data.CurrentSliceIdx);
 		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
 		Clean(s);
@@ -279,7 +279,7 @@ public class BattleTests
 		BattleScene s = BattleScene.Place(0);
 		s.AddSlice(GameplaysManager.GameplayChangeConditions.Other, 1f);
 		s.StartFight();
-		GameManager.Instance.TouchInput();
+		Device.Run("touch");
 		Assert.Equal(GameplaysManager.GameplayTypes.Fight, s.Gameplay);
 		Assert.Equal(0, s.Data.CurrentSliceIdx);
 	}

@@ -452,9 +452,9 @@ public class MinigameTests
 	}
 
 	[Theory]
-	[InlineData("Signal_OnSnowballButtonPressed", true)]
-	[InlineData("Failed", false)]
-	public void TheEposQteSlowsTheClockAndTheButtonDecidesTheMove(string input, bool success)
+	[InlineData("touch", true)]
+	[InlineData("wait 13", false)]
+	public void TheEposQteSlowsTheClockAndItsButtonTappedInTimeHitsElseItAttacks(string input, bool success)
 	{
 		MinigameScene.Boot("Epos");
 		GameObject battle = MinigameScene.Place("QteBattle", Vector3.zero, typeof(SpamBubblesCamera), typeof(BattleData));
@@ -464,6 +464,7 @@ public class MinigameTests
 		EposQteLogic qte = (EposQteLogic)SceneRules.Add(beast, typeof(EposQteLogic));
 		qte.beingHitMove = new MoveData();
 		qte.attackMove = new AttackMoveData();
+		qte.finalCutscene = MinigameScene.Place("cutscene_final", Vector3.zero, typeof(Cutscene)).GetComponent<Cutscene>();
 		beast.SetActive(true);
 		// the fight's feedback flyers, as UIRoot's list holds them
 		foreach (string name in new string[] { "SvolazRed", "SvolazCyan" })
@@ -476,8 +477,10 @@ public class MinigameTests
 		float before = TimeManager.time;
 		Scene.Run(1f);
 		Assert.InRange(TimeManager.time - before, 0.15f, 0.25f);
-		beast.SendMessage(input, (UIButton)null);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIFlyingButton>());
+		Device.Run(input);
 		Assert.Same(success ? qte.beingHitMove : qte.attackMove, beast.GetComponent<Character>().CurrentMove);
+		Assert.Equal(success, CutscenesManager.Instance.InCutscene());
 	}
 
 	// The lever listening for the group's signal.
