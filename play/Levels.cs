@@ -85,7 +85,7 @@ public static class Levels
 
 	static void BuildWorld()
 	{
-		GameObject managers = Scripted("GameManagers", "GameManager", "GameplaysManager", "CutscenesManager", "CheatsManager");
+		GameObject managers = Scripted("GameManagers", "GameManager", "GameplaysManager", "CutscenesManager", "CheatsManager", "PlayerInputs");
 		managers.tag = "GameManagers";
 		// the clock keeps its object across levels: it sits on its own
 		Scripted("TimeManager", "TimeManager");

@@ -6,8 +6,8 @@
  * the bow HUD's arrows toggle, and the printed buttons whose handlers have other names), the parts
  * found where the code looks for them (the achievements' scrolling list and rows, the slice dots,
  * the warning's and the quest menu's parts, the title cutscene's skip button), the flyers UIRoot
- * plays, and the player's sound clips and projectile collider. Everything else under them is made
- * by the scene rule when first asked for.
+ * plays, the fight's flying button, and the player's sound clips and projectile collider.
+ * Everything else under them is made by the scene rule when first asked for.
  */
 using System;
 using System.Reflection;
@@ -33,6 +33,7 @@ public static class Prefabs
 		Player(GameObject.Find("Player"));
 		Hud(root.Find("GenericHUD").GetComponent<UIGenericHUD>(), GameObject.Find("TitleCutscene"));
 		Warning(root.Find("WarningPopup").GetComponent<UIWarningPopup>());
+		FlyingButton(root.GetComponent<UIRoot>());
 	}
 
 	// the warning's yes and no buttons, where the options popup wires them
@@ -166,6 +167,18 @@ public static class Prefabs
 		hud.SkipCutsceneButton.name = "SkipTitleCutsceneButton";
 		hud.SkipCutsceneButton.transform.parent = hud.transform.Find("CenterAnchor");
 		hud.titleCutscene = title.GetComponent<TitleCutscene>();
+	}
+
+	// the fight's flying button, with its entry animation, touch box and life time; UIRoot wakes
+	// again to fill its pool with whole copies
+	static void FlyingButton(UIRoot ui)
+	{
+		foreach (Type t in new Type[] { typeof(Animation), typeof(BoxCollider2D), typeof(UIButton), typeof(UIFlyingButton) })
+		{
+			SceneRules.Add(ui.FlyingButtonPrefab, t);
+		}
+		ui.enabled = false;
+		ui.enabled = true;
 	}
 
 	// the artifact collected menu, with its continue button
