@@ -55,7 +55,8 @@ public static class Prefabs
 			{ "PausePopup", "quitGameButton", "Signal_OnStartPageRelease" }, { "PausePopup", "animation/Stuff/btClose", "Signal_OnContinueRelease" },
 			{ "PausePopup", "animation/Stuff/OptionsButton", "Signal_OnOptionsButtonRelease" },
 			{ "ConfirmQuitWebPopup", "btYes", "Signal_OnConfirm" }, { "ConfirmQuitWebPopup", "btNo", "Signal_OnCancel" },
-			{ "Movement_TutorialWebPopup", "AnimatedObj/btClose", "OnCloseClick" }
+			{ "Movement_TutorialWebPopup", "AnimatedObj/btClose", "OnCloseClick" }, { "HelpWebPopup", "AnimatedObj/btClose", "OnCloseClick" },
+			{ "EquipmentPopup", "AnimatedObj/btClose", "Signal_OnCloseRelease" }
 		};
 		for (int i = 0; i < wires.GetLength(0); i++)
 		{

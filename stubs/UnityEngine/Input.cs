@@ -1,5 +1,5 @@
 /* Stand-in for the engine's input: the host presses and releases keys and mouse buttons, moves
-   the mouse, sets touches and axes; BeginFrame (called by the loop at the start of each frame)
+   the mouse (a device with no touch screen: no touches); BeginFrame (called by the loop at the start of each frame)
    turns the held state into this frame's Down/Up edges. */
 using System;
 using System.Collections.Generic;
@@ -47,7 +47,6 @@ namespace UnityEngine
 		static Vector3 s_FrameMousePosition;
 		static Vector3 s_MouseDelta;
 		static Touch[] s_Touches = new Touch[0];
-		static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 		public static int touchCount { get { return s_Touches.Length; } }
@@ -73,16 +72,6 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 p)
 		{
 			s_MousePosition = p;
-		}
-
-		public static void SetTouches(params Touch[] touches)
-		{
-			s_Touches = touches ?? new Touch[0];
-		}
-
-		public static void SetAxis(string name, float v)
-		{
-			s_Axes[name] = v;
 		}
 
 		// Called by EngineLoop.Step before any script runs in the frame.
@@ -165,21 +154,14 @@ namespace UnityEngine
 			return s_Touches[index];
 		}
 
-		// "Mouse X"/"Mouse Y" follow the mouse movement of this frame (engine sensitivity 0.1)
-		// on top of any value the host set.
+		// "Mouse X"/"Mouse Y" follow the mouse movement of this frame (engine sensitivity 0.1).
 		public static float GetAxis(string axisName)
 		{
-			float v;
-			s_Axes.TryGetValue(axisName, out v);
 			if (axisName == "Mouse X")
 			{
-				v += s_MouseDelta.x * 0.1f;
+				return s_MouseDelta.x * 0.1f;
 			}
-			else if (axisName == "Mouse Y")
-			{
-				v += s_MouseDelta.y * 0.1f;
-			}
-			return v;
+			return axisName == "Mouse Y" ? s_MouseDelta.y * 0.1f : 0f;
 		}
 	}
 }

@@ -53,14 +53,7 @@ public class BattleScene
 		QuestManager.Instance.NormalQuests.Add(quest);
 		QuestManager.Instance.Quests.Add(quest);
 		QuestManager.Instance.StartAvailableQuests();
-		Scene.Run(2.5f);
-		foreach (string popup in new string[] { "QuestMenu", "Movement_TutorialWebPopup" })
-		{
-			if (UIManager.Instance.IsPopupInStack(popup))
-			{
-				Device.Run("tap " + popup + " btClose");
-			}
-		}
+		WorldScene.ClosePopups();
 		s.Build(minions);
 		s.Log.GetStringBuilder().Clear();
 		return s;

@@ -66,7 +66,12 @@ public static class WorldScene
 	static void Enter()
 	{
 		Device.Run("tap StartPage btPlay");
-		// the quest menu opens with the first quests and the movement help 2 s in: the player closes them
+		ClosePopups();
+	}
+
+	// The quest menu opens with the first quests and the movement help 2 s in: the player closes them.
+	public static void ClosePopups()
+	{
 		Scene.Run(2.5f);
 		for (int i = 0; i < 2; i++)
 		{
