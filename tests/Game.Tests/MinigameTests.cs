@@ -441,7 +441,7 @@ public class MinigameTests
 		Boat boat = go.GetComponent<Boat>();
 		GameObject follow = MinigameScene.Place("FollowBoat", Vector3.zero, typeof(PlayerFollowBoat));
 		// (the scene rule's own boat gives way to the sea battle's)
-		UnityEngine.Object.Destroy(follow.GetComponent<PlayerFollowBoat>().boat.gameObject);
+		UnityEngine.Object.DestroyImmediate(follow.GetComponent<PlayerFollowBoat>().boat.gameObject);
 		follow.GetComponent<PlayerFollowBoat>().boat = boat;
 		float top = 0f;
 		for (int i = 0; i < 90; i++)

@@ -576,6 +576,8 @@ public class CollectableTests
 			SceneRules.Add(go, typeof(ArrowTarget));
 			SceneRules.Add(go, target);
 			SceneRules.Fill(go);
+			// a level with arrow targets holds the bow challenges' manager that they notify
+			new GameObject("BowChallengesManager").AddComponent<BowChallengesManager>();
 			if (target == typeof(BatTarget))
 			{
 				go.GetComponent<BatTarget>().BatID = Character.ID.Mosquito;
