@@ -20,7 +20,6 @@ public static class SceneRules
 	static readonly HashSet<GameObject> made = new HashSet<GameObject>();
 	// the objects the level built: children are made under them too
 	static readonly HashSet<GameObject> built = new HashSet<GameObject>();
-	static readonly HashSet<string> prefabs = new HashSet<string>();
 	// the fields the scripts set and test for null themselves (Class.field)
 	static readonly HashSet<string> ownState = new HashSet<string>
 	{
@@ -100,7 +99,6 @@ public static class SceneRules
 			{
 				GameObject prefab = new GameObject(name);
 				EngineLoop.MarkAsPrefab(prefab);
-				prefabs.Add(name + "(Clone)");
 				prefab.AddComponent<MadePrefab>();
 				return prefab;
 			}
@@ -224,7 +222,7 @@ public static class SceneRules
 	static Component MakeComponent(GameObject go, Type type)
 	{
 		// a copy of a made prefab is made too
-		Type concrete = made.Contains(go) || prefabs.Contains(go.name) ? Concrete(type) : null;
+		Type concrete = made.Contains(go) || go.GetComponents<MadePrefab>().Length > 0 ? Concrete(type) : null;
 		Component c = concrete == null ? null : Add(go, concrete, 1);
 		// a button made here has no place on the screen: its touch box is off (it is tapped by name),
 		// but for a popup's BlockButton, which covers the screen
