@@ -145,8 +145,18 @@ public static class Prefabs
 	// balls hit, named as they look for it
 	static void Player(GameObject player)
 	{
-		PlayerSounds sounds = player.GetComponent<PlayerSounds>();
-		foreach (FieldInfo f in typeof(PlayerSounds).GetFields())
+		Clips(player.GetComponent<PlayerSounds>());
+		GameObject projectiles = player.GetComponent<WorldPlayer>().projectilesCollider;
+		projectiles.name = "projectiles_collider";
+		BoxCollider box = projectiles.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(2f, 4f, 1f);
+	}
+
+	// a blank clip in each clip list of a sounds script
+	public static void Clips(MonoBehaviour sounds)
+	{
+		foreach (FieldInfo f in sounds.GetType().GetFields())
 		{
 			if (f.FieldType == typeof(AudioClip[]))
 			{
@@ -155,11 +165,6 @@ public static class Prefabs
 				f.SetValue(sounds, new AudioClip[] { clip });
 			}
 		}
-		GameObject projectiles = player.GetComponent<WorldPlayer>().projectilesCollider;
-		projectiles.name = "projectiles_collider";
-		BoxCollider box = projectiles.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(2f, 4f, 1f);
 	}
 
 	// the HUD's skip button is the one the code finds for the title cutscene, which the level holds

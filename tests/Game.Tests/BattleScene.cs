@@ -81,19 +81,6 @@ public class BattleScene
 		HabitatsManager.Instance.SendMessage("OnSetCurrentHabitat", habitat);
 	}
 
-	static void Clips(MonoBehaviour sounds)
-	{
-		foreach (System.Reflection.FieldInfo f in sounds.GetType().GetFields())
-		{
-			if (f.FieldType == typeof(AudioClip[]))
-			{
-				AudioClip clip = new AudioClip();
-				clip.name = f.Name;
-				f.SetValue(sounds, new AudioClip[] { clip });
-			}
-		}
-	}
-
 	public static AttackMoveData NewAttack(int damage, int shieldDamage, Character.EvadeDirections correctEvade)
 	{
 		AttackMoveData a = new AttackMoveData();
@@ -122,7 +109,7 @@ public class BattleScene
 		go.AddComponent<CharacterAnimator>();
 		go.AddComponent<CharacterScriptedMovement>();
 		go.AddComponent<LogicsManager>();
-		Clips(go.AddComponent<BeastSounds>());
+		Prefabs.Clips(go.AddComponent<BeastSounds>());
 		return go;
 	}
 
