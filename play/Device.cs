@@ -1,10 +1,11 @@
 /*
  * The device and the screen of the start. A command taps, holds or keys as a player would: a tap
- * presses and releases a button of the named page or popup, whose Signal is wired, as its prefab
- * would be, to the screen's handler named for it (Signal_On<Button>Release and the like; the
- * handler's own name works too); touch taps the middle of the screen and swipe drags across it,
- * through the engine's mouse input. The screen is printed as the active page, the open popups, the
- * texts and buttons they show, and the player's coins, gems, level and XP.
+ * presses and releases a button of the named page, popup or HUD (GenericHUD), whose Signal is
+ * wired, as its prefab would be, to the screen's handler named for it (Signal_On<Button>Release and
+ * the like; the handler's own name works too); touch taps a point of the screen (its middle unless
+ * given) and swipe drags across it, through the engine's mouse input. The screen is printed as the
+ * active page, the open popups, the texts and buttons they show, the shown flying buttons with
+ * their screen points, and the player's coins, gems, level and XP.
  */
 using System;
 using System.Collections.Generic;
@@ -44,14 +45,19 @@ public static class Device
 				Input.SetKey(key, false);
 				break;
 			case "touch":
-				Drag(Vector3.zero);
+				Vector3 at = Middle;
+				if (w.Length != 1 && (w.Length != 3 || !float.TryParse(w[1], out at.x) || !float.TryParse(w[2], out at.y)))
+				{
+					return "usage: touch [X Y]";
+				}
+				Drag(at, Vector3.zero);
 				break;
 			case "swipe":
 				if (w.Length < 2 || Array.IndexOf(Ways, w[1]) < 0)
 				{
 					return "usage: swipe " + string.Join("|", Ways);
 				}
-				Drag(new Vector3(w[1].EndsWith("left") ? -1f : w[1].EndsWith("right") ? 1f : 0f, w[1].StartsWith("up") ? 1f : w[1].StartsWith("down") ? -1f : 0f, 0f));
+				Drag(Middle, new Vector3(w[1].EndsWith("left") ? -1f : w[1].EndsWith("right") ? 1f : 0f, w[1].StartsWith("up") ? 1f : w[1].StartsWith("down") ? -1f : 0f, 0f));
 				break;
 			case "wait":
 				if (w.Length < 2 || !float.TryParse(w[1], out seconds))
@@ -78,15 +84,19 @@ public static class Device
 
 	static readonly string[] Ways = { "left", "right", "up", "down", "upleft", "upright", "downleft", "downright" };
 
-	// A finger on the screen through the mouse: down a quarter of the screen's height before the
-	// middle on the way, a frame later up as far past it (a tap at the middle for no way).
-	static void Drag(Vector3 way)
+	static Vector3 Middle
 	{
-		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Input.SetMousePosition(middle - way * (Screen.height / 4f));
+		get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }
+	}
+
+	// A finger on the screen through the mouse: down a quarter of the screen's height before the
+	// point on the way, a frame later up as far past it (a tap on the point for no way).
+	static void Drag(Vector3 at, Vector3 way)
+	{
+		Input.SetMousePosition(at - way * (Screen.height / 4f));
 		Input.SetMouseButton(0, true);
 		EngineLoop.Step(Program.Step);
-		Input.SetMousePosition(middle + way * (Screen.height / 4f));
+		Input.SetMousePosition(at + way * (Screen.height / 4f));
 		Input.SetMouseButton(0, false);
 	}
 
@@ -95,7 +105,7 @@ public static class Device
 		GameObject screen = FindScreen(screenName);
 		if (screen == null)
 		{
-			return "no page or popup named " + screenName;
+			return "no page, popup or HUD named " + screenName;
 		}
 		// a button is named alone, or by the end of its path ("SectionButton2/btBuy") where names repeat;
 		// a shown one is taken before a hidden one
@@ -189,7 +199,7 @@ public static class Device
 		}
 		foreach (Transform t in ui.GetComponentsInChildren<Transform>(true))
 		{
-			if (t.name == name && (t.GetComponent<UIPage>() != null || t.GetComponent<UIPopup>() != null))
+			if (t.name == name && (t.GetComponent<UIPage>() != null || t.GetComponent<UIPopup>() != null || t.GetComponent<UIGenericHUD>() != null))
 			{
 				return t.gameObject;
 			}
@@ -252,6 +262,12 @@ public static class Device
 				}
 			}
 			sb.AppendLine();
+		}
+		// the fight's flying buttons (the QTE's), at their points of the screen
+		foreach (UIFlyingButton flying in UnityEngine.Object.FindObjectsOfType<UIFlyingButton>())
+		{
+			Vector3 v = ui.UICamera.WorldToViewportPoint(flying.transform.position);
+			sb.Append("  flying button at ").Append(Mathf.RoundToInt(v.x * Screen.width)).Append(' ').Append(Mathf.RoundToInt(v.y * Screen.height)).AppendLine();
 		}
 		if (GameData.Loaded)
 		{

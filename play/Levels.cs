@@ -109,7 +109,10 @@ public static class Levels
 		GameObject prologue = Scripted("00_FollowNanookFootprints", "Quest");
 
 		GameObject ui = Scripted("UIManager", "UIManager");
-		Scripted("UICamera", "Camera").transform.parent = ui.transform;
+		GameObject uiCamera = Scripted("UICamera", "Camera");
+		uiCamera.transform.parent = ui.transform;
+		// the UI is flat: a point of the screen is a point of the UI
+		uiCamera.GetComponent<Camera>().orthographic = true;
 		GameObject root = Scripted("UIRoot", "TimeSource", "UIRoot");
 		root.tag = "UI";
 		GameObject generic = Scripted("GenericHUD", "UIGenericHUD");

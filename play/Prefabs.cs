@@ -5,7 +5,8 @@
  * upgrade menu's and the artifact collected menu's buttons, the quest rows, the fight boost rows,
  * the bow HUD's arrows toggle, and the printed buttons whose handlers have other names), the parts
  * found where the code looks for them (the achievements' scrolling list and rows, the slice dots,
- * the warning's and the quest menu's parts, the title cutscene's skip button), the flyers UIRoot
+ * the warning's and the quest menu's parts, the title cutscene's skip button, the HUD's run button
+ * and the magic chest's close button), the flyers UIRoot
  * plays, the fight's flying button, and the player's sound clips and projectile collider.
  * Everything else under them is made by the scene rule when first asked for.
  */
@@ -18,6 +19,7 @@ public static class Prefabs
 	public static void Build(Transform root)
 	{
 		Store(root.Find("StorePopup").GetComponent<UIStorePopup>());
+		Paths(root.Find("WorldHUD").GetComponent<UIWorldHUD>(), root.Find("MagicChestHUD").GetComponent<UIMagicChestHUD>());
 		WorldMap(root.Find("WorldMapPage").GetComponent<UIWorldMapPage>());
 		SecretCodes(root.Find("SecretCodesMenu"));
 		Achievements(root.Find("AchievementsMenu").GetComponent<UIAchievementsMenu>());
@@ -25,7 +27,6 @@ public static class Prefabs
 		ArtifactCollected(root.Find("GenericHUD").GetComponent<UIGenericHUD>().UIArtifactCollectedMenuPrefab);
 		Quests(root.Find("QuestMenu").GetComponent<UIQuestMenu>(), GameObject.Find("QuestManager"));
 		DailyReward(root.Find("QuestMenu").GetComponent<UIQuestMenu>());
-		Wiring(root);
 		Bow(root.Find("BowHUD").GetComponent<UIBowHUD>());
 		FightBoosts(root.Find("FightBoostPopup").GetComponent<UIFightBoostPopup>());
 		Fight(root.Find("IngamePage"), root.Find("WorldHUD").GetComponent<UIWorldHUD>().TopStatusBar);
@@ -33,6 +34,7 @@ public static class Prefabs
 		Player(GameObject.Find("Player"));
 		Hud(root.Find("GenericHUD").GetComponent<UIGenericHUD>(), GameObject.Find("TitleCutscene"));
 		Warning(root.Find("WarningPopup").GetComponent<UIWarningPopup>());
+		Wiring(root);
 		FlyingButton(root.GetComponent<UIRoot>());
 	}
 
@@ -56,13 +58,24 @@ public static class Prefabs
 			{ "PausePopup", "animation/Stuff/OptionsButton", "Signal_OnOptionsButtonRelease" },
 			{ "ConfirmQuitWebPopup", "btYes", "Signal_OnConfirm" }, { "ConfirmQuitWebPopup", "btNo", "Signal_OnCancel" },
 			{ "Movement_TutorialWebPopup", "AnimatedObj/btClose", "OnCloseClick" }, { "HelpWebPopup", "AnimatedObj/btClose", "OnCloseClick" },
-			{ "EquipmentPopup", "AnimatedObj/btClose", "Signal_OnCloseRelease" }
+			{ "EquipmentPopup", "AnimatedObj/btClose", "Signal_OnCloseRelease" }, { "StorePopup", "AnimatedObj/btClose", "Signal_OnBtCloseRelease" },
+			{ "MagicChestHUD", "BottomRightAnchor/btClose", "Signal_OnBtCloseRelease" },
+			{ "SaveMePopup", "saveMeButton", "Signal_OnContinueGameRelease" }, { "SaveMePopup", "skipButton", "Signal_OnSkipSaveMePopupRelease" },
+			{ "GenericHUD", "AnimatedBottomCenterAnchor/DialogCharacter/animation/SkipButton", "OnSkipDialogClick" },
+			{ "GenericHUD", "CenterAnchor/SkipTitleCutsceneButton", "SkipTitleCutscene" }
 		};
 		for (int i = 0; i < wires.GetLength(0); i++)
 		{
 			Transform screen = root.Find(wires[i, 0]);
 			Button(screen, wires[i, 1], screen.gameObject, wires[i, 2]);
 		}
+	}
+
+	// a button a field holds that the code also finds by its path is one object, where the path has it
+	static void Paths(UIWorldHUD hud, UIMagicChestHUD chest)
+	{
+		hud.RunButton.transform.parent = hud.transform.Find("BottomLeftAnchor");
+		chest.btClose.transform.parent = chest.transform.Find("BottomRightAnchor");
 	}
 
 	// the normal and daily menus where the code finds their close buttons; a quest row per skip

@@ -3,7 +3,7 @@
  * first one and runs the engine stand-in's loop at a fixed step until the start page shows, then
  * takes the player's input from standard input, one command a line, and prints what the screen
  * shows after each:
- *   tap PAGE BUTTON | hold PAGE BUTTON SECONDS | touch | swipe DIRECTION | key KEYCODE SECONDS |
+ *   tap PAGE BUTTON | hold PAGE BUTTON SECONDS | touch [X Y] | swipe DIRECTION | key KEYCODE SECONDS |
  *   wait SECONDS | look | quit
  * PlayerPrefs are kept in the folder given by --data DIR (default: ~/.local/share/game-scripts).
  */

@@ -2,8 +2,9 @@
  * Runs the enemy side of a slow-motion kill quick-time event and drives the enemy's attack
  * animation chain. Enabling it sets the master time multiplier to 0.2 and eases the parent's
  * SpamBubblesCamera to killCamTr. A press of the QTE button plays the hit move, a flash and the
- * final cutscene. Failed plays the attack move instead. The animation callbacks pass the enemy
- * through attack, return and idle, and each one does nothing while this component is disabled.
+ * final cutscene. Failed plays the attack move instead, whose blow hits the player; back to idle,
+ * the enemy offers the QTE again, and so does the player's revive. The animation callbacks pass the
+ * enemy through attack, return and idle, and each one does nothing while this component is disabled.
  */
 using UnityEngine;
 
@@ -50,10 +51,15 @@ public class EposQteLogic : Logic
 	
 		bubblesCamera.OnSetStartTransform(killCamTr, easingType, easingDuration);
 		
-		// The QTE button over the enemy stays up for the battle's QTE time; unpressed, the QTE fails.
-		uiRoot.SpawnFlyingButton(transform.position, gameObject, "Signal_OnSnowballButtonPressed", currentBattleData.qteDuration);
-		failTime = currentTime + currentBattleData.qteDuration;
+		OfferQte();
 		
+	}
+
+	// The QTE button over the enemy stays up for the battle's QTE time; unpressed, the QTE fails.
+	void OfferQte()
+	{
+		uiRoot.SpawnFlyingButton(transform.position, gameObject, "Signal_OnSnowballButtonPressed", currentBattleData.qteDuration);
+		failTime = TimeManager.Instance.MasterSource.TotalTime + currentBattleData.qteDuration;
 	}
 	
 	void Signal_OnSnowballButtonPressed(UIButton button)
@@ -91,9 +97,17 @@ public class EposQteLogic : Logic
 	
 	void ApplyDamage()
 	{
+		if(!enabled)
+			return;
+
 		if(playerCharComp.IsDead)
 			return;
 
+		GameplaysManager.HitByBeastData hitData;
+		hitData.hitByMove = attackMove as AttackMoveData;
+		hitData.beastGO = gameObject;
+		hitData.characterComp = characterComp;
+		playerGO.SendMessage("OnNotifyHit", hitData);
 	}
 	
 
@@ -135,12 +149,18 @@ public class EposQteLogic : Logic
 			return;
 
 		characterComp.gameObject.SendMessage("OnIdle");
+
+		// back to idle after a miss, the QTE is offered again while the player stands
+		if(!playerCharComp.IsDead)
+			OfferQte();
 	}
 
 	void OnNotifyPlayerRevive()
 	{
 		float currentTime = TimeManager.Instance.MasterSource.TotalTime;
 
+		if(enabled)
+			OfferQte();
 	}
 
 	void Awake()

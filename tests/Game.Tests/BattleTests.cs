@@ -164,7 +164,7 @@ public class BattleTests
 		// 10 % in the game's float arithmetic: 1000 * 0.099999994
 		Assert.Equal(901, GameData.Gold);
 		Assert.True(UIManager.Instance.IsPopupInStack("SaveMePopup"));
-		Device.Run("tap SaveMePopup ContinueGame");
+		Device.Run("tap SaveMePopup saveMeButton");
 		Assert.Equal(gold, GameData.Gold);
 		Assert.Equal(12, GameData.Gems);
 		Assert.False(s.PlayerChar.IsDead);
@@ -178,7 +178,7 @@ public class BattleTests
 		s.StartFight();
 		s.PlayerChar.OnHealthDamage(100);
 		Scene.Run(1.5f);
-		Device.Run("tap SaveMePopup ContinueGame");
+		Device.Run("tap SaveMePopup saveMeButton");
 		Assert.True(UIManager.Instance.IsPopupInStack("StorePopup"));
 		Assert.True(s.PlayerChar.IsDead);
 	}
@@ -191,7 +191,7 @@ public class BattleTests
 		Device.Run("tap IngamePage SwordButton");
 		s.PlayerChar.OnHealthDamage(100);
 		Scene.Run(1.5f);
-		Device.Run("tap SaveMePopup SkipSaveMePopup");
+		Device.Run("tap SaveMePopup skipButton");
 		Scene.Run(3f);
 		Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, s.Gameplay);
 		Assert.Equal(new Vector3(-20f, 1f, 0f), s.Player.transform.position);
@@ -259,6 +259,56 @@ public class BattleTests
 		Assert.Equal(right, minion.IsDead);
 		Device.Run("tap IngamePage SwordButton");
 		Assert.Equal(right, s.BeastChar.IsDead);
+		Clean(s);
+	}
+
+	// the flying button's point of the screen, as the start prints it
+	static string FlyingButton()
+	{
+		string look = Device.Look();
+		int i = look.IndexOf("flying button at ");
+		return i < 0 ? null : look.Substring(i + 17, look.IndexOf('\n', i) - i - 17).Trim();
+	}
+
+	[Fact]
+	public void TheEposQteSlowsTheGameAMissIsStruckAndOfferedAgainUntilItsButtonHits()
+	{
+		BattleScene s = BattleScene.Place(0);
+		SceneRules.Add(s.Battle, typeof(SpamBubblesCamera));
+		bool active = s.Beast.activeSelf;
+		s.Beast.SetActive(false);
+		EposQteLogic qte = (EposQteLogic)SceneRules.Add(s.Beast, typeof(EposQteLogic));
+		qte.enabled = false;
+		qte.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+		qte.beingHitMove = new MoveData();
+		qte.attackMove = BattleScene.NewAttack(60, 0, Character.EvadeDirections.None);
+		qte.finalCutscene = s.Final;
+		qte.killCamTr = new GameObject("KillCam").transform;
+		qte.killCamTr.position = s.Beast.transform.position + new Vector3(3f, 1f, -8f);
+		// the beast's logics manager wakes knowing the QTE logic
+		UnityEngine.Object.DestroyImmediate(s.Beast.GetComponent<LogicsManager>());
+		s.Beast.AddComponent<LogicsManager>();
+		s.Beast.SetActive(active);
+		GameData.AddGems(20, true);
+		s.StartFight();
+		GameplaysManager.Instance.OnChangeGameplay(GameplaysManager.GameplayTypes.KillQTE);
+		Scene.Run(0.1f);
+		Assert.Equal(0.2f, TimeManager.Instance.MasterSource.TimeMultiplier);
+		// a touch beside the button misses it; run out, the QTE fails and the beast's blow lands
+		Device.Run("touch 10 10");
+		Assert.NotNull(FlyingButton());
+		Assert.True(MinigameScene.RunUntil(delegate() { return s.PlayerChar.Hp < s.PlayerChar.HpMax; }, 30f));
+		Assert.Equal(s.PlayerChar.HpMax - 60, s.PlayerChar.Hp);
+		// back to idle it offers the QTE again; the next blow defeats the player, whose revive offers it too
+		Assert.True(MinigameScene.RunUntil(delegate() { return FlyingButton() != null; }, 10f));
+		Assert.True(MinigameScene.RunUntil(delegate() { return UIManager.Instance.IsPopupInStack("SaveMePopup"); }, 40f));
+		Assert.Null(FlyingButton());
+		Device.Run("tap SaveMePopup saveMeButton");
+		Assert.False(s.PlayerChar.IsDead);
+		Device.Run("touch " + FlyingButton());
+		Assert.Same(qte.beingHitMove, s.BeastChar.CurrentMove);
+		Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, s.Gameplay);
+		Assert.Equal(1f, TimeManager.Instance.MasterSource.TimeMultiplier);
 		Clean(s);
 	}
 

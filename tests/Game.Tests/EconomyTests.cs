@@ -49,6 +49,8 @@ public class EconomyTests
 		Assert.False(GameData.HasCoinsDoubler);
 		Assert.Equal(5, GameData.Gems);
 		Assert.Equal(250, GameData.Gold);
+		Device.Run("tap StorePopup btClose");
+		Assert.False(UIManager.Instance.IsPopupInStack("StorePopup"));
 	}
 
 	[Fact]

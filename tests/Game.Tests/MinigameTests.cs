@@ -462,30 +462,6 @@ public class MinigameTests
 		Assert.InRange(top, 6f, 9.01f);
 	}
 
-	[Theory]
-	[InlineData("touch", true)]
-	[InlineData("wait 13", false)]
-	public void TheEposQteSlowsTheClockAndItsButtonTappedInTimeHitsElseItAttacks(string input, bool success)
-	{
-		MinigameScene.Boot("Epos");
-		GameObject battle = MinigameScene.Place("QteBattle", Vector3.zero, typeof(SpamBubblesCamera), typeof(BattleData));
-		GameObject beast = MinigameScene.Place("Epos", Vector3.zero, typeof(Character));
-		beast.SetActive(false);
-		beast.transform.parent = battle.transform;
-		EposQteLogic qte = (EposQteLogic)SceneRules.Add(beast, typeof(EposQteLogic));
-		qte.beingHitMove = new MoveData();
-		qte.attackMove = new AttackMoveData();
-		qte.finalCutscene = MinigameScene.Place("cutscene_final", Vector3.zero, typeof(Cutscene)).GetComponent<Cutscene>();
-		beast.SetActive(true);
-		float before = TimeManager.time;
-		Scene.Run(1f);
-		Assert.InRange(TimeManager.time - before, 0.15f, 0.25f);
-		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIFlyingButton>());
-		Device.Run(input);
-		Assert.Same(success ? qte.beingHitMove : qte.attackMove, beast.GetComponent<Character>().CurrentMove);
-		Assert.Equal(success, CutscenesManager.Instance.InCutscene());
-	}
-
 	// The lever listening for the group's signal.
 	class Door : MonoBehaviour
 	{

@@ -30,6 +30,8 @@ public class StartTests
 		Boot();
 		Device.Run("tap StartPage btPlay");
 		Assert.Equal("WorldHUD", Device.ActivePageName());
+		// the HUD's code hides its run button: running is the W key
+		Assert.DoesNotContain("RunButton", Device.Look());
 	}
 
 	[Fact]

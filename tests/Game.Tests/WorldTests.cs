@@ -62,9 +62,6 @@ public class CompanionTests
 		Scene.Run(1f);
 		Assert.True(elenna.IsControlledByPlayer());
 		Assert.False(WorldGame.Instance.Player.gameObject.activeSelf);
-		Vector3 start = elenna.transform.position;
-		Device.Run("hold WorldHUD RunButton 1");
-		Assert.InRange(Vector3.Distance(start, elenna.transform.position), 3f, 9f);
 	}
 }
 
@@ -633,14 +630,29 @@ public class WorldObjectTests
 		Assert.True(DialogsManager.Instance.IsInDialog);
 		Assert.False(WorldGame.CanInteractWithWorld());
 		UITextField text = WorldGame.Instance.GenericHUD.transform.Find("AnimatedBottomCenterAnchor/DialogCharacter/animation/txtObj/tfDialogTextChar").GetComponent<UITextField>();
-		WorldGame.Instance.GenericHUD.SendMessage("OnSkipDialogClick", (UIButton)null);
-		Scene.Run(0.2f);
+		Device.Run("tap GenericHUD SkipButton");
 		Assert.Equal("dlg_warning2", text.text);
 		Assert.False(UIManager.Instance.IsPopupInStack("AchievementsMenu"));
-		WorldGame.Instance.GenericHUD.SendMessage("OnSkipDialogClick", (UIButton)null);
-		Scene.Run(0.5f);
+		Device.Run("tap GenericHUD SkipButton");
 		Assert.False(DialogsManager.Instance.IsInDialog);
 		Assert.True(UIManager.Instance.IsPopupInStack("AchievementsMenu"));
+	}
+
+	[Fact]
+	public void AduroChestOpensItsHudWhoseCloseButtonLeavesIt()
+	{
+		WorldScene.Start();
+		GameObject chest = MinigameScene.Asleep(null, "AduroChest", new Vector3(0f, 1f, -3f), typeof(BoxCollider), typeof(AduroMagicChest));
+		chest.GetComponent<AduroMagicChest>().Mask = ~0;
+		MinigameScene.Child(chest, "aura", Vector3.zero);
+		MinigameScene.Child(MinigameScene.Child(chest, "treasure_chest_model", Vector3.zero, typeof(Animation)), "inner_aura", Vector3.zero);
+		MinigameScene.Child(chest, "camera", Vector3.zero);
+		chest.SetActive(true);
+		Scene.Run(0.6f);
+		WorldScene.Tap(chest, 2.5f);
+		Assert.Equal("MagicChestHUD", Device.ActivePageName());
+		Device.Run("tap MagicChestHUD btClose");
+		Assert.Equal("WorldHUD", Device.ActivePageName());
 	}
 
 	[Theory]
