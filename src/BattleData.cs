@@ -3,8 +3,7 @@
  * beast and its minions, the slices with their positions and beast move sequences, the intro and
  * final cutscenes, the rewards and the status damage. It walks the beast through the current
  * slice's moves (or the ones a tutorial forces), watches the slice's end condition and plays its
- * cutscene, runs the swipe QTE of a KillQTE phase (and ends a kill QTE's slow motion) and counts
- * the taps of Pump and Resist.
+ * cutscene, runs the swipe QTE of a KillQTE phase and counts the taps of Pump and Resist.
  */
 using UnityEngine;
 
@@ -58,7 +57,6 @@ public class BattleData : MonoBehaviour
 	protected PlayerFightLogic.PlayerAttackTypes currentQteRequest;
 	protected int qteStep = -1;
 	protected float qteEndTime = -1;
-	protected GameplaysManager.GameplayTypes gameplayType;
 
 	public int CurrentSliceIdx
 	{
@@ -384,12 +382,6 @@ public class BattleData : MonoBehaviour
 
 	void OnGameplayChanged(GameplaysManager.GameplayTypes newGameplayType)
 	{
-		// the slow motion of a kill QTE (EposQteLogic) ends with it
-		if (gameplayType == GameplaysManager.GameplayTypes.KillQTE)
-		{
-			TimeManager.Instance.MasterSource.TimeMultiplier = 1f;
-		}
-		gameplayType = newGameplayType;
 		// only a minion's kill QTE is swiped; other kill QTEs (a beast's finisher) have their own logic
 		MinionFightDirector director = GetComponent<MinionFightDirector>();
 		if (newGameplayType == GameplaysManager.GameplayTypes.KillQTE && director != null && director.QteMinion != null)

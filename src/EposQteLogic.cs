@@ -1,7 +1,8 @@
 /*
  * Runs the enemy side of a slow-motion kill quick-time event and drives the enemy's attack
  * animation chain. Enabling it sets the master time multiplier to 0.2 and eases the parent's
- * SpamBubblesCamera to killCamTr. A press of the QTE button plays the hit move, a flash and the
+ * SpamBubblesCamera to killCamTr; disabling it (the fight leaving KillQTE, or the level unloading)
+ * sets the multiplier back to 1. A press of the QTE button plays the hit move, a flash and the
  * final cutscene. Failed plays the attack move instead, whose blow hits the player; back to idle,
  * the enemy offers the QTE again, and so does the player's revive. The animation callbacks pass the
  * enemy through attack, return and idle, and each one does nothing while this component is disabled.
@@ -40,7 +41,7 @@ public class EposQteLogic : Logic
 
 	
 		// Every system that reads MasterSource, such as the fireball motion, runs at one fifth
-		// speed until something else restores the multiplier.
+		// speed until OnDisable restores the multiplier.
 		TimeManager.Instance.MasterSource.TimeMultiplier = 0.2f;	
 
 
@@ -53,6 +54,11 @@ public class EposQteLogic : Logic
 		
 		OfferQte();
 		
+	}
+
+	void OnDisable()
+	{
+		TimeManager.Instance.MasterSource.TimeMultiplier = 1f;
 	}
 
 	// The QTE button over the enemy stays up for the battle's QTE time; unpressed, the QTE fails.

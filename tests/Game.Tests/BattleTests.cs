@@ -309,6 +309,17 @@ public class BattleTests
 		Assert.Same(qte.beingHitMove, s.BeastChar.CurrentMove);
 		Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, s.Gameplay);
 		Assert.Equal(1f, TimeManager.Instance.MasterSource.TimeMultiplier);
+		// a level load during the QTE (Quit Game from the pause popup) ends its slow motion too
+		Assert.True(MinigameScene.RunUntil(delegate() { return UIManager.Instance.IsPopupInStack("RewardPage"); }, 30f));
+		Device.Run("tap RewardPage btCollect");
+		GameplaysManager.Instance.OnChangeGameplay(GameplaysManager.GameplayTypes.KillQTE);
+		Scene.Run(0.1f);
+		Assert.Equal(0.2f, TimeManager.Instance.MasterSource.TimeMultiplier);
+		Device.Run("tap WorldHUD PauseButton");
+		Device.Run("tap PausePopup quitGameButton");
+		Device.Run("tap ConfirmQuitWebPopup btYes");
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "StartPage"; }, 30f));
+		Assert.Equal(1f, TimeManager.Instance.MasterSource.TimeMultiplier);
 		Clean(s);
 	}
 
