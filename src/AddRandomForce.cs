@@ -32,7 +32,7 @@ public class AddRandomForce : MonoBehaviour
 			return;
 		}
 		
-		Vector3 targetForce = new Vector3(m_fForceX, m_fForceY, m_fForceZ);
+		Vector3 targetForce = transform.position + new Vector3(m_fForceX, m_fForceY, m_fForceZ);
 		transform.position = Vector3.Lerp(transform.position, targetForce, this.Duration * Time.deltaTime);
 		
 	}
