@@ -37,7 +37,10 @@ public class AmuletOfRestoration : ArtifactBehaviour
 		
 		// remove this line if restoration should start as soon as player equips the artifact
 		if(WorldBattle.Instance == null || WorldBattle.Instance.ENDBATTLE == true)
+		{
+			lastRestorationTime = -1.0f;
 			return;
+		}
 
 		// The interval starts at the first Update inside an active battle, so the first heal comes
 		// one full interval later.
