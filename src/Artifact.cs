@@ -207,7 +207,7 @@ public class Artifact
         {
             if (string.IsNullOrEmpty(stringValue))
             {
-                stringValue = levelValues.StringValue;
+                stringValue = LocalizationsManager.GetLocaleString(levelValues.StringValue);
             }
 
             if (value1 == "0")
