@@ -186,6 +186,7 @@ public class ArtifactsManager : MonoBehaviour {
 		{
 			if(kPair.Value.Data == null) {
 				Debug.LogError("artifact not yet loaded !");
+				continue;
 			}
 			
 			if (kPair.Value.Data.ArtifactWasEnabled) {
