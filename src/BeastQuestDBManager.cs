@@ -274,12 +274,7 @@ public class BeastQuestDBManager : DBManager
     public bool HasGenericData(string strKey)
     {
         SafeInit();
-        GenericData kData = base.Load<GenericData>("GenericDataID", strKey, "GenericDataValue");
-        if(kData == null)
-        {
-            return false;
-        }
-        return true;
+        return PlayerPrefs.HasKey(strKey);
     }
 
     public string GetGenericData(string strKey, object kDefaultValue)
@@ -370,6 +365,8 @@ public class BeastQuestDBManager : DBManager
     public void DeleteGenericData(string strKey)
     {
         SafeInit();
+        PlayerPrefs.DeleteKey(strKey);
+        PlayerPrefs.Save();
         try
         {
             m_pDatabase.Execute("DELETE FROM GenericData WHERE GenericDataID = ?", strKey);

@@ -125,6 +125,16 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
 		}
 
+		public static bool HasKey(string key)
+		{
+			return Values.ContainsKey(key);
+		}
+
+		public static void DeleteKey(string key)
+		{
+			Values.Remove(key);
+		}
+
 		public static void DeleteAll()
 		{
 			Values.Clear();
