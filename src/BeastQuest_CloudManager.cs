@@ -51,12 +51,14 @@ public class BeastQuest_CloudManager : Manager<BeastQuest_CloudManager>
 	
 	private IEnumerator ShowCloudPopup ()
 	{	
-		// Computed once before the loop rather than re-read each frame.
+		// Computed before the loop and re-read each frame.
 		bool cloudPopupAlreadyInFront = UIManager.Instance.FrontPopup != null && UIManager.Instance.FrontPopup.name.Equals ("CloudPopup"); 
 
 		// wait for the cloud to be ready
-		while (PlayerPrefs.GetInt ("cdb", 0) == 0 || cloudPopupAlreadyInFront)
+		while (PlayerPrefs.GetInt ("cdb", 0) == 0 || cloudPopupAlreadyInFront) {
 			yield return new WaitForEndOfFrame ();
+			cloudPopupAlreadyInFront = UIManager.Instance.FrontPopup != null && UIManager.Instance.FrontPopup.name.Equals ("CloudPopup");
+		}
 		
 		// fetch the current page
 		string activePageName = UIManager.Instance.ActivePageName;
