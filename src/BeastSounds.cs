@@ -63,6 +63,8 @@ public class BeastSounds : MonoBehaviour
 
     void PlayBeastGroarSound( float volume )
 	{
+		if(beastGroan == null || beastGroan.Length == 0)
+			return;
 		int id = Random.Range(0, 10000)%beastGroan.Length;
 		// A repeat is bumped to the next index, e.g. with 3 clips a repeated 2 becomes 3 and wraps
 		// to 0.
