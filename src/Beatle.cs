@@ -74,7 +74,7 @@ public class Beatle : MonoBehaviour
 		Vector3 dir = transform.position - m_kGotoPos;
 		if(dir.magnitude > 0f)
 			m_kRotToReach = Quaternion.LookRotation(dir);
-		transform.rotation = Quaternion.Slerp(transform.rotation, new Quaternion(0f, transform.rotation.y, transform.rotation.z, transform.rotation.w), TimeManager.deltaTime * 4f);
+		transform.rotation = Quaternion.Slerp(transform.rotation, new Quaternion(0f, m_kRotToReach.y, 0f, m_kRotToReach.w), TimeManager.deltaTime * 4f);
 	}
 	
 	void Update()
