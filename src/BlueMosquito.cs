@@ -52,6 +52,7 @@ public class BlueMosquito : MonoBehaviour
 	{
 		rigidbody.position = m_kStartPos;
 		rigidbody.rotation = m_kStartRot;
+		m_kWanderPos = m_kStartPos;
 		Anim.Play("stay", 0, Random.Range(0f, 1f));
 		Dead = false;
 		Falling = false;
