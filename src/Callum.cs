@@ -51,7 +51,7 @@ public class Callum : MonoBehaviour
 
 	void Update()
 	{
-        if ( (TimeManager.time - nextIdleTimer) > nextIdleTimeout )
+        if ( State != States.FISHING && State != States.WALK && (TimeManager.time - nextIdleTimer) > nextIdleTimeout )
         {
             Idle();
             return;
