@@ -23,6 +23,7 @@ public class Collectable : MonoBehaviour
 	protected int m_iCurrentTaps = 0;
 	protected float m_fUpdateTimer;
 	protected float m_fCollectTimer;
+	protected float m_fQuestTimer;
 
 	protected bool m_bUpdate = true;
 	protected bool m_bRespawning = false;
@@ -335,8 +336,9 @@ public class Collectable : MonoBehaviour
 		float fTime = TimeManager.Instance.MasterSource.TotalTime;
 
 		// Update
-		if (((fTime - m_fUpdateTimer) > 1.0f) && (OnlyOnQuest != null))
+		if (((fTime - m_fQuestTimer) > 1.0f) && (OnlyOnQuest != null))
 		{
+			m_fQuestTimer = fTime;
 			m_bUpdate = QuestManager.Instance.IsActive(OnlyOnQuest);
 
 			if ((m_bUpdate == false) && pFX != null)
