@@ -73,6 +73,7 @@ public class CrumbleObject : MonoBehaviour
 
 	private void SkipFall()
 	{
+		m_iCurrentTapTimes = -1;
 		Anim.clip = FallClip;
 		Anim[Anim.clip.name].time = Anim.clip.length;
 		Anim.Sample();
