@@ -8,7 +8,7 @@ public class DestroyedJar : MonoBehaviour
 		Rigidbody[] _bodyParts = transform.Find("jar_broke").gameObject.GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody r in _bodyParts)
 		{
-			r.AddForce( new Vector3( Random.Range(-2,2), Random.Range(-2,2), Random.Range(-2,2)), ForceMode.Impulse );
+			r.AddForce( new Vector3( Random.Range(-2,3), Random.Range(-2,3), Random.Range(-2,3)), ForceMode.Impulse );
 			r.AddTorque( new Vector3( Random.Range(5,8), Random.Range(5,8), Random.Range(5,8)), ForceMode.Impulse );
 		}
 		
