@@ -48,6 +48,7 @@ public class DistanceCuller : MonoBehaviour
 				{
 					m_kAllItems.Remove( m_kAllItems[i] );
 					--m_iLen;
+					--i;
 				}
 				else
 				{
