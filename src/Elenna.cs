@@ -472,6 +472,7 @@ public class Elenna : MonoBehaviour
     void Idle()
     {
         ElennaStop();
+        State = States.IDLE;
     }
 
     void Run()
