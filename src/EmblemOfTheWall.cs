@@ -38,7 +38,7 @@ public class EmblemOfTheWall : ArtifactBehaviour
 
         int result = currentShieldDamage;
 
-        bool triggered = (Random.Range(0, 100) <= value1);
+        bool triggered = (Random.Range(0, 100) < value1);
 
         Debug.Log("emblem of the wall" + value1);
         if (triggered)
