@@ -68,7 +68,7 @@ public class Follower : MonoBehaviour
 		kDir = (Target.position - transform.position).normalized;
 
 
-		float fNewRotationY = Quaternion.FromToRotation( transform.position + transform.forward, kDir ).eulerAngles.y;
+		float fNewRotationY = Quaternion.FromToRotation( Vector3.forward, kDir ).eulerAngles.y;
 		float fRotDif = ( m_fOldRotationY - fNewRotationY );
 
 		m_fRotPassed += fRotDif;
