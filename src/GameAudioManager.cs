@@ -22,6 +22,7 @@ public class GameAudioManager : AudioManager
 	{
 		base.Initialize();
 		Instance = this;
+		fading = false;
 		habitatsManager = GameObject.FindGameObjectWithTag("Habitats").GetComponent<HabitatsManager>();
 	}
 	
@@ -35,6 +36,7 @@ public class GameAudioManager : AudioManager
 	public void PlayTemporaryMusic(string strMusic, float fVol)
 	{
 		StopAllCoroutines();
+		fading = false;
 		TempMusicPlaying = true;
 		StopMusic();
 		PlayMusic(strMusic, fVol);
@@ -45,6 +47,7 @@ public class GameAudioManager : AudioManager
 		wasPlayingMusic = false;
 		FadeInTime = 0.4f;
 		StopAllCoroutines();
+		fading = false;
 		TempMusicPlaying = false;
 		StopMusic();
 		PlayOpenWorldMusic();
@@ -117,7 +120,7 @@ public class GameAudioManager : AudioManager
 		yield return new WaitForSeconds(FADE_TIME + 0.05f);
 
 		float startOffset = 0f;
-		float fadeTime = 1f;
+		float fadeTime = FadeInTime;
 		Debug.Log("fading in" + kAudio.name + " len" + kAudio.StartOffsets.Length);
 			
 		if(kAudio.StartOffsets.Length > 0)
@@ -127,7 +130,7 @@ public class GameAudioManager : AudioManager
 			Debug.Log ("prev"+prevOffset+"start"+startOffset);
 		}
 		
-		FadeInMusic(kAudio.Music, FadeInTime, kAudio.MusicVolume, startOffset, 0f);
+		FadeInMusic(kAudio.Music, fadeTime, kAudio.MusicVolume, startOffset, 0f);
 		fading = false;
 		FadeInTime = 1f;
 	}
