@@ -413,7 +413,7 @@ public class GameData
 
 		// The keys use the current world's name, and int.Parse throws if the stored text is not a
 		// number.
-		CurrentWorldGemsFounded = int.Parse(DataManager.GetGenericData(gemsFoundedId + WorldGame.Instance.CurrentWorld.ToString(), 1));
+		CurrentWorldGemsFounded = int.Parse(DataManager.GetGenericData(gemsFoundedId + WorldGame.Instance.CurrentWorld.ToString(), 0));
 		CurrentWorldGemsSpent = int.Parse(DataManager.GetGenericData(gemsSpentId + WorldGame.Instance.CurrentWorld.ToString(), 0));
         
 	}
@@ -739,7 +739,8 @@ public class GameData
 		else if( WorldGame.Instance.BattleHUD.gameObject.activeSelf )
 		{
 			WorldGame.Instance.BattleHUD.UpdateGold();
-			WorldGame.Instance.BattleHUD.FxAddGold.Play();
+			if( iValue > 0 )
+				WorldGame.Instance.BattleHUD.FxAddGold.Play();
 		}
 
 		if(bCountForQuest)
