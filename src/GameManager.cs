@@ -144,6 +144,7 @@ public class GameManager : MonoBehaviour
         if (afterBoostersGameplay != GameplaysManager.GameplayTypes.None)
         {
             gameplayManager.SendMessage("OnChangeGameplay", afterBoostersGameplay);
+            afterBoostersGameplay = GameplaysManager.GameplayTypes.None;
         }
     }
 
