@@ -1333,7 +1333,14 @@ public class GameplaysManager : MonoBehaviour {
 				num = 5;
 				break;
 		}
-		Character beastChar = currentBattleData.mainBeastGO.GetComponent<Character>();
+		Character beastChar;
+		if (currentBattleData.mainBeastGO != null)
+		{
+			beastChar = currentBattleData.mainBeastGO.GetComponent<Character>();
+		}else
+		{
+			beastChar = this.gameManager.currentMonsterSpawnerGO.GetComponent<MonsterSpawner>().MainBeastOnly.GetComponent<Character>();
+		}
         string battleID = Character.GetNameFromID(beastChar.id);
         battleID = CheckSpecialNamingForTracking(battleID);
         string type = "boss";
