@@ -330,6 +330,6 @@ public class GoldBag : MonoBehaviour
 		collider.enabled = false;
 		gameObject.SetActive(true);
 		GoldBagModel.SetActive(true);
-		GoldBagModel.transform.localScale = m_kStartScale;
+		GoldBagModel.transform.localScale = Vector3.zero;
 	}
 }
