@@ -94,6 +94,7 @@ public class Habitat : MonoBehaviour
 			return;
 		}
 		this.hasEnteredHabitat = true;
+		this.hasLeftHabitat = false;
 		// The current render colours become the blend start, so the fade runs from whatever
 		// colours were active on entry.
 		this.startFogColor = RenderSettings.fogColor;
