@@ -110,14 +110,14 @@ public class MinionFightDirector : MonoBehaviour {
 		bool isMainBeastIdle = mainBeastCharacter.IsIdle() || mainBeastCharacter.IsBeingBlocked;
 		if (!isMainBeastIdle) return;
 		if (checkAlsoAttackReturnForQte) {
-			if (leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsAttacking) return;
-			if (rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsAttacking) return;
+			if (leftMinionCharacter != null && leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsAttacking) return;
+			if (rightMinionCharacter != null && rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsAttacking) return;
 		} else {
-			if (leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsAttackingReady) return;
-			if (rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsAttackingReady) return;
+			if (leftMinionCharacter != null && leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsAttackingReady) return;
+			if (rightMinionCharacter != null && rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsAttackingReady) return;
 		}
-		bool leftIsIdle = leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsIdle();
-		bool rightIsIdle = rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsIdle();
+		bool leftIsIdle = leftMinionCharacter != null && leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsIdle();
+		bool rightIsIdle = rightMinionCharacter != null && rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsIdle();
 		if (!leftIsIdle && !rightIsIdle) return;
 		if (leftIsIdle && rightIsIdle) {
 			if (Random.Range(0, 2) == 0) {
@@ -202,7 +202,7 @@ public class MinionFightDirector : MonoBehaviour {
 			currentBattleData.SendMessage("OnNotifySingleCompanionAttack", SendMessageOptions.DontRequireReceiver);
 			break;
 		case GameplaysManager.MinionAttackTypes.Double:
-			currentBattleData.minionLeft.SendMessage("OnMinionAttack", currentTime + 0.1f);
+			if (currentBattleData.minionLeft != null) currentBattleData.minionLeft.SendMessage("OnMinionAttack", currentTime + 0.1f);
 			break;
 		case GameplaysManager.MinionAttackTypes.Triple:
 			currentBattleData.minionLeft.SendMessage("OnMinionAttack", currentTime);
@@ -229,9 +229,9 @@ public class MinionFightDirector : MonoBehaviour {
 	/// <param name="left">If set to <c>true</c> left.</param>
 	void OnRequestMinionAttack(bool left) {
 		float currentTime = TimeManager.Instance.MasterSource.TotalTime;
-		if (rightMinionCharacter == null || rightMinionCharacter.IsDead || leftMinionCharacter == null || leftMinionCharacter.IsDead) return;
+		if (left ? (leftMinionCharacter == null || leftMinionCharacter.IsDead) : (rightMinionCharacter == null || rightMinionCharacter.IsDead)) return;
 		if (left) {
-			if (consecutiveLeft < 2 || !rightMinionCharacter.gameObject.activeSelf) {
+			if (consecutiveLeft < 2 || rightMinionCharacter == null || rightMinionCharacter.IsDead || !rightMinionCharacter.gameObject.activeSelf) {
 				currentBattleData.minionLeft.SendMessage("OnMinionAttack", currentTime);
 				consecutiveLeft++;
 				consecutiveRight = 0;
@@ -239,7 +239,7 @@ public class MinionFightDirector : MonoBehaviour {
 				OnRequestMinionAttack(false);
 			}
 		} else {
-			if (consecutiveRight < 2 || !leftMinionCharacter.gameObject.activeSelf) {
+			if (consecutiveRight < 2 || leftMinionCharacter == null || leftMinionCharacter.IsDead || !leftMinionCharacter.gameObject.activeSelf) {
 				currentBattleData.minionRight.SendMessage("OnMinionAttack", currentTime);
 				consecutiveRight++;
 				consecutiveLeft = 0;
