@@ -47,6 +47,7 @@ public class Mosquito : MonoBehaviour {
 		rigidbody.isKinematic = true;
 		m_fWanderTimer = TimeManager.time;
 		m_fNextWander = 1;
+		m_kWanderPos = m_kStartPos;
 	}
 	
 	void Die(){
