@@ -23,7 +23,7 @@ public class PlayerFollowBoat : MonoBehaviour {
 	protected GameObject beastGO;
 	
 	/// <summary>
-	/// Roll applied last frame outside fights. It is undone before the next roll is added, so the
+	/// Roll applied last frame. Outside fights it is undone before the next roll is added, so the
 	/// roll never piles up.
 	/// </summary>
 	protected Quaternion prevQ = Quaternion.identity;
@@ -148,9 +148,9 @@ public class PlayerFollowBoat : MonoBehaviour {
 		Quaternion boatRotation = Quaternion.AngleAxis(smoothToBoatRoll, playerGO.transform.InverseTransformDirection(boat.transform.forward));
 		
 		if (gameplaysManager.currentGameplayType == GameplaysManager.GameplayTypes.Fight) {
-			prevQ = Quaternion.identity;
+			prevQ = boatRotation;
 			// In a fight the anchor rotation is set fresh each frame, so there is no old roll to
-			// undo and prevQ is cleared.
+			// undo; prevQ keeps this roll so the first frame after the fight can take it out.
 			playerGO.transform.rotation = currentBattleData.CurrentSliceData.playerPosTr.rotation * boatRotation;				
 		}
 		else {
