@@ -87,7 +87,7 @@ public class Quest : MonoBehaviour
     {
         Debug.LogWarning("QUEST COMPLETED !!!!");
 
-		if(BeastQuest_OmniataManager.Instance != null)
+		if(BeastQuest_OmniataManager.Instance != null && m_kSavedData != null)
 		{
 			BeastQuest_OmniataManager.Instance.TrackQuestFinished(m_kSavedData.QuestID);
 		}
