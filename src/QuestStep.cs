@@ -183,18 +183,21 @@ public class QuestStep : MonoBehaviour
 			{
 				Debug.LogError("Missing fix items transform in " + base.name);
 			}
-			Item[] componentsInChildren = FixItemsTransform.GetComponentsInChildren<Item>(true);
-			int num = FixItemsTransform.GetComponentsInChildren<Item>(false).Length;
-			if (num < ItemToCollectCount - ItemsCollected)
+			else
 			{
-				int num2 = componentsInChildren.Length;
-				Debug.Log("FIXING QUEST ITEMS");
-				for (int i = 0; i < num2; i++)
+				Item[] componentsInChildren = FixItemsTransform.GetComponentsInChildren<Item>(true);
+				int num = FixItemsTransform.GetComponentsInChildren<Item>(false).Length;
+				if (num < ItemToCollectCount - ItemsCollected)
 				{
-					if (!componentsInChildren[i].gameObject.activeInHierarchy)
+					int num2 = componentsInChildren.Length;
+					Debug.Log("FIXING QUEST ITEMS");
+					for (int i = 0; i < num2; i++)
 					{
-						componentsInChildren[i].gameObject.SetActive(true);
-						GameUtils.SavePersistentStatus(componentsInChildren[i].gameObject);
+						if (!componentsInChildren[i].gameObject.activeInHierarchy)
+						{
+							componentsInChildren[i].gameObject.SetActive(true);
+							GameUtils.SavePersistentStatus(componentsInChildren[i].gameObject);
+						}
 					}
 				}
 			}
@@ -292,11 +295,13 @@ public class QuestStep : MonoBehaviour
 		ItemsCollected = 0;
 		CurrentKills = 0;
 		InteractedCount = 0;
+		FishesCatched = 0;
 		IsNew = true;
 		QuestStepSavedData.IsCompleted = false;
 		QuestStepSavedData.ItemsCollected = 0;
 		QuestStepSavedData.CurrentKills = 0;
 		QuestStepSavedData.InteractedCount = 0;
+		QuestStepSavedData.FishesCatched = 0;
 		QuestStepSavedData.IsNew = true;
 		Activate();
 		QuestStepSavedData.Save();
