@@ -24,6 +24,7 @@ public class SepronSpecificEvents : MonoBehaviour
     public GameObject finalElenna;
 
     static bool started = false;
+    bool ownsStart = false;
 
     void CompleteSepron_GCA()
     {
@@ -62,6 +63,7 @@ public class SepronSpecificEvents : MonoBehaviour
             return;
 
         started = true;
+        ownsStart = true;
 
 
         DestroyReachValleyOfTears();
@@ -75,6 +77,12 @@ public class SepronSpecificEvents : MonoBehaviour
                 Teleporter.Instance.Teleport("TP_Stranded", 0f, 0f, 0f);
             }
         }
+    }
+
+    void OnDestroy()
+    {
+        if (ownsStart)
+            started = false;
     }
 
     void DestroyReachValleyOfTears()
