@@ -18,7 +18,7 @@ public class SnowWind : MonoBehaviour
         }
         else
         {
-            if (Random.Range(0, 101) >= (100 - probability))
+            if (Random.Range(0, 100) >= (100 - probability))
             {
                 ActivateFx();
             }
@@ -27,8 +27,11 @@ public class SnowWind : MonoBehaviour
         nextReactivateTime = TimeManager.Instance.MasterSource.TotalTime + 20f + UnityEngine.Random.Range(0f, 10f);
     }
 
-    void OnTriggerExit()
+    void OnTriggerExit(Collider other)
     {
+        if (!other.name.Contains("Player"))
+            return;
+
         windFX.gameObject.SetActive(false);
 
         nextReactivateTime = -1f;
