@@ -37,7 +37,7 @@ public class StageLoader : MonoBehaviour
 			
 			if(LoadingText != null)
 			{
-				LoadingText.text = string.Format("{0} {1} {2}", m_strInfo1, m_strInfo2, m_strInfo3);
+				LoadingText.text = string.Format("{0} {1} {2} {3}%", m_strInfo1, m_strInfo2, m_strInfo3, iPercent);
 			}
 			
 			yield return new WaitForEndOfFrame();
