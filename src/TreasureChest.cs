@@ -225,8 +225,8 @@ public class TreasureChest : MonoBehaviour
 				{
 					pFXOutherAura = Effects.AddCachedEffect(transform.position, outherAuraPrefab, 1000000.0f, true);
 					pFXOutherAura.transform.parent = transform;
-					pFXOutherAura.transform.localPosition = distanceEffectPosition;
-					pFXOutherAura.transform.localEulerAngles = distanceEffectRotation;
+					pFXOutherAura.transform.localPosition = outherAuraPosition;
+					pFXOutherAura.transform.localEulerAngles = outherAuraRotation;
 				}
 				if (pFXOutherAura != null)
 				{
