@@ -131,7 +131,7 @@ public class UIArtifactChestHUD : MonoBehaviour
 		else
 		{
 			int iPotsMin = (int)BeastQuestDataLoader.Instance.GetConfigValue("Artifacts_Chest_Consolation_Potions_Min");
-			int iPotsMax = (int)BeastQuestDataLoader.Instance.GetConfigValue("Artifacts_Chest_Consolation_Potions_Min");
+			int iPotsMax = (int)BeastQuestDataLoader.Instance.GetConfigValue("Artifacts_Chest_Consolation_Potions_Max");
 			iPots = Random.Range(iPotsMin, iPotsMax + 1);
 
 			int iCoinsMin = (int)BeastQuestDataLoader.Instance.GetConfigValue("Artifacts_Chest_Consolation_Coins_Min");
