@@ -129,7 +129,7 @@ public class UIBeastDoor : MonoBehaviour
         unlockButton.gameObject.SetActive(false);
         openingAnimationStarted = true;
 
-        startOpeningTime = TimeManager.Instance.MasterSource.TotalTime;
+        startOpeningTime = UIManager.Instance.UITimeSource.TotalTime;
 
         GateAnim.Play("ShieldDoorPulse");
         PadlockAnim.Play("PadlockPulse");
