@@ -233,11 +233,11 @@ public class UIEquipmentPopup:MonoBehaviour
 	{
 		SubMenus eMenu = SubMenus.None;
 		
-		if(UIArtifactItem.LastCodeArtifact.ArtifactCategory == Artifact.ArtifactCategories.Amulet)
+		if(eCategory == Artifact.ArtifactCategories.Amulet)
 			eMenu = SubMenus.Amulets;
-		else if(UIArtifactItem.LastCodeArtifact.ArtifactCategory == Artifact.ArtifactCategories.Rune)
+		else if(eCategory == Artifact.ArtifactCategories.Rune)
 			eMenu = SubMenus.Runes;
-		else if(UIArtifactItem.LastCodeArtifact.ArtifactCategory == Artifact.ArtifactCategories.Emblem)
+		else if(eCategory == Artifact.ArtifactCategories.Emblem)
 			eMenu = SubMenus.Emblems;
 		
 		ShowMenu(eMenu);
