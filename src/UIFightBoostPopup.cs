@@ -391,6 +391,10 @@ public class UIFightBoostPopup : MonoBehaviour {
 	/// </summary>
 	public void Close()
 	{
+		if(IsClosing)
+		{
+			return;
+		}
 		//Launch close animation
 		IsClosing = true;
 		
