@@ -469,7 +469,7 @@ public class UIIngamePage : MonoBehaviour
             {
                 if (Input.GetMouseButton(0))
                 {
-                    if (shieldButton.State == UIButton.StateType.Normal && swordPressed == false)
+                    if (shieldButton.State == UIButton.StateType.Normal && alt_shieldButton.State == UIButton.StateType.Normal && swordPressed == false)
                     {
                     	if (Input.mousePosition.x > Screen.width * 0.125f)
                     	{
