@@ -19,7 +19,7 @@ public class UIMinimap : MonoBehaviour
 
 	private void Update()
 	{
-		this.m_pMapCamera.pixelRect = new Rect((float)Screen.width - UIMinimap.Width, (float)Screen.height - UIMinimap.Width, UIMinimap.Width, UIMinimap.Height);
+		this.m_pMapCamera.pixelRect = new Rect((float)Screen.width - UIMinimap.Width, (float)Screen.height - UIMinimap.Height, UIMinimap.Width, UIMinimap.Height);
 		base.transform.position = new Vector3(this.m_pPlayer.transform.position.x, base.gameObject.transform.position.y, this.m_pPlayer.transform.position.z);
 	}
 }
