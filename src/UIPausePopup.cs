@@ -156,7 +156,7 @@ public class UIPausePopup:MonoBehaviour {
             ancientChestButton.State = UIButton.StateType.Disabled;
         }
 
-        if(WorldGame.Instance.ArtifactChestHUD != null && WorldGame.Instance.MagicChestHUD != null){
+        if(WorldGame.Instance != null && WorldGame.Instance.ArtifactChestHUD != null && WorldGame.Instance.MagicChestHUD != null){
             if(WorldGame.Instance.ArtifactChestHUD.gameObject.activeSelf || WorldGame.Instance.MagicChestHUD.gameObject.activeSelf){
                 worldMapButton.State = UIButton.StateType.Disabled;
                 magicStoreButton.State = UIButton.StateType.Disabled;
@@ -165,10 +165,10 @@ public class UIPausePopup:MonoBehaviour {
             }
         }
 
-        if(WorldGame.Instance.CurrentMagicChest != null && WorldGame.Instance.CurrentMagicChest.MagicChestEnabled){
+        if(WorldGame.Instance != null && WorldGame.Instance.CurrentMagicChest != null && WorldGame.Instance.CurrentMagicChest.MagicChestEnabled){
             aduroChestButton.State = UIButton.StateType.Disabled;
         }
-        if(WorldGame.Instance.CurrentArtifactsChest != null && WorldGame.Instance.CurrentArtifactsChest.ChestEnabled){
+        if(WorldGame.Instance != null && WorldGame.Instance.CurrentArtifactsChest != null && WorldGame.Instance.CurrentArtifactsChest.ChestEnabled){
             ancientChestButton.State = UIButton.StateType.Disabled;
         }
         if(AduroChest != null && !AduroChest.transform.parent.gameObject.activeInHierarchy){
@@ -177,7 +177,7 @@ public class UIPausePopup:MonoBehaviour {
         if (AncientChest != null && !AncientChest.transform.parent.gameObject.activeInHierarchy) {
             ancientChestButton.State = UIButton.StateType.Disabled;
         }
-        if(WorldGame.Instance.FishingHUD != null && WorldGame.Instance.FishingHUD.gameObject.activeSelf){
+        if(WorldGame.Instance != null && WorldGame.Instance.FishingHUD != null && WorldGame.Instance.FishingHUD.gameObject.activeSelf){
             worldMapButton.State = UIButton.StateType.Disabled;
             magicStoreButton.State = UIButton.StateType.Disabled;
             aduroChestButton.State = UIButton.StateType.Disabled;
