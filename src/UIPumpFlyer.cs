@@ -91,10 +91,10 @@ public class UIPumpFlyer : MonoBehaviour {
         }
 
         if (onDuration > 0 && onDuration > periodChange) {
-            onDuration += periodChange;
+            onDuration -= periodChange;
         }
         if (offDuration > 0 && offDuration > periodChange) {
-            offDuration += periodChange;
+            offDuration -= periodChange;
         }
 
         timesToChange--;
