@@ -103,6 +103,8 @@ public class UIPumpFlyingButton : MonoBehaviour
         redCircle.SetActive(false);
 
         this.tapCircle.transform.localScale = Vector3.one * startTapScale;
+        this.pumpScaleFactor = startTapScale;
+        this.beforeRedTimer = -1;
     }
 
 	void Update () 
@@ -111,6 +113,7 @@ public class UIPumpFlyingButton : MonoBehaviour
         float dt = this.uiTimeSource.DeltaTime;
 
         UpdateReducingAnimation(dt);
+        UpdateRedCircle(now);
 
 	}
 }
