@@ -58,6 +58,7 @@ public class UIRewardElement : MonoBehaviour
         collectFX.gameObject.SetActive(false);
         tapped = false;
         alphaPlayed = false;
+        animFinished = false;
         alpha = 1.0f;
 
         SetAlpha(alpha);
@@ -111,7 +112,7 @@ public class UIRewardElement : MonoBehaviour
 
     void UpdateAlpha(float now, float dt)
     {
-        if (elemAnim == null)
+        if (elemAnim == null && !tapped)
             return;
 
         if (tapped)
