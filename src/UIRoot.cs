@@ -276,6 +276,10 @@ public class UIRoot : Manager<UIRoot> {
 	/// </summary>
 	public void LaunchLocationFlyer(string locationName, Vector3 position) {
 		float time = uiManager.UITimeSource.TotalTime;
+		if(locationName == lastLocation && lastLocationFlyerTime >= 0f && time - lastLocationFlyerTime < sameLocationeFlyerTime)
+			return;
+		lastLocation = locationName;
+		lastLocationFlyerTime = time;
 		
 		// play the correct flyer and set its text to locationName
 		UIFlyer flyer = uiManager.PlayFlyer("LocationFlyer", position, Quaternion.identity);
@@ -582,6 +586,7 @@ public class UIRoot : Manager<UIRoot> {
 		if(strName == "QuestMenu" && QuestManager.DontOpenQuestMenu)
 		{
 			QuestManager.DontOpenQuestMenu = false;
+			m_kActivePopups.Clear();
 			WorldGame.Instance.Cam.InputEnabled = true;
 			yield break;
 		}
