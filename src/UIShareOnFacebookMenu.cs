@@ -44,6 +44,7 @@ public class UIShareOnFacebookMenu : MonoBehaviour {
 		if(AchiToShare == null)
 		{
 			Debug.LogWarning ("No achievement has been set , check your code!");
+			return;
 		}
 
         GameAudioManager.Instance.PlaySound("Interface/click",false);
@@ -97,7 +98,10 @@ public class UIShareOnFacebookMenu : MonoBehaviour {
         GameAudioManager.Instance.PlaySound("Interface/click",false);
 
 		WorldGame.Instance.GenericHUD.HideFacebookSharePopup();
-        BeastQuest_OmniataManager.Instance.TrackFacebookShare(false, AchiToShare.id);
+        if(AchiToShare != null)
+        {
+            BeastQuest_OmniataManager.Instance.TrackFacebookShare(false, AchiToShare.id);
+        }
     }
 
 	void Log(string logStr)
