@@ -68,6 +68,10 @@ public class UISwipeArrow : MonoBehaviour
 
 	private void Update()
 	{
+		if (this.uiTimeSource == null)
+		{
+			return;
+		}
 		this.arrowAnim["ArrowSwipeEffect"].time = this.uiTimeSource.TotalTime - this.animStartTime;
 		// Once elapsed UI time exceeds the clip length, the clip is rewound and the start time is
 		// reset, which makes it loop.
