@@ -383,7 +383,7 @@ public class UIWorldMapPage : MonoBehaviour
 				{
 					nextAnimTime = UnityEngine.Random.Range(0, 2.0f);
 					bounceAnimTimer = now;
-					int i = UnityEngine.Random.Range(0, bounceNames.Length - 1);
+					int i = UnityEngine.Random.Range(0, bounceNames.Length);
 					btPlay.animation.Play(bounceNames[i]);
 				}
 			}
