@@ -43,6 +43,9 @@ public class UVOffsetAnimation : MonoBehaviour
 
     private void SetupDir()
     {
+        m_fSpeedX = 0.0f;
+        m_fSpeedY = 0.0f;
+
         if (ScrollDirection == UVDirection.Down)
         {
             m_fSpeedY = -ScrollSpeed;
