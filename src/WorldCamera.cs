@@ -114,7 +114,7 @@ public class WorldCamera : CameraType {
     IEnumerator DampDelayed(float fTime, float fAmount) {
         float fFinalDamp = fAmount + 0.1f;
         float fSpeed = fAmount / fTime;
-        while (Damping < fFinalDamp) {
+        while (Damping < fAmount) {
             Damping = Mathf.Lerp(Damping, fFinalDamp, TimeManager.deltaTime * fSpeed);
             yield return new WaitForEndOfFrame();
         }
@@ -125,7 +125,7 @@ public class WorldCamera : CameraType {
     }
     public void RestoreLastRot() {
         Vector3 v1 = m_kLastPosForward;
-        v1 = new Vector3(v1.x, v1.y, v1.z);
+        v1 = new Vector3(v1.x, 0f, v1.z);
         float fAngle = Vector3.Angle(v1, Vector3.forward);
         if (Vector3.Cross(v1, Vector3.forward).y > 0) { fAngle = -fAngle; }
         m_fPosX = fAngle;
