@@ -51,6 +51,7 @@ public class WorldPlayer : Logic
     private bool m_bWaitForCrossFade = false;
 	private float m_fStepTimer = 0;
 	private bool m_bAlternate = false;
+	private bool m_bKeyboardRun = false;
 	
 	private bool firstTime = true;
 
@@ -192,6 +193,7 @@ public class WorldPlayer : Logic
 		if( (Input.GetKey("w") || Input.GetKey(KeyCode.UpArrow)) && fsm.State != States.RUN )
 		{
 			Run(false);
+			m_bKeyboardRun = true;
 		}
 		else if (Input.GetKeyUp("w") || Input.GetKeyUp(KeyCode.UpArrow)) {
 			if( fsm.State == States.RUN )
@@ -200,8 +202,9 @@ public class WorldPlayer : Logic
 			}
 		}
 		
-		if( fsm.State == States.RUN && !Input.GetKey("w") && !Input.GetKey(KeyCode.UpArrow)){
-			Stop();
+		if( m_bKeyboardRun && !Input.GetKey("w") && !Input.GetKey(KeyCode.UpArrow)){
+			m_bKeyboardRun = false;
+			if( fsm.State == States.RUN ) Stop();
 		}
 	
 	}
@@ -555,6 +558,7 @@ public class WorldPlayer : Logic
 
 	void OnRun( UIButton pButton )
 	{
+		m_bKeyboardRun = false;
 		Run(false);
 	}
 
@@ -671,6 +675,7 @@ public class WorldPlayer : Logic
 		
 		m_pController.enabled = false;
        
+		changingState = false;
 		Stop();
 		GoIdle();
 		if (WorldGame.Instance.PlayerChar != null) {
