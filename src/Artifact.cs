@@ -352,6 +352,7 @@ public class Artifact
         if (Data == null)
         {
             UnityEngine.Debug.LogError("Artifact data not yet loaded!");
+            return;
         }
 
         if (WorldGame.Instance == null)

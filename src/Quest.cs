@@ -108,7 +108,7 @@ public class Quest : MonoBehaviour
 
     public string GetQuestId()
     {
-        return m_kSavedData.QuestID;
+        return m_kSavedData != null ? m_kSavedData.QuestID : null;
     }
 
     public bool IsChain()
