@@ -59,6 +59,8 @@ public class UIAnimatedPopup : MonoBehaviour
     
     public void Close()
 	{
+        if (IsClosing)
+            return;
         IsClosing = true;
         if (m_pAnim != null)
         {
