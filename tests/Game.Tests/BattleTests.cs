@@ -72,6 +72,27 @@ public class BattleTests
 		Clean(s);
 	}
 
+	// with the alternate controls a finger on the shield (in the middle of the screen) swings no sword
+	[Fact]
+	public void AFingerOnTheAlternateShieldSwingsNoSword()
+	{
+		BattleScene s = BattleScene.Place(0);
+		s.Data.slices[0].moveSequences = null;
+		s.StartFight();
+		UIIngamePage.alternateControls = true;
+		UIManager.Instance.ActivePage.GetComponent<UIIngamePage>().SetFightButtonsVisibility(true);
+		// the shield's touch box, where a finger in the middle of the screen lands
+		UIRoot.Instance.transform.Find("IngamePage/BottomCenterAnchor/Alt_ShieldButton").GetComponent<BoxCollider2D>().enabled = true;
+		Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+		Input.SetMouseButton(0, true);
+		Scene.Run(0.5f);
+		Input.SetMouseButton(0, false);
+		Scene.Run(0.5f);
+		UIIngamePage.alternateControls = false;
+		Assert.Equal(200, s.BeastChar.Hp);
+		Clean(s);
+	}
+
 	static int In(int value, int min, int max)
 	{
 		return value >= min && value <= max ? 1 : 0;
@@ -223,13 +244,21 @@ public class BattleTests
 		Clean(s);
 	}
 
-	[Fact]
-	public void MinionsStepInToAttack()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void MinionsStepInToAttack(bool leftOnly)
 	{
-		BattleScene s = BattleScene.Place(2);
+		BattleScene s = BattleScene.Place(leftOnly ? 1 : 2);
 		s.Data.slices[0].moveSequences = null;
 		// the pause after an intervention is drawn from the two; one of 6 s leaves a single blow
 		s.Director.minInterventionTime = s.Director.maxInterventionTime;
+		if (leftOnly)
+		{
+			// a battle that holds a left minion only
+			s.Data.minionRight = null;
+			s.Data.InitBasedOnMonsterSpawner(1, true, false, false, true);
+		}
 		s.StartFight();
 		Scene.Run(5f);
 		Assert.Equal(95, s.PlayerChar.Hp);
@@ -237,12 +266,19 @@ public class BattleTests
 	}
 
 	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void AWeakBeastCallsTheKillQteWhichTwoRightSwipesWin(bool right)
+	[InlineData(true, false)]
+	[InlineData(false, false)]
+	[InlineData(true, true)]
+	public void AWeakBeastCallsTheKillQteWhichTwoRightSwipesWin(bool right, bool leftOnly)
 	{
 		BattleScene s = BattleScene.Place(1);
 		s.Data.slices[0].moveSequences = null;
+		if (leftOnly)
+		{
+			// a battle that holds a left minion only
+			s.Data.minionRight = null;
+			s.Data.InitBasedOnMonsterSpawner(1, true, false, false, true);
+		}
 		s.Director.attackSequence.attacks = new GameplaysManager.MinionAttackTypes[] { GameplaysManager.MinionAttackTypes.Double };
 		s.BeastChar.startHp = 20;
 		s.StartFight();

@@ -261,6 +261,16 @@ public class UITests
 		Device.Run("tap CongratulationsPopup OnClose");
 		Assert.Equal("EquipmentPopup", Front());
 		Assert.Equal("WorldHUD", Device.ActivePageName());
+
+		// a quest menu the stage's end holds back (QuestManager.DontOpenQuestMenu) leaves the way free
+		Device.Run("tap EquipmentPopup Signal_OnCloseRelease");
+		QuestManager.DontOpenQuestMenu = true;
+		UIRoot.Instance.OpenPopup("QuestMenu");
+		Program.Run(0.5f);
+		Assert.Equal("", Front());
+		UIRoot.Instance.OpenPopup("CongratulationsPopup");
+		Program.Run(0.5f);
+		Assert.Equal("CongratulationsPopup", Front());
 	}
 
 	// the object that asked for a confirmation, as a rest tent or a travel spot

@@ -157,6 +157,27 @@ public class QuestStepTests
 		Assert.True(quest.IsCompleted);
 	}
 
+	// a quest started again (a daily one drawn anew) counts its fish from none
+	[Fact]
+	public void AResetFishingStepCountsItsFishAgain()
+	{
+		Quest quest = null;
+		WorldScene.Start(delegate
+		{
+			quest = WorldScene.AddQuest("01_Fish", QuestStep.StepType.FISH);
+			quest.Steps[0].FishTypeToCatch = FishData.FishTypes.AnyFish;
+			quest.Steps[0].FishToCatchCount = 2;
+		});
+		QuestManager.Instance.Notify("CatchFish", FishData.FishTypes.RiverTuna);
+		quest.ResetQuest();
+		QuestManager.Instance.Notify("CatchFish", FishData.FishTypes.RiverTuna);
+		Scene.Run(0.5f);
+		Assert.False(quest.IsCompleted);
+		QuestManager.Instance.Notify("CatchFish", FishData.FishTypes.RiverTuna);
+		Scene.Run(0.5f);
+		Assert.True(quest.IsCompleted);
+	}
+
 	[Fact]
 	public void AQuestStartsOnlyOnceTheQuestsItNeedsAreDone()
 	{
