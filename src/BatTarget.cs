@@ -60,6 +60,7 @@ public class BatTarget : MonoBehaviour
 	{
 		rigidbody.position = m_kStartPos;
 		rigidbody.rotation = m_kStartRot;
+		m_kWanderPos = m_kStartPos;
 		Anim.Play("stay", 0, Random.Range(0f, 1f));
 		Dead = false;
 		Falling = false;
