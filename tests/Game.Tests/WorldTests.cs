@@ -497,6 +497,27 @@ public class CollectableTests
 	}
 
 	[Fact]
+	public void AQuestOnlyCollectableIsNotTakenOnceItsQuestIsDone()
+	{
+		Collectable log = null;
+		Quest quest = null;
+		WorldScene.Start(delegate
+		{
+			log = PlaceCollectable<Collectable>("PineLog", Item.ItemID.PineLog, 1);
+			quest = WorldScene.AddQuest("01_Logs", QuestStep.StepType.WAIT_MSG_EVENT);
+			quest.Steps[0].WaitMsgEventString = "Done";
+			quest.Steps[0].HasRewards = false;
+			log.OnlyOnQuest = quest;
+		});
+		Assert.True(QuestManager.Instance.IsActive(quest));
+		QuestManager.Instance.Notify("QuestMsgEvent", "Done");
+		Scene.Run(1.5f);
+		Assert.False(QuestManager.Instance.IsActive(quest));
+		WorldScene.Tap(log.gameObject);
+		Assert.True(log.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void AnArcticHerbHealsThePlayer()
 	{
 		ArcticHerb herb = null;
@@ -614,6 +635,23 @@ public class CollectableTests
 		Assert.Equal(gems, GameData.Gems);
 		Assert.Equal(target != typeof(Jar), quest.IsCompleted);
 		Assert.True(go == null);
+	}
+
+	[Theory]
+	[InlineData(typeof(Mosquito))]
+	[InlineData(typeof(BlueMosquito))]
+	[InlineData(typeof(BatTarget))]
+	public void AWanderingFlyerHoversAtItsStartPointUntilItsFirstTarget(System.Type target)
+	{
+		WorldScene.Start();
+		GameObject go = WorldScene.Place("Flyer", new Vector3(0f, 3f, 10f), Vector3.one, true);
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		Component flyer = SceneRules.Add(go, target);
+		SceneRules.Fill(go);
+		target.GetField("Wander").SetValue(flyer, true);
+		target.GetField("WanderSpeed").SetValue(flyer, 2f);
+		Scene.Run(0.5f);
+		Assert.True(Vector3.Distance(new Vector3(0f, 3f, 10f), go.transform.position) < 0.1f);
 	}
 }
 
