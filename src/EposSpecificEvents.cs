@@ -1,7 +1,7 @@
 /*
  * Drives scripted story moments, mostly from parameterless handler methods. The coroutines run on
  * GameManager's instance or on this component and step through fades, camera switches, bow
- * sessions and NPC activation with fixed delays. Start runs once per game session, guarded by a
+ * sessions and NPC activation with fixed delays. Start runs once per level load, guarded by a
  * static flag, and uses completed quests to decide which Raymond objects stay in the scene. The
  * attach and detach handlers move the Player-tagged object on and off this object's anchor
  * transforms. The last two handlers parent the main camera to the spawner for a rotation and later
@@ -17,9 +17,10 @@ public class EposSpecificEvents : MonoBehaviour
 
 	/// <summary>
 	/// Because this flag is static, every instance shares it. Once one Start finishes, later
-	/// instances skip the quest checks until the process restarts.
+	/// instances skip the quest checks until that instance is destroyed with its level.
 	/// </summary>
 	static bool started = false;
+	bool ownsStart = false;
 
     void SetTomPlayer()
     {
@@ -84,6 +85,13 @@ public class EposSpecificEvents : MonoBehaviour
 		}
 		
 		started = true;
+		ownsStart = true;
+    }
+
+    void OnDestroy()
+    {
+        if (ownsStart)
+            started = false;
     }
 
     void DestroyRaymondBsseCamp()
