@@ -465,7 +465,7 @@ public class UIWorldMapPage : MonoBehaviour
 		{
 			doorsAreAnimating = true;
 			btPlay.gameObject.SetActive (false);
-			firstTimeAnimationTimer = TimeManager.Instance.MasterSource.TotalTime;
+			firstTimeAnimationTimer = UIManager.Instance.UITimeSource.TotalTime;
 		}
 		
 		
