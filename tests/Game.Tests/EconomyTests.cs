@@ -180,6 +180,14 @@ public class EconomyTests
 	public void WorldMapBuysSepronWithGemsOrOpensTheStore(int gems, int left, bool bought)
 	{
 		Enter(0, gems);
+		// quit to the start page and play again: the level is built anew, its UI clock starts over
+		// while the game's clock runs on
+		Device.Run("wait 10");
+		Device.Run("tap WorldHUD PauseButton");
+		Device.Run("tap PausePopup Signal_OnQuitRelease");
+		Device.Run("wait 5");
+		Device.Run("tap StartPage btPlay");
+		WorldScene.ClosePopups();
 		Device.Run("tap WorldHUD PauseButton");
 		Device.Run("tap PausePopup Signal_OnBackToMapRelease");
 		Device.Run("wait 3");

@@ -224,6 +224,7 @@ public class MinigameTests
 		MinigameScene.Boot("Epos");
 		Elenna elenna = PlaceElenna();
 		BowSpot spot = MinigameScene.Place("BowSpot", new Vector3(0f, 0f, -5f), typeof(BowSpot)).GetComponent<BowSpot>();
+		float damping = WorldGame.Instance.Cam.Damping;
 		spot.SendMessage("StartBowSession");
 		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "BowHUD"; }, 2f));
 		Assert.True(Elenna.BowEnabled);
@@ -236,6 +237,9 @@ public class MinigameTests
 		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "WorldHUD"; }, 2f));
 		Assert.False(Elenna.BowEnabled);
 		Assert.True(WorldGame.Instance.Player.gameObject.activeSelf);
+		// the camera's damping, eased in for the bow, is back to its own and stays there
+		Scene.Run(1f);
+		Assert.Equal(damping, WorldGame.Instance.Cam.Damping);
 	}
 
 	// A bow session opened by the world HUD's bow icon.

@@ -19,6 +19,10 @@ public class PlayerTests
 		float moved = Vector3.Distance(start, player.transform.position);
 		Assert.InRange(moved, 4f, 8f);
 		Assert.InRange(Vector3.Distance(Camera.main.transform.position, player.transform.position), 4f, 9f);
+		// a run the HUD's run button starts goes on without the key, until the button lets go
+		WorldGame.Instance.HUD.SendMessage("OnRunPress", WorldGame.Instance.HUD.RunButton);
+		Scene.Run(0.5f);
+		Assert.Equal(WorldPlayer.States.RUN, player.State);
 	}
 }
 
