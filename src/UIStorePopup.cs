@@ -117,50 +117,50 @@ public class UIStorePopup : MonoBehaviour
 		{
 			// Child names are 1-based and product keys are 0-based, so i = 0 maps SectionButton1
 			// to purchase_gems_0.
-			UIStoreButton component = this.GemsSection.transform.FindChild("SectionButton" + (i + 1)).gameObject.GetComponent<UIStoreButton>();
+			UIStoreButton storeButton = this.GemsSection.transform.FindChild("SectionButton" + (i + 1)).gameObject.GetComponent<UIStoreButton>();
 			BeastQuestDataLoader.InappData inappDataForShopProductKey = BeastQuest_InAppManager.GetInappDataForShopProductKey("purchase_gems_" + i);
 			// The displayed price comes from the in-app manager, while the stored cost uses the
 			// product's price field.
-			component.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Gems, i);
-			component.tfQuantity.text = inappDataForShopProductKey.quantity.ToString();
-			component.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_gems_" + i + "_title");
+			storeButton.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Gems, i);
+			storeButton.tfQuantity.text = inappDataForShopProductKey.quantity.ToString();
+			storeButton.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_gems_" + i + "_title");
 			UIStoreSection.gemsCostsInMoney[i] = inappDataForShopProductKey.price;
 			UIStoreSection.gemsQuantity[i] = inappDataForShopProductKey.quantity;
 			if (i == 4)
 			{
-				component.tfQuantity.text = "+" + BeastQuest_CoinsServiceManager.Instance.NumGemsReward;
-				// num is the alpha for the video slot: 1 when a video is ready and 0.35 otherwise.
-				// The num > 0.9 tests below turn it back into a yes or no for the gems label, glow
+				storeButton.tfQuantity.text = "+" + BeastQuest_CoinsServiceManager.Instance.NumGemsReward;
+				// videoSlotAlpha is the alpha for the video slot: 1 when a video is ready and 0.35 otherwise.
+				// The videoSlotAlpha > 0.9 tests below turn it back into a yes or no for the gems label, glow
 				// and particle effect.
-				float num = 1f;
+				float videoSlotAlpha = 1f;
 				if (BeastQuest_CoinsServiceManager.Instance.IsFreeGemsVideoAvailable())
 				{
-					component.btBuy.State = UIButton.StateType.Normal;
+					storeButton.btBuy.State = UIButton.StateType.Normal;
 				}
 				else
 				{
-					component.btBuy.State = UIButton.StateType.Disabled;
-					num = 0.35f;
+					storeButton.btBuy.State = UIButton.StateType.Disabled;
+					videoSlotAlpha = 0.35f;
 				}
-				component.transform.FindChild("BG").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, num);
-				component.transform.FindChild("Icons/VideoIcon").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, num);
-				component.transform.FindChild("Icons/tfGems").gameObject.SetActive(num > 0.9f);
-				component.transform.FindChild("Icons/Glow").gameObject.SetActive(num > 0.9f);
-				if (num > 0.9f)
+				storeButton.transform.FindChild("BG").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, videoSlotAlpha);
+				storeButton.transform.FindChild("Icons/VideoIcon").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, videoSlotAlpha);
+				storeButton.transform.FindChild("Icons/tfGems").gameObject.SetActive(videoSlotAlpha > 0.9f);
+				storeButton.transform.FindChild("Icons/Glow").gameObject.SetActive(videoSlotAlpha > 0.9f);
+				if (videoSlotAlpha > 0.9f)
 				{
-					component.transform.FindChild("Icons/Fx_Gem_Brightness_shop").GetComponent<ParticleSystem>().Play(true);
+					storeButton.transform.FindChild("Icons/Fx_Gem_Brightness_shop").GetComponent<ParticleSystem>().Play(true);
 				}
 				else
 				{
-					component.transform.FindChild("Icons/Fx_Gem_Brightness_shop").GetComponent<ParticleSystem>().Stop(true);
+					storeButton.transform.FindChild("Icons/Fx_Gem_Brightness_shop").GetComponent<ParticleSystem>().Stop(true);
 				}
 			}
 			// The best-value badge is optional per button. Its label is localized and it shows
 			// only when the product's bestValue flag is set.
-			if (component.bestValueBadge != null)
+			if (storeButton.bestValueBadge != null)
 			{
-				component.bestValueBadge.transform.FindChild("tfBest").gameObject.GetComponent<UITextField>().text = LocalizationsManager.GetLocaleString("purchase_best_value");
-				component.bestValueBadge.SetActive(inappDataForShopProductKey.bestValue);
+				storeButton.bestValueBadge.transform.FindChild("tfBest").gameObject.GetComponent<UITextField>().text = LocalizationsManager.GetLocaleString("purchase_best_value");
+				storeButton.bestValueBadge.SetActive(inappDataForShopProductKey.bestValue);
 			}
 		}
 	}
@@ -176,17 +176,17 @@ public class UIStorePopup : MonoBehaviour
 		UIStoreSection.coinsCostsInGems = new int[4];
 		for (int i = 0; i < 4; i++)
 		{
-			UIStoreButton component = this.CoinsSection.transform.FindChild("SectionButton" + (i + 1)).gameObject.GetComponent<UIStoreButton>();
+			UIStoreButton storeButton = this.CoinsSection.transform.FindChild("SectionButton" + (i + 1)).gameObject.GetComponent<UIStoreButton>();
 			BeastQuestDataLoader.InappData inappDataForShopProductKey = BeastQuest_InAppManager.GetInappDataForShopProductKey("purchase_coins_" + i);
-			component.tfPrice.text = "x" + inappDataForShopProductKey.price.ToString();
-			component.tfQuantity.text = inappDataForShopProductKey.quantity.ToString();
-			component.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_coins_" + i + "_title");
+			storeButton.tfPrice.text = "x" + inappDataForShopProductKey.price.ToString();
+			storeButton.tfQuantity.text = inappDataForShopProductKey.quantity.ToString();
+			storeButton.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_coins_" + i + "_title");
 			UIStoreSection.coinsCostsInGems[i] = (int)inappDataForShopProductKey.price;
 			UIStoreSection.coinsQuantity[i] = inappDataForShopProductKey.quantity;
-			if (component.bestValueBadge != null)
+			if (storeButton.bestValueBadge != null)
 			{
-				component.bestValueBadge.transform.FindChild("tfBest").gameObject.GetComponent<UITextField>().text = LocalizationsManager.GetLocaleString("purchase_best_value");
-				component.bestValueBadge.SetActive(inappDataForShopProductKey.bestValue);
+				storeButton.bestValueBadge.transform.FindChild("tfBest").gameObject.GetComponent<UITextField>().text = LocalizationsManager.GetLocaleString("purchase_best_value");
+				storeButton.bestValueBadge.SetActive(inappDataForShopProductKey.bestValue);
 			}
 		}
 	}
@@ -260,26 +260,26 @@ public class UIStorePopup : MonoBehaviour
 		UIStoreSection.packsGemsPrize = new int[2];
 		UIStoreSection.packsPotionsPrize = new int[2];
 		UIStoreSection.packsCoinsPrize = new int[2];
-		UIStoreButton component = this.PacksSection.transform.FindChild("SectionButton1").gameObject.GetComponent<UIStoreButton>();
+		UIStoreButton storeButton = this.PacksSection.transform.FindChild("SectionButton1").gameObject.GetComponent<UIStoreButton>();
 		BeastQuestDataLoader.InappData inappDataForShopProductKey = BeastQuest_InAppManager.GetInappDataForShopProductKey("purchase_pack_0");
-		component.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Packs, 0);
-		component.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_pack_0_title");
-		component.tfDescription.text = LocalizationsManager.GetLocaleString("purchase_pack_0_descr");
-		component.transform.FindChild("Icons/tfGems").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.gems;
-		component.transform.FindChild("Icons/tfPotions").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.potions;
-		component.transform.FindChild("Icons/tfCoins").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.coins;
+		storeButton.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Packs, 0);
+		storeButton.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_pack_0_title");
+		storeButton.tfDescription.text = LocalizationsManager.GetLocaleString("purchase_pack_0_descr");
+		storeButton.transform.FindChild("Icons/tfGems").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.gems;
+		storeButton.transform.FindChild("Icons/tfPotions").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.potions;
+		storeButton.transform.FindChild("Icons/tfCoins").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.coins;
 		UIStoreSection.packsCostsInMoney[0] = inappDataForShopProductKey.price;
 		UIStoreSection.packsGemsPrize[0] = inappDataForShopProductKey.gems;
 		UIStoreSection.packsPotionsPrize[0] = inappDataForShopProductKey.potions;
 		UIStoreSection.packsCoinsPrize[0] = inappDataForShopProductKey.coins;
-		component = this.PacksSection.transform.FindChild("SectionButton2").gameObject.GetComponent<UIStoreButton>();
+		storeButton = this.PacksSection.transform.FindChild("SectionButton2").gameObject.GetComponent<UIStoreButton>();
 		inappDataForShopProductKey = BeastQuest_InAppManager.GetInappDataForShopProductKey("purchase_pack_1");
-		component.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Packs, 1);
-		component.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_pack_1_title");
-		component.tfDescription.text = LocalizationsManager.GetLocaleString("purchase_pack_1_descr");
-		component.transform.FindChild("Icons/tfGems").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.gems;
-		component.transform.FindChild("Icons/tfPotions").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.potions;
-		component.transform.FindChild("Icons/tfCoins").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.coins;
+		storeButton.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Packs, 1);
+		storeButton.tfTitle.text = LocalizationsManager.GetLocaleString("purchase_pack_1_title");
+		storeButton.tfDescription.text = LocalizationsManager.GetLocaleString("purchase_pack_1_descr");
+		storeButton.transform.FindChild("Icons/tfGems").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.gems;
+		storeButton.transform.FindChild("Icons/tfPotions").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.potions;
+		storeButton.transform.FindChild("Icons/tfCoins").gameObject.GetComponent<UIBitmapTextField>().text = "+" + inappDataForShopProductKey.coins;
 		UIStoreSection.packsCostsInMoney[1] = inappDataForShopProductKey.price;
 		UIStoreSection.packsGemsPrize[1] = inappDataForShopProductKey.gems;
 		UIStoreSection.packsPotionsPrize[1] = inappDataForShopProductKey.potions;
@@ -479,10 +479,10 @@ public class UIStorePopup : MonoBehaviour
 	/// </summary>
 	private void OnBackButtonAction()
 	{
-		UIButton component = base.transform.FindChild("AnimatedObj/btClose").GetComponent<UIButton>();
-		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Normal)
+		UIButton closeButton = base.transform.FindChild("AnimatedObj/btClose").GetComponent<UIButton>();
+		if (closeButton != null && closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.Normal)
 		{
-			this.Signal_OnBtCloseRelease(component);
+			this.Signal_OnBtCloseRelease(closeButton);
 		}
 	}
 }
