@@ -80,12 +80,12 @@ public class UIGenericHUD : MonoBehaviour
 	{
 		Artifact artifact;
 		artifact = ArtifactsManager.Instance.GetArtifact(eType);
-		UIArtifactCollectedMenu component;
-		component = (UnityEngine.Object.Instantiate(this.UIArtifactCollectedMenuPrefab) as GameObject).GetComponent<UIArtifactCollectedMenu>();
-		component.name = "ArtifactCollectedMenu";
-		component.transform.parent = UIRoot.Instance.transform;
-		component.transform.localPosition = Vector3.zero;
-		component.Setup(artifact);
+		UIArtifactCollectedMenu pCollectedMenu;
+		pCollectedMenu = (UnityEngine.Object.Instantiate(this.UIArtifactCollectedMenuPrefab) as GameObject).GetComponent<UIArtifactCollectedMenu>();
+		pCollectedMenu.name = "ArtifactCollectedMenu";
+		pCollectedMenu.transform.parent = UIRoot.Instance.transform;
+		pCollectedMenu.transform.localPosition = Vector3.zero;
+		pCollectedMenu.Setup(artifact);
 	}
 
 	private void Update()
@@ -305,9 +305,9 @@ public class UIGenericHUD : MonoBehaviour
 	{
 		this.DailyChallengeNotice.SetActive(false);
 		this.DailyChallengeNotice.SetActive(true);
-		Transform transform;
-		transform = this.DailyChallengeNotice.transform.FindChild("tfName");
-		transform.GetComponent<UITextField>().text = kData;
+		Transform pNameChild;
+		pNameChild = this.DailyChallengeNotice.transform.FindChild("tfName");
+		pNameChild.GetComponent<UITextField>().text = kData;
 	}
 
 	public void ShowPanoramaNotice(string strPanoramaName)
@@ -328,11 +328,11 @@ public class UIGenericHUD : MonoBehaviour
 		this.HelpNoticeObj.SetActive(false);
 		this.ShareOnFBObj.SetActive(false);
 		GameAudioManager.Instance.PlaySound("Interface/click", false);
-		UIManager uIManager;
-		uIManager = Manager<UIManager>.Get();
-		uIManager.PushPopup("StorePopup");
-		uIManager.FrontPopup.GetComponent<UIStorePopup>().SetStoreType(UIStorePopup.StoreTypes.Gems);
-		uIManager.FrontPopup.GetComponent<UIStorePopup>().FixScroller();
+		UIManager pUIManager;
+		pUIManager = Manager<UIManager>.Get();
+		pUIManager.PushPopup("StorePopup");
+		pUIManager.FrontPopup.GetComponent<UIStorePopup>().SetStoreType(UIStorePopup.StoreTypes.Gems);
+		pUIManager.FrontPopup.GetComponent<UIStorePopup>().FixScroller();
 	}
 
 	private void Start()
@@ -347,29 +347,29 @@ public class UIGenericHUD : MonoBehaviour
 		this.HelpNoticeObj.SetActive(false);
 		this.ShareOnFBObj.SetActive(false);
 		this.shareOnFBList = new List<GameCenterAchievements.AchievementType>();
-		UINineSlice component;
-		component = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/BG").GetComponent<UINineSlice>();
-		UITextField component2;
-		component2 = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/txtObj/tfDialogTextChar").GetComponent<UITextField>();
-		Transform transform;
-		transform = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/txtObj");
-		Transform transform2;
-		transform2 = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/Portraits");
-		BoxCollider2D component3;
-		component3 = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/SkipButton").GetComponent<BoxCollider2D>();
-		float num;
-		num = 1.5f;
-		float num2;
-		num2 = (float)Screen.width / (float)Screen.height;
-		component.width = component.width / num * num2;
-		component.pivot = new Vector2(0f, component.height * 0.5f);
-		component.transform.localPosition = new Vector3(-component.width * 0.5f, 0f, 0f);
-		transform2.transform.localPosition = component.transform.localPosition + Vector3.right * 0.15f;
-		component2.width = component2.width / num * num2 - 0.25f;
-		component2.ApplyParameters();
-		transform.transform.localPosition = transform2.transform.localPosition + Vector3.right * 1.1f;
-		component3.transform.localPosition = Vector3.right * (component.width * 0.5f - 0.5f);
-		this.skipDialogButton = component3.GetComponent<UIButton>();
+		UINineSlice pDialogBG;
+		pDialogBG = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/BG").GetComponent<UINineSlice>();
+		UITextField pDialogText;
+		pDialogText = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/txtObj/tfDialogTextChar").GetComponent<UITextField>();
+		Transform pTextObj;
+		pTextObj = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/txtObj");
+		Transform pPortraits;
+		pPortraits = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/Portraits");
+		BoxCollider2D pSkipCollider;
+		pSkipCollider = this.transform.FindChild("AnimatedBottomCenterAnchor/DialogCharacter/animation/SkipButton").GetComponent<BoxCollider2D>();
+		float fReferenceAspect;
+		fReferenceAspect = 1.5f;
+		float fScreenAspect;
+		fScreenAspect = (float)Screen.width / (float)Screen.height;
+		pDialogBG.width = pDialogBG.width / fReferenceAspect * fScreenAspect;
+		pDialogBG.pivot = new Vector2(0f, pDialogBG.height * 0.5f);
+		pDialogBG.transform.localPosition = new Vector3(-pDialogBG.width * 0.5f, 0f, 0f);
+		pPortraits.transform.localPosition = pDialogBG.transform.localPosition + Vector3.right * 0.15f;
+		pDialogText.width = pDialogText.width / fReferenceAspect * fScreenAspect - 0.25f;
+		pDialogText.ApplyParameters();
+		pTextObj.transform.localPosition = pPortraits.transform.localPosition + Vector3.right * 1.1f;
+		pSkipCollider.transform.localPosition = Vector3.right * (pDialogBG.width * 0.5f - 0.5f);
+		this.skipDialogButton = pSkipCollider.GetComponent<UIButton>();
 		this.skipTitleCutsceneButton = this.transform.FindChild("CenterAnchor/SkipTitleCutsceneButton").GetComponent<UIButton>();
 	}
 }
