@@ -172,8 +172,8 @@ public class QuestStep : MonoBehaviour
 		{
 			foreach (GameObject item in ZonesToExplore)
 			{
-				ReachTrigger component = item.GetComponent<ReachTrigger>();
-				component.gameObject.SetActive(true);
+				ReachTrigger reachTrigger = item.GetComponent<ReachTrigger>();
+				reachTrigger.gameObject.SetActive(true);
 			}
 		}
 		if (FixQuestItems && GetQuest().SaveSingleSteps && !m_bFixed)
@@ -185,18 +185,18 @@ public class QuestStep : MonoBehaviour
 			}
 			else
 			{
-				Item[] componentsInChildren = FixItemsTransform.GetComponentsInChildren<Item>(true);
-				int num = FixItemsTransform.GetComponentsInChildren<Item>(false).Length;
-				if (num < ItemToCollectCount - ItemsCollected)
+				Item[] fixItems = FixItemsTransform.GetComponentsInChildren<Item>(true);
+				int activeFixItemCount = FixItemsTransform.GetComponentsInChildren<Item>(false).Length;
+				if (activeFixItemCount < ItemToCollectCount - ItemsCollected)
 				{
-					int num2 = componentsInChildren.Length;
+					int fixItemCount = fixItems.Length;
 					Debug.Log("FIXING QUEST ITEMS");
-					for (int i = 0; i < num2; i++)
+					for (int i = 0; i < fixItemCount; i++)
 					{
-						if (!componentsInChildren[i].gameObject.activeInHierarchy)
+						if (!fixItems[i].gameObject.activeInHierarchy)
 						{
-							componentsInChildren[i].gameObject.SetActive(true);
-							GameUtils.SavePersistentStatus(componentsInChildren[i].gameObject);
+							fixItems[i].gameObject.SetActive(true);
+							GameUtils.SavePersistentStatus(fixItems[i].gameObject);
 						}
 					}
 				}
@@ -225,8 +225,8 @@ public class QuestStep : MonoBehaviour
 		{
 			foreach (GameObject item in ZonesToExplore)
 			{
-				ReachTrigger component = item.GetComponent<ReachTrigger>();
-				component.gameObject.SetActive(false);
+				ReachTrigger reachTrigger = item.GetComponent<ReachTrigger>();
+				reachTrigger.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -498,8 +498,8 @@ public class QuestStep : MonoBehaviour
 	public string GetStatusStripped()
 	{
 		string status = GetStatus();
-		string[] array = status.Split(' ');
-		string result = array[array.Length - 1];
+		string[] words = status.Split(' ');
+		string result = words[words.Length - 1];
 		return result;
 	}
 
@@ -512,121 +512,121 @@ public class QuestStep : MonoBehaviour
 		case StepType.FISH:
 		{
 			string text = FishData.GetLocaleString(FishTypeToCatch);
-			string text2 = text + " " + Mathf.Min(FishesCatched, FishToCatchCount) + "/" + FishToCatchCount;
+			string status = text + " " + Mathf.Min(FishesCatched, FishToCatchCount) + "/" + FishToCatchCount;
 			if (FishTypeToCatch == FishData.FishTypes.AnyFish)
 			{
 				if (FishToCatchCount > 1)
 				{
-					text2 = LocalizationsManager.GetLocaleString("fish") + " " + Mathf.Min(FishesCatched, FishToCatchCount) + "/" + FishToCatchCount;
+					status = LocalizationsManager.GetLocaleString("fish") + " " + Mathf.Min(FishesCatched, FishToCatchCount) + "/" + FishToCatchCount;
 				}
 				else
 				{
-					text2 = LocalizationsManager.GetLocaleString("fish");
+					status = LocalizationsManager.GetLocaleString("fish");
 				}
 			}
-			return text2;
+			return status;
 		}
 		case StepType.KILL:
 		{
-			string empty = string.Empty;
-			string text3 = ((KillCount == 1) ? LocalizationsManager.GetLocaleString("defeated") + " " : string.Empty);
+			string progress = string.Empty;
+			string prefix = ((KillCount == 1) ? LocalizationsManager.GetLocaleString("defeated") + " " : string.Empty);
 			if (KillCount > 1)
 			{
-				empty = Mathf.Min(CurrentKills, KillCount) + "/" + KillCount;
+				progress = Mathf.Min(CurrentKills, KillCount) + "/" + KillCount;
 			}
 			string nameFromID = Character.GetNameFromID(CharID);
 			if (WorldGame.Instance.CurrentWorld == WorldGame.WorldType.SEPRON)
 			{
 				if (nameFromID.Contains("Sepron"))
 				{
-					text3 = LocalizationsManager.GetLocaleString("fight") + " ";
+					prefix = LocalizationsManager.GetLocaleString("fight") + " ";
 				}
 			}
 			else if (WorldGame.Instance.CurrentWorld == WorldGame.WorldType.NANOOK && nameFromID.Contains("Nanook"))
 			{
 				return string.Empty;
 			}
-			return text3 + nameFromID + " " + empty;
+			return prefix + nameFromID + " " + progress;
 		}
 		case StepType.INTERACT:
 		{
-			string empty = string.Empty;
+			string progress = string.Empty;
 			if (InteractTimes > 1)
 			{
-				empty = " " + Mathf.Min(InteractedCount, InteractTimes) + "/" + InteractTimes;
+				progress = " " + Mathf.Min(InteractedCount, InteractTimes) + "/" + InteractTimes;
 			}
-			return StepName + empty;
+			return StepName + progress;
 		}
 		case StepType.GENERIC_TASK:
 		{
-			string empty = string.Empty;
+			string taskName = string.Empty;
 			switch (GenericStepType)
 			{
 			case GenericTaskTypes.PerfectBlocks:
-				empty = LocalizationsManager.GetLocaleString("task_PerfectBlocks");
+				taskName = LocalizationsManager.GetLocaleString("task_PerfectBlocks");
 				break;
 			case GenericTaskTypes.Blocks:
-				empty = LocalizationsManager.GetLocaleString("task_Blocks");
+				taskName = LocalizationsManager.GetLocaleString("task_Blocks");
 				break;
 			case GenericTaskTypes.Evades:
-				empty = LocalizationsManager.GetLocaleString("task_Evades");
+				taskName = LocalizationsManager.GetLocaleString("task_Evades");
 				break;
 			case GenericTaskTypes.PowerAttacksAnyLevel:
-				empty = LocalizationsManager.GetLocaleString("task_pAttackAnyLev");
+				taskName = LocalizationsManager.GetLocaleString("task_pAttackAnyLev");
 				break;
 			case GenericTaskTypes.PowerFinishAnyLevel:
-				empty = LocalizationsManager.GetLocaleString("task_pFinishAnyLev");
+				taskName = LocalizationsManager.GetLocaleString("task_pFinishAnyLev");
 				break;
 			case GenericTaskTypes.GoldByTappingEnv:
-				empty = LocalizationsManager.GetLocaleString("task_GoldByTap");
+				taskName = LocalizationsManager.GetLocaleString("task_GoldByTap");
 				break;
 			case GenericTaskTypes.DrinkPotion:
-				empty = LocalizationsManager.GetLocaleString("task_DrinkPotion");
+				taskName = LocalizationsManager.GetLocaleString("task_DrinkPotion");
 				break;
 			case GenericTaskTypes.ComboMin:
-				empty = LocalizationsManager.GetLocaleString("task_ComboMin");
+				taskName = LocalizationsManager.GetLocaleString("task_ComboMin");
 				break;
 			case GenericTaskTypes.ComboMiddle:
-				empty = LocalizationsManager.GetLocaleString("task_ComboMiddle");
+				taskName = LocalizationsManager.GetLocaleString("task_ComboMiddle");
 				break;
 			case GenericTaskTypes.ComboMax:
-				empty = LocalizationsManager.GetLocaleString("task_ComboMax");
+				taskName = LocalizationsManager.GetLocaleString("task_ComboMax");
 				break;
 			case GenericTaskTypes.ScareCrow:
-				empty = LocalizationsManager.GetLocaleString("task_ScareCrows");
+				taskName = LocalizationsManager.GetLocaleString("task_ScareCrows");
 				break;
 			case GenericTaskTypes.ScareRabbit:
-				empty = LocalizationsManager.GetLocaleString("task_ScareRabbits");
+				taskName = LocalizationsManager.GetLocaleString("task_ScareRabbits");
 				break;
 			case GenericTaskTypes.RepairShield:
-				empty = LocalizationsManager.GetLocaleString("task_RepairShield");
+				taskName = LocalizationsManager.GetLocaleString("task_RepairShield");
 				break;
 			case GenericTaskTypes.AduroChest:
-				empty = LocalizationsManager.GetLocaleString("task_AduroChest");
+				taskName = LocalizationsManager.GetLocaleString("task_AduroChest");
 				break;
 			case GenericTaskTypes.CleanBattle:
-				empty = LocalizationsManager.GetLocaleString("task_CleanBattle");
+				taskName = LocalizationsManager.GetLocaleString("task_CleanBattle");
 				break;
 			case GenericTaskTypes.NoShieldBattle:
-				empty = LocalizationsManager.GetLocaleString("task_NoShieldBattle");
+				taskName = LocalizationsManager.GetLocaleString("task_NoShieldBattle");
 				break;
 			case GenericTaskTypes.OpenShell:
-				empty = LocalizationsManager.GetLocaleString("task_OpenShell");
+				taskName = LocalizationsManager.GetLocaleString("task_OpenShell");
 				break;
 			case GenericTaskTypes.OpenFlowers:
-				empty = LocalizationsManager.GetLocaleString("task_OpenFlowers");
+				taskName = LocalizationsManager.GetLocaleString("task_OpenFlowers");
 				break;
 			case GenericTaskTypes.ScareCrabs:
-				empty = LocalizationsManager.GetLocaleString("task_ScareCrabs");
+				taskName = LocalizationsManager.GetLocaleString("task_ScareCrabs");
 				break;
 			case GenericTaskTypes.Fishing:
-				empty = LocalizationsManager.GetLocaleString("task_Fishing");
+				taskName = LocalizationsManager.GetLocaleString("task_Fishing");
 				break;
 			case GenericTaskTypes.FishingBig:
-				empty = LocalizationsManager.GetLocaleString("task_FishingBig");
+				taskName = LocalizationsManager.GetLocaleString("task_FishingBig");
 				break;
 			}
-			return empty + " " + Mathf.Min(ItemsCollected, ItemToCollectCount) + "/" + ItemToCollectCount;
+			return taskName + " " + Mathf.Min(ItemsCollected, ItemToCollectCount) + "/" + ItemToCollectCount;
 		}
 		case StepType.WAIT_MSG_EVENT:
 			return StepName;
@@ -714,9 +714,9 @@ public class QuestStep : MonoBehaviour
 		}
 		if (AccumulateWhenDisabled && strName.Contains(AccumulateWhenDisabledName))
 		{
-			int num = int.Parse(DataManager.GetGenericData(base.name + "TempCollectedTreasures", 0));
-			num++;
-			DataManager.SetGenericData(base.name + "TempCollectedTreasures", num);
+			int collectedTreasures = int.Parse(DataManager.GetGenericData(base.name + "TempCollectedTreasures", 0));
+			collectedTreasures++;
+			DataManager.SetGenericData(base.name + "TempCollectedTreasures", collectedTreasures);
 		}
 		if (GetQuest().GetCurrentStep() != this)
 		{
@@ -794,9 +794,9 @@ public class QuestStep : MonoBehaviour
 		}
 		if (GetQuest().IsAvailable())
 		{
-			bool flag = false;
-			flag = ((FishTypeToCatch != FishData.FishTypes.AnyFish) ? ((FishTypeToCatch == eFish) ? true : false) : true);
-			if (flag)
+			bool isWantedFish = false;
+			isWantedFish = ((FishTypeToCatch != FishData.FishTypes.AnyFish) ? ((FishTypeToCatch == eFish) ? true : false) : true);
+			if (isWantedFish)
 			{
 				FishesCatched++;
 				string text = "\n" + LocalizationsManager.GetLocaleString("quest_step_completed");
