@@ -79,17 +79,17 @@ public class UIHealthBar : MonoBehaviour
 		}
 		this.barFrame = base.transform.GetComponent<UINineSlice>();
 		this.baseFrameWidth = this.barFrame.width;
-		float num;
-		num = 1.5f;
-		float num2;
-		num2 = (float)Screen.width / (float)Screen.height;
-		float num3;
-		num3 = num2 / num;
-		this.barFrame.width = this.baseFrameWidth * num3;
-		this.barFill.width = this.barFrame.width - 0.1f;
-		this.barBG.width = this.barFrame.width - 0.1f;
-		this.barFake.width = this.barFrame.width - 0.1f;
-		this.barDecoration.transform.localPosition = new Vector3(this.barFrame.width - 0.1f + UIHealthBar.barDecorationOffsetX, this.barDecoration.transform.localPosition.y, this.barDecoration.transform.localPosition.z);
+		float referenceAspect;
+		referenceAspect = 1.5f;
+		float screenAspect;
+		screenAspect = (float)Screen.width / (float)Screen.height;
+		float aspectScale;
+		aspectScale = screenAspect / referenceAspect;
+		this.barFrame.width = this.baseFrameWidth * aspectScale;
+		this.barFill.width = this.barFrame.width - widthDiff;
+		this.barBG.width = this.barFrame.width - widthDiff;
+		this.barFake.width = this.barFrame.width - widthDiff;
+		this.barDecoration.transform.localPosition = new Vector3(this.barFrame.width - widthDiff + UIHealthBar.barDecorationOffsetX, this.barDecoration.transform.localPosition.y, this.barDecoration.transform.localPosition.z);
 		this.SetBarLightPosition(this.barFill.transform.localPosition, this.barFill.width);
 		this.barLight.gameObject.SetActive(true);
 		this.maxBarWidth = this.barBG.transform.GetComponent<UINineSlice>().width;
@@ -102,7 +102,7 @@ public class UIHealthBar : MonoBehaviour
 		totalTime = TimeManager.Instance.MasterSource.TotalTime;
 		float deltaTime;
 		deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
-		if ((double)this.fakeBarResizeTimer > 0.0 && totalTime - this.fakeBarResizeTimer > timeBeforeResizeFakeBar)
+		if (this.fakeBarResizeTimer > 0.0 && totalTime - this.fakeBarResizeTimer > timeBeforeResizeFakeBar)
 		{
 			this.fakeBarResizeTimer = -1f;
 			this.barIsUpdating = true;
@@ -140,9 +140,9 @@ public class UIHealthBar : MonoBehaviour
 			this.barLight.transform.localScale = this.barLightScale * Vector3.one;
 			if (Mathf.Clamp(totalTime - this.barLightStartAlphaTime, 0f, this.barLightAlphaTime) < this.barLightAlphaTime)
 			{
-				float num;
-				num = SBS.Math.SBSEasing.EaseInCubic(totalTime - this.barLightStartScaleTime, 1f, -1f, this.barLightAlphaTime);
-				this.SetBarLightAlpha(num);
+				float alpha;
+				alpha = SBS.Math.SBSEasing.EaseInCubic(totalTime - this.barLightStartScaleTime, 1f, -1f, this.barLightAlphaTime);
+				this.SetBarLightAlpha(alpha);
 			}
 		}
 	}
@@ -176,19 +176,19 @@ public class UIHealthBar : MonoBehaviour
 	{
 		this.fakeBarResizeTimer = -1f;
 		this.barIsUpdating = false;
-		float num;
-		num = this.maxBarWidth;
+		float barWidth;
+		barWidth = this.maxBarWidth;
 		if (this.charRef != null)
 		{
 			this.Awake();
-			num = this.maxBarWidth * (float)this.charRef.Hp / (float)this.charRef.HpMax;
+			barWidth = this.maxBarWidth * (float)this.charRef.Hp / (float)this.charRef.HpMax;
 		}
 		if (this.barFill.gameObject.activeInHierarchy)
 		{
 			this.SetBarLightPosition(this.barFill.transform.localPosition, this.barFill.width);
 		}
-		this.barFill.width = num;
-		this.barFake.width = num;
+		this.barFill.width = barWidth;
+		this.barFake.width = barWidth;
 		this.barFill.gameObject.SetActive(this.barFill.width > 0f);
 		this.barFake.gameObject.SetActive(this.barFake.width > 0f);
 		if (!this.charRefIsPlayer)
@@ -206,15 +206,15 @@ public class UIHealthBar : MonoBehaviour
 	{
 		if (this.charRef != null)
 		{
-			float num;
-			num = this.maxBarWidth * (float)this.charRef.Hp / (float)this.charRef.HpMax;
-			this.barFill.width = Mathf.Clamp(num, 0f, this.maxBarWidth);
+			float barWidth;
+			barWidth = this.maxBarWidth * (float)this.charRef.Hp / (float)this.charRef.HpMax;
+			this.barFill.width = Mathf.Clamp(barWidth, 0f, this.maxBarWidth);
 			this.barFill.gameObject.SetActive(this.barFill.width > 0f);
 			if (this.barFill.gameObject.activeInHierarchy)
 			{
 				this.SetBarLightPosition(this.barFill.transform.localPosition, this.barFill.width);
 			}
-			if (this.barFake.width > num)
+			if (this.barFake.width > barWidth)
 			{
 				this.fakeBarResizeTimer = TimeManager.Instance.MasterSource.TotalTime;
 				this.SetBarLightAlpha(1f);
@@ -223,7 +223,7 @@ public class UIHealthBar : MonoBehaviour
 			}
 			else
 			{
-				this.barFake.width = Mathf.Clamp(num, 0f, this.maxBarWidth);
+				this.barFake.width = Mathf.Clamp(barWidth, 0f, this.maxBarWidth);
 			}
 			this.barFake.gameObject.SetActive(this.barFake.width > 0f);
 			if (this.charRefIsPlayer)
