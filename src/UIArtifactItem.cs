@@ -112,14 +112,14 @@ public class UIArtifactItem : MonoBehaviour
 		List<UIBitmapTextField> bitmapTextFields = new List<UIBitmapTextField>();
 		GameUtils.GetAllComponents<UIBitmapTextField>(base.transform, ref bitmapTextFields);
 		int count = textFields.Count;
-		for (int num = 0; num < count; num++)
+		for (int i = 0; i < count; i++)
 		{
-			textFields[num].ChangeMaterial(fontMaskedMaterial);
+			textFields[i].ChangeMaterial(fontMaskedMaterial);
 		}
 		count = bitmapTextFields.Count;
-		for (int num2 = 0; num2 < count; num2++)
+		for (int i = 0; i < count; i++)
 		{
-			bitmapTextFields[num2].material = maskedMaterial;
+			bitmapTextFields[i].material = maskedMaterial;
 		}
 		PiecesBar.Init(0f, m_pArtifact.Data.ArtifactExpNext);
 		Refresh();
@@ -178,10 +178,10 @@ public class UIArtifactItem : MonoBehaviour
 				artifactIcon.gameObject.SetActive(value: false);
 			}
 		}
-		Transform transform = ArtifactIcons.FindChild(m_pArtifact.Data.ArtifactType.ToString());
-		if (transform != null)
+		Transform typeIcon = ArtifactIcons.FindChild(m_pArtifact.Data.ArtifactType.ToString());
+		if (typeIcon != null)
 		{
-			transform.gameObject.SetActive(value: true);
+			typeIcon.gameObject.SetActive(value: true);
 		}
 		foreach (Transform artifactGhostIcon in ArtifactGhostIcons)
 		{
@@ -190,25 +190,25 @@ public class UIArtifactItem : MonoBehaviour
 				artifactGhostIcon.gameObject.SetActive(value: false);
 			}
 		}
-		Transform transform2 = ArtifactGhostIcons.FindChild(m_pArtifact.Data.ArtifactType.ToString());
-		if (transform2 != null)
+		Transform typeGhostIcon = ArtifactGhostIcons.FindChild(m_pArtifact.Data.ArtifactType.ToString());
+		if (typeGhostIcon != null)
 		{
-			transform2.gameObject.SetActive(value: true);
-			Transform transform3 = transform2.FindChild("Pieces");
-			Transform transform4 = transform2.FindChild("GhostPieces");
-			if (transform3 != null && transform4 != null)
+			typeGhostIcon.gameObject.SetActive(value: true);
+			Transform pieces = typeGhostIcon.FindChild("Pieces");
+			Transform ghostPieces = typeGhostIcon.FindChild("GhostPieces");
+			if (pieces != null && ghostPieces != null)
 			{
-				for (int i = 0; i < transform3.childCount; i++)
+				for (int i = 0; i < pieces.childCount; i++)
 				{
-					Transform transform5 = transform3.FindChild("Piece" + i);
-					if (transform5 != null)
+					Transform piece = pieces.FindChild("Piece" + i);
+					if (piece != null)
 					{
-						transform5.gameObject.SetActive(m_pArtifact.Data.ArtifactExp - 1 >= i);
+						piece.gameObject.SetActive(m_pArtifact.Data.ArtifactExp - 1 >= i);
 					}
-					Transform transform6 = transform4.FindChild("GhostPiece" + i);
-					if (transform6 != null)
+					Transform ghostPiece = ghostPieces.FindChild("GhostPiece" + i);
+					if (ghostPiece != null)
 					{
-						transform6.gameObject.SetActive(m_pArtifact.Data.ArtifactExp - 1 < i);
+						ghostPiece.gameObject.SetActive(m_pArtifact.Data.ArtifactExp - 1 < i);
 					}
 				}
 			}
@@ -271,25 +271,25 @@ public class UIArtifactItem : MonoBehaviour
 		}
 		if (!m_bOptimized)
 		{
-			foreach (Transform hiddenIcon2 in HiddenIcons)
+			foreach (Transform hiddenIcon in HiddenIcons)
 			{
-				if (hiddenIcon2.gameObject.name != m_pArtifact.ArtifactCategory.ToString())
+				if (hiddenIcon.gameObject.name != m_pArtifact.ArtifactCategory.ToString())
 				{
-					UnityEngine.Object.Destroy(hiddenIcon2.gameObject);
+					UnityEngine.Object.Destroy(hiddenIcon.gameObject);
 				}
 			}
-			foreach (Transform artifactIcon2 in ArtifactIcons)
+			foreach (Transform artifactIcon in ArtifactIcons)
 			{
-				if (artifactIcon2.gameObject.name != m_pArtifact.Data.ArtifactType.ToString())
+				if (artifactIcon.gameObject.name != m_pArtifact.Data.ArtifactType.ToString())
 				{
-					UnityEngine.Object.Destroy(artifactIcon2.gameObject);
+					UnityEngine.Object.Destroy(artifactIcon.gameObject);
 				}
 			}
-			foreach (Transform artifactGhostIcon2 in ArtifactGhostIcons)
+			foreach (Transform artifactGhostIcon in ArtifactGhostIcons)
 			{
-				if (artifactGhostIcon2.gameObject.name != m_pArtifact.Data.ArtifactType.ToString())
+				if (artifactGhostIcon.gameObject.name != m_pArtifact.Data.ArtifactType.ToString())
 				{
-					UnityEngine.Object.Destroy(artifactGhostIcon2.gameObject);
+					UnityEngine.Object.Destroy(artifactGhostIcon.gameObject);
 				}
 			}
 			if (m_pArtifact.ArtifactRarity != Artifact.ArtifactRarities.Common)
