@@ -926,7 +926,7 @@ public class GameplaysManager : MonoBehaviour {
 		Debug.Log("DURATION" + streakMultiplier);	
 		
 		float mult = 1;
-		int num = 1;
+		int difficultyLevel = 1;
 		// Difficulty sets the reward multiplier and the tracking number: easy or any other value
 		// gives 1x and 1, medium 1.25x and 2, hard 1.5x and 3, nightmare 2x and 4, hell 2.25x and
 		// 5.
@@ -934,19 +934,19 @@ public class GameplaysManager : MonoBehaviour {
 		{
 			case MonsterSpawner.SpawnDifficulty.medium:
 				mult = 1.25f;
-				num = 2;
+				difficultyLevel = 2;
 				break;
 			case MonsterSpawner.SpawnDifficulty.hard:
 				mult = 1.5f;
-				num = 3;
+				difficultyLevel = 3;
 				break;
 			case MonsterSpawner.SpawnDifficulty.nightmare:
 				mult = 2.0f;
-				num = 4;
+				difficultyLevel = 4;
 				break;
 			case MonsterSpawner.SpawnDifficulty.hell:
 				mult = 2.25f;
-				num = 5;
+				difficultyLevel = 5;
 				break;
 		}
 		
@@ -1102,7 +1102,7 @@ public class GameplaysManager : MonoBehaviour {
             blessCount++;
         }
 
-		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, num, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)streakMultiplier);
+		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, difficultyLevel, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)streakMultiplier);
 	}
 	
 	/// <summary>
@@ -1317,20 +1317,20 @@ public class GameplaysManager : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(after);
 		float streakMultiplier = TimeManager.Instance.MasterSource.TotalTime - this.battleStartTime;
-		int num = 1;
+		int difficultyLevel = 1;
 		switch(currentBattleData.Difficulty)
 		{
 			case MonsterSpawner.SpawnDifficulty.medium:				
-				num = 2;
+				difficultyLevel = 2;
 				break;
 			case MonsterSpawner.SpawnDifficulty.hard:				
-				num = 3;
+				difficultyLevel = 3;
 				break;
 			case MonsterSpawner.SpawnDifficulty.nightmare:							
-				num = 4;
+				difficultyLevel = 4;
 				break;
 			case MonsterSpawner.SpawnDifficulty.hell:				
-				num = 5;
+				difficultyLevel = 5;
 				break;
 		}
 		Character beastChar;
@@ -1364,7 +1364,7 @@ public class GameplaysManager : MonoBehaviour {
         {
             blessCount++;
         }
-		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, num, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)streakMultiplier);
+		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, difficultyLevel, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)streakMultiplier);
 		
 		cameraManager.SendMessage("OnResetFov");
 		QuestManager.QuestMenuDelay = 4f;
