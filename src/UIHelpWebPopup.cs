@@ -68,15 +68,15 @@ public class UIHelpWebPopup : MonoBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.Space))
 		{
-			GameObject gameObject;
-			gameObject = base.transform.FindChild("AnimatedObj/btClose").gameObject;
-			if (gameObject != null)
+			GameObject closeButtonObj;
+			closeButtonObj = base.transform.FindChild("AnimatedObj/btClose").gameObject;
+			if (closeButtonObj != null)
 			{
-				UIButton component;
-				component = gameObject.GetComponent<UIButton>();
-				if (component.State == UIButton.StateType.Normal && gameObject.activeInHierarchy)
+				UIButton closeButton;
+				closeButton = closeButtonObj.GetComponent<UIButton>();
+				if (closeButton.State == UIButton.StateType.Normal && closeButtonObj.activeInHierarchy)
 				{
-					this.OnCloseClick(component);
+					this.OnCloseClick(closeButton);
 				}
 			}
 		}
@@ -84,11 +84,11 @@ public class UIHelpWebPopup : MonoBehaviour
 
 	private void OnBackButtonAction()
 	{
-		UIButton component;
-		component = base.transform.FindChild("AnimatedObj/Menu/btClose").GetComponent<UIButton>();
-		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Normal)
+		UIButton closeButton;
+		closeButton = base.transform.FindChild("AnimatedObj/Menu/btClose").GetComponent<UIButton>();
+		if (closeButton != null && closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.Normal)
 		{
-			this.OnCloseClick(component);
+			this.OnCloseClick(closeButton);
 		}
 	}
 }
