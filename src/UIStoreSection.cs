@@ -126,9 +126,9 @@ public class UIStoreSection : MonoBehaviour
 				// alpha set to 0.5.
 				this.SectionButtons[i].btBuy.gameObject.SetActive(!this.CheckHelperActiveById(i));
 				this.SectionButtons[i].activeCheck.SetActive(this.CheckHelperActiveById(i));
-				SpriteRenderer component = this.SectionButtons[i].transform.FindChild("BG").GetComponent<SpriteRenderer>();
+				SpriteRenderer buttonBG = this.SectionButtons[i].transform.FindChild("BG").GetComponent<SpriteRenderer>();
 				float a = (!this.CheckHelperActiveById(i)) ? 1f : 0.5f;
-				component.color = new Color(component.color.r, component.color.g, component.color.b, a);
+				buttonBG.color = new Color(buttonBG.color.r, buttonBG.color.g, buttonBG.color.b, a);
 				break;
 			}
 			}
@@ -204,8 +204,8 @@ public class UIStoreSection : MonoBehaviour
 		// Updates the button to match what SetupSectionButtons shows for an owned helper.
 		this.SectionButtons[id].btBuy.gameObject.SetActive(false);
 		this.SectionButtons[id].activeCheck.SetActive(true);
-		SpriteRenderer component = this.SectionButtons[id].transform.FindChild("BG").GetComponent<SpriteRenderer>();
-		component.color = new Color(component.color.r, component.color.g, component.color.b, 0.5f);
+		SpriteRenderer buttonBG = this.SectionButtons[id].transform.FindChild("BG").GetComponent<SpriteRenderer>();
+		buttonBG.color = new Color(buttonBG.color.r, buttonBG.color.g, buttonBG.color.b, 0.5f);
 		UIStoreSection.UnlockCoinsHelper(id);
 	}
 
