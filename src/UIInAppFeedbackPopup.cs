@@ -36,11 +36,11 @@ public class UIInAppFeedbackPopup : MonoBehaviour
 
 	private void OnBackButtonAction()
 	{
-		UIButton component;
-		component = base.transform.FindChild("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
-		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Normal)
+		UIButton pConfirmButton;
+		pConfirmButton = base.transform.FindChild("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
+		if (pConfirmButton != null && pConfirmButton.gameObject.activeInHierarchy && pConfirmButton.State == UIButton.StateType.Normal)
 		{
-			this.OnConfirmClick(component);
+			this.OnConfirmClick(pConfirmButton);
 		}
 	}
 }
