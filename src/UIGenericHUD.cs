@@ -126,9 +126,9 @@ public class UIGenericHUD : MonoBehaviour
 	{
 		if (UIWorldHUD.Cheats)
 		{
-			bool activeSelf;
-			activeSelf = UIManager.Instance.ActivePage.gameObject.activeSelf;
-			if (activeSelf)
+			bool bPageShown;
+			bPageShown = UIManager.Instance.ActivePage.gameObject.activeSelf;
+			if (bPageShown)
 			{
 				TimeManager.Instance.MasterSource.Pause();
 			}
