@@ -920,10 +920,9 @@ public class GameplaysManager : MonoBehaviour {
 	{
 		completedBattle = true;
 		
-		// Despite its name, this holds the battle length in seconds; it drives the speed
-		// achievements and is sent to tracking.
-		float streakMultiplier = TimeManager.Instance.MasterSource.TotalTime - this.battleStartTime;
-		Debug.Log("DURATION" + streakMultiplier);	
+		// The battle length in seconds; it drives the speed achievements and is sent to tracking.
+		float battleDuration = TimeManager.Instance.MasterSource.TotalTime - this.battleStartTime;
+		Debug.Log("DURATION" + battleDuration);	
 		
 		float mult = 1;
 		int difficultyLevel = 1;
@@ -955,7 +954,7 @@ public class GameplaysManager : MonoBehaviour {
 		if (currentBattleData.Difficulty == MonsterSpawner.SpawnDifficulty.nightmare)
 		{
 			// AchievementCheck End GS
-			if (streakMultiplier <= 35)
+			if (battleDuration <= 35)
 			{
 				AchievementsManager.Instance.AddStep("WinFastBattle",1);			
 			}
@@ -976,7 +975,7 @@ public class GameplaysManager : MonoBehaviour {
 			}
 		}
 		
-		if (streakMultiplier <= 5)
+		if (battleDuration <= 5)
 		{
 			AchievementsManager.Instance.AddStep("FasterThanLightning",1);		
 		}
@@ -1102,7 +1101,7 @@ public class GameplaysManager : MonoBehaviour {
             blessCount++;
         }
 
-		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, difficultyLevel, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)streakMultiplier);
+		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, difficultyLevel, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)battleDuration);
 	}
 	
 	/// <summary>
@@ -1316,7 +1315,7 @@ public class GameplaysManager : MonoBehaviour {
 	private IEnumerator TeleportAndResurrect(float after)
 	{
 		yield return new WaitForSeconds(after);
-		float streakMultiplier = TimeManager.Instance.MasterSource.TotalTime - this.battleStartTime;
+		float battleDuration = TimeManager.Instance.MasterSource.TotalTime - this.battleStartTime;
 		int difficultyLevel = 1;
 		switch(currentBattleData.Difficulty)
 		{
@@ -1364,7 +1363,7 @@ public class GameplaysManager : MonoBehaviour {
         {
             blessCount++;
         }
-		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, difficultyLevel, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)streakMultiplier);
+		BeastQuest_OmniataManager.Instance.TrackBattleFinished(battleID, type, difficultyLevel, win, numOfDeaths, blessCount, potionsUsedInBattle, blockCount, evades, playerTotalDamageReceived, playerTotalShieldDamage, (int)battleDuration);
 		
 		cameraManager.SendMessage("OnResetFov");
 		QuestManager.QuestMenuDelay = 4f;
