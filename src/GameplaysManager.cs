@@ -1041,14 +1041,7 @@ public class GameplaysManager : MonoBehaviour {
 		}	
 		WorldGame.Instance.Cam.Restore(0, false);		        
         
-        Character beastChar;
-        if (currentBattleData.mainBeastGO != null)		
-        {
-        	beastChar = currentBattleData.mainBeastGO.GetComponent<Character>();
-        }else
-        {
-        	beastChar = this.gameManager.currentMonsterSpawnerGO.GetComponent<MonsterSpawner>().MainBeastOnly.GetComponent<Character>();
-        }
+        Character beastChar = MainBeastCharacter();
         
         // battleID starts as the beast's name from its ID. It is then remapped per difficulty for
         // tracking and for the achievement keyed on Nanook_2.
@@ -1332,14 +1325,7 @@ public class GameplaysManager : MonoBehaviour {
 				difficultyLevel = 5;
 				break;
 		}
-		Character beastChar;
-		if (currentBattleData.mainBeastGO != null)
-		{
-			beastChar = currentBattleData.mainBeastGO.GetComponent<Character>();
-		}else
-		{
-			beastChar = this.gameManager.currentMonsterSpawnerGO.GetComponent<MonsterSpawner>().MainBeastOnly.GetComponent<Character>();
-		}
+		Character beastChar = MainBeastCharacter();
         string battleID = Character.GetNameFromID(beastChar.id);
         battleID = CheckSpecialNamingForTracking(battleID);
         string type = "boss";
@@ -1446,6 +1432,19 @@ public class GameplaysManager : MonoBehaviour {
 	{
 		return currentGameplayType == GameplayTypes.Fight || currentGameplayType == GameplayTypes.KillQTE || currentGameplayType ==GameplayTypes.Throw|| currentGameplayType ==GameplayTypes.Resist 
 			|| UIManager.Instance.ActivePageName == "FightBoostPopup" || UIManager.Instance.ActivePageName == "IngamePage";
+	}
+
+	/// <summary>
+	/// The battle's main beast: its own object, or, once MonsterSpawner.OnBattleSuccess has
+	/// cleared that for a spawner with a main beast only, the spawner's main beast.
+	/// </summary>
+	private Character MainBeastCharacter()
+	{
+		if (currentBattleData.mainBeastGO != null)
+		{
+			return currentBattleData.mainBeastGO.GetComponent<Character>();
+		}
+		return this.gameManager.currentMonsterSpawnerGO.GetComponent<MonsterSpawner>().MainBeastOnly.GetComponent<Character>();
 	}
 
 	/// <summary>
