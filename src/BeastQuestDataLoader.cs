@@ -459,8 +459,9 @@ public class BeastQuestDataLoader : MonoBehaviour
 
     public float GetConfigValue(string name)
     {
-        float val = -1;
-        SettingsDictionary.TryGetValue(name, out val);
+        float val;
+        if (!SettingsDictionary.TryGetValue(name, out val))
+            val = -1;
         return val;
     }
 

@@ -57,6 +57,7 @@ public class DBManager : MonoBehaviour
 		if(kTableDataList.Count <= 0)
 		{
 			Debug.LogError("Table " + strTypeName + " not found in database!");
+			return default(DATA_TYPE);
 		}
     	return kTableDataList[0];
 	}

@@ -152,6 +152,8 @@ public class FishingSpot : MonoBehaviour
 
             RespawnSpot();
 		}
+		else
+			SaveRespawn();
 	}
 
     void SaveRespawn()
@@ -167,10 +169,11 @@ public class FishingSpot : MonoBehaviour
 
 	void RespawnSpot()
 	{
-		if ( m_iRespawnTicks > 0 )
+		if ( m_iRespawnTicks > 0 || m_iFishingSpotChances <= 0 )
 		{
 			m_pFishIcon.SetActive(false);
 			m_pCollider.enabled = false;
+			m_bRespawning = true;
 			return;
 		}
 

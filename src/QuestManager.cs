@@ -853,7 +853,7 @@ public class QuestManager : MonoBehaviour
 
     Quests.Clear();
     GenerateDailyQuests();
-    StartAvailableQuests();
+    StartDailyQuests();
   }
 
 
@@ -1121,6 +1121,7 @@ public class QuestManager : MonoBehaviour
     foreach(Quest iQ in aPool)
     {
       iQ.ResetQuest();
+      m_kRecentDailyQuests.Remove(iQ);
     }
   }
 

@@ -13,8 +13,8 @@ public class DataRulesTests
 
 	[Theory]
 	[InlineData("LevelCap", 15f)]
-	[InlineData("No_Such_Setting", 0f)]
-	public void ConfigSettingsAreReadAndAMissingOneIsZero(string name, float value)
+	[InlineData("No_Such_Setting", -1f)]
+	public void ConfigSettingsAreReadAndAMissingOneIsMinusOne(string name, float value)
 	{
 		Boot();
 		Assert.Equal(value, BeastQuestDataLoader.Instance.GetConfigValue(name));

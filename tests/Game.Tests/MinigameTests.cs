@@ -157,6 +157,14 @@ public class MinigameTests
 		Assert.False(spot.GetComponent<BoxCollider>().enabled);
 		Assert.True(MinigameScene.RunUntil(delegate() { return spot.GetComponent<BoxCollider>().enabled; }, 12f));
 		Assert.Equal(1, ChancesLeft(spot));
+		// spent again and the level built anew before it is back: it comes back with its chances
+		CastAndWaitForBite(spot);
+		MinigameScene.TapQuick("FishingHUD", "btPull");
+		Assert.True(MinigameScene.RunUntil(delegate() { return Device.ActivePageName() == "WorldHUD"; }, 16f));
+		UnityEngine.Object.DestroyImmediate(spot.gameObject);
+		spot = PlaceFishingSpot(0, 1);
+		Assert.True(MinigameScene.RunUntil(delegate() { return spot.GetComponent<BoxCollider>().enabled; }, 12f));
+		Assert.Equal(1, ChancesLeft(spot));
 	}
 
 	// Elenna at the origin, the bow effects with the arrow prefabs, and the bow challenges' manager,

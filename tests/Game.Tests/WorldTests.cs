@@ -259,6 +259,13 @@ public class QuestStepTests
 		Device.Run("tap WorldHUD OpenQuestMenu");
 		Assert.True(WorldGame.Instance.QuestMenu.RewardAcquired.activeSelf);
 		Assert.False(WorldGame.Instance.QuestMenu.RewardClosed.activeSelf);
+		// a day later the done quests (each pool's only one) come back as the new daily quests
+		Device.Run("tap QuestMenu btClose");
+		DataManager.SetGenericData("Nanookm_LastDailyStartTime", System.DateTime.Now.AddHours(-25).Ticks / 10000);
+		WorldScene.Reload();
+		qm = QuestManager.Instance;
+		Assert.Equal(3, qm.ActiveQuests.FindAll(delegate(Quest q) { return q.IsDailyQuest && !q.IsCompleted; }).Count);
+		Assert.False(qm.HasCollectedDailyReward());
 	}
 
 	[Fact]
